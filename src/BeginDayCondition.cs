@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class BeginDayCondition : Condition
+{
+    public readonly int Day;
+
+    /// <summary>
+    /// Completes only on the exact configured day.
+    /// </summary>
+    public bool CheckCondition(int day)
+    {
+        return day == Day;
+    }
+}

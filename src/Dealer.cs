@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class Dealer : MonoBehaviour {
+	private Npc m_Npc;
+	public float GodMoodEffect = 50;
+	public float BadMoodEffect = 50;
+	// Use this for initialization
+	void Start () {
+		// The handler is added on Start and never removed.
+		Yarn.Unity.Example.ExampleDialogueUI.CommandEvent += OnMessageEventHandler;
+		m_Npc = GetComponent<Npc>();
+	}
+
+	private void OnMessageEventHandler(string command,string[] args)
+	{
+		switch(command)
+		{
+		// Yarn command that opens this dealer's shop window.
+		case "show_dealer_inventory":
+			BehaviourSingleton<SceneGui>.instance.ShowNpcShopWindow(m_Npc);
+			break;
+		}
+	}
+
+}

@@ -1,0 +1,1289 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BehaviourMachine;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Yarn;
+using Yarn.Unity;
+using Yarn.Unity.Example;
+
+public class Player : BehaviourSingleton<Player>, SaveLoadHandler
+{
+	/// <summary>
+	/// Base for door and object actions. Available is checked once when offered and again after the
+	/// walk finishes, since state may change on the way.
+	/// </summary>
+	public abstract class PlayerActionCallback
+	{
+		protected abstract void Run(Player _player, Transform _target, PlayerAction _action);
+
+		public abstract bool Available(Player _player, Transform _target, PlayerAction _action);
+
+		public void TryRun(Player _player, Transform _target, PlayerAction _action)
+		{
+			if (Available(_player, _target, _action))
+			{
+				Run(_player, _target, _action);
+			}
+		}
+	}
+
+	public class UnlockDoor : PlayerActionCallback
+	{
+		public override bool Available(Player _player, Transform _target, PlayerAction _action)
+		{
+			if (_target.CompareTag("Door"))
+			{
+				Door component = _target.GetComponent<Door>();
+				// Unlocking applies only from outside to closed doors of occupied apartments that
+				// lack permission.
+				if (!component.FullPermission && !component.IsOpened() && !component.IsVisualOpened() && !_player.InApartment && !component.GetComponentInParent<Apartment>().IsEmpty())
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		protected override void Run(Player _player, Transform _target, PlayerAction _action)
+		{
+			Door door = _target.GetComponent<Door>();
+			_player.ApplyAction(_target, _action, delegate
+			{
+				if (Available(_player, _target, _action) && (bool)door)
+				{
+					door.FullPermission = true;
+					door.Open(_player.transform);
+					door.Close();
+					Apartment component = door.transform.parent.GetComponent<Apartment>();
+					component.Access = true;
+					component.Target = _player.transform;
+					// The apartment keeps the player as target until the dark zone reappears after
+					// the door's close delay.
+					door.DarkZone.DelayedShow(door.CloseDelay, delegate
+					{
+						component.Target = null;
+					});
+				}
+			});
+		}
+	}
+
+	public class KnockKnockDoor : PlayerActionCallback
+	{
+		public override bool Available(Player _player, Transform _target, PlayerAction _action)
+		{
+			if (_target.CompareTag("Door"))
+			{
+				Door component = _target.GetComponent<Door>();
+				Apartment componentInParent = component.GetComponentInParent<Apartment>();
+				if (!component.IsOpened() && componentInParent.rented && !component.IsVisualOpened() && !_player.InApartment)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		protected override void Run(Player _player, Transform _target, PlayerAction _action)
+		{
+			Door door = _target.GetComponent<Door>();
+			_player.ApplyAction(_target, _action, delegate
+			{
+				// A knock registers only if someone lives behind the door.
+				if (Available(_player, _target, _action) && (bool)door && door.Settlers > 0)
+				{
+					door.KnockKnock = true;
+				}
+			});
+		}
+	}
+
+	public class PeepDoor : PlayerActionCallback
+	{
+		public override bool Available(Player _player, Transform _target, PlayerAction _action)
+		{
+			if (_target.CompareTag("Door"))
+			{
+				Door component = _target.GetComponent<Door>();
+				if ((bool)component && !component.IsOpened() && component.DarkZone != null && component.DarkZone.isActiveAndEnabled && !component.PeepCone.activeSelf && !component.IsVisualOpened() && !_player.InApartment)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		protected override void Run(Player _player, Transform _target, PlayerAction _action)
+		{
+			Door door = _target.GetComponent<Door>();
+			_player.ApplyAction(_target, _action, delegate
+			{
+				if (Available(_player, _target, _action))
+				{
+					// The peep ends by cancelling the action, which runs the cancel callback that
+					// hides it.
+					door.ShowPeep(delegate
+					{
+						_player.CancelAction();
+					});
+				}
+			}, delegate
+			{
+				door.HidePeep();
+			});
+		}
+	}
+
+	public class Search : PlayerActionCallback
+	{
+		public override bool Available(Player _player, Transform _target, PlayerAction _action)
+		{
+			SearchableProps component = _target.GetComponent<SearchableProps>();
+			return component && !component.Broke;
+		}
+
+		protected override void Run(Player _player, Transform _target, PlayerAction _action)
+		{
+			SearchableProps search = _target.GetComponent<SearchableProps>();
+			_player.ApplyAction(_target, _action, delegate
+			{
+				if (Available(_player, _target, _action))
+				{
+					search.Search();
+				}
+			});
+		}
+	}
+
+	public class Repair : PlayerActionCallback
+	{
+		public override bool Available(Player _player, Transform _target, PlayerAction _action)
+		{
+			SearchableProps component = _target.GetComponent<SearchableProps>();
+			if ((bool)component && component.Broke)
+			{
+				return true;
+			}
+			return false;
+		}
+
+		protected override void Run(Player _player, Transform _target, PlayerAction _action)
+		{
+			SearchableProps search = _target.GetComponent<SearchableProps>();
+			_player.ApplyAction(_target, _action, delegate
+			{
+				if (Available(_player, _target, _action))
+				{
+					InventoryItemBase inventoryItemBase = _player.inventory.Find(_action.Item.name);
+					if ((bool)inventoryItemBase)
+					{
+						// One repair item is consumed: the count is decremented, or the entry is
+						// removed when it is the last.
+						if (inventoryItemBase.count > 1)
+						{
+							inventoryItemBase.count--;
+						}
+						else
+						{
+							_player.inventory.Remove(inventoryItemBase, false);
+						}
+						search.Repair();
+						Npc[] componentsInChildren = _player.m_Apartment.transform.parent.GetComponentsInChildren<Npc>();
+						WayPoint[] componentsInChildren2 = search.transform.GetComponentsInChildren<WayPoint>();
+						Npc[] array = componentsInChildren;
+						foreach (Npc npc in array)
+						{
+							// Each NPC walks to the waypoint of the repaired prop nearest to it,
+							// or to the prop itself when it has none.
+							WayPoint nearest = Misc.GetNearest(componentsInChildren2, npc.transform.position);
+							npc.ApplyAction(BalanceSingleton<GameSettings>.instance.m_RepairedAction, (!(nearest == null)) ? nearest.transform : search.transform);
+						}
+						BehaviourSingleton<QuestManager>.instance.InvokeCondition<RepairPropsCondition>(_player.m_Apartment, search);
+					}
+				}
+			});
+		}
+	}
+
+	public class OpenWorktable : PlayerActionCallback
+	{
+		public override bool Available(Player _player, Transform _target, PlayerAction _action)
+		{
+			return true;
+		}
+
+		protected override void Run(Player _player, Transform _target, PlayerAction _action)
+		{
+			_player.ApplyAction(_target, _action, delegate
+			{
+				if (Available(_player, _target, _action))
+				{
+					BehaviourSingleton<SceneGui>.instance.ShowWorktable();
+				}
+			});
+		}
+	}
+
+	public class InstallCamera : PlayerActionCallback
+	{
+		public override bool Available(Player _player, Transform _target, PlayerAction _action)
+		{
+			if (_action.Item == null)
+			{
+				return false;
+			}
+			InventoryItemBase inventoryItemBase = _player.inventory.Find(_action.Item.name);
+			CameraDeviceController component = _target.GetComponent<CameraDeviceController>();
+			if ((bool)component && (bool)inventoryItemBase && inventoryItemBase is InventoryItemSpyDevice)
+			{
+				InventoryItemSpyDevice inventoryItemSpyDevice = (InventoryItemSpyDevice)inventoryItemBase;
+				if (inventoryItemSpyDevice.Type == InventoryItemSpyDevice.DeviceType.Camera && inventoryItemSpyDevice.Level != component.CurrentLevel())
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		protected override void Run(Player _player, Transform _target, PlayerAction _action)
+		{
+			CameraDeviceController camera = _target.GetComponent<CameraDeviceController>();
+			InventoryItemSpyDevice device = _player.inventory.Find(_action.Item.name) as InventoryItemSpyDevice;
+			_player.ApplyAction(_target, _action, delegate
+			{
+				if (Available(_player, _target, _action))
+				{
+					Apartment componentInParent = camera.GetComponentInParent<Apartment>();
+					// In a closed apartment with bound NPCs, the camera is not installed and full
+					// access is revoked instead.
+					if (componentInParent != null && !componentInParent.AlwaysOpen && componentInParent.GetBoundedNpcs().Count > 0)
+					{
+						componentInParent.FullAccess = false;
+					}
+					else
+					{
+						// An installed camera of another level is returned to the inventory before
+						// the new one is set.
+						if (camera.CurrentLevel() > -1)
+						{
+							_player.inventory.Add(camera.RemCamera());
+						}
+						if (camera.SetCamera(device))
+						{
+							device.RemCount();
+							BehaviourSingleton<QuestManager>.instance.InvokeCondition<InstallSpyDeviceCondition>(device, _target.GetComponentInParent<Apartment>(), -1);
+						}
+					}
+				}
+			});
+		}
+	}
+
+	public class UninstallCamera : PlayerActionCallback
+	{
+		public override bool Available(Player _player, Transform _target, PlayerAction _action)
+		{
+			CameraDeviceController component = _target.GetComponent<CameraDeviceController>();
+			if ((bool)component && component.CurrentLevel() > -1)
+			{
+				return true;
+			}
+			return false;
+		}
+
+		protected override void Run(Player _player, Transform _target, PlayerAction _action)
+		{
+			CameraDeviceController camera = _target.GetComponent<CameraDeviceController>();
+			_player.ApplyAction(_target, _action, delegate
+			{
+				if (Available(_player, _target, _action))
+				{
+					InventoryItemSpyDevice inventoryItemSpyDevice = camera.RemCamera();
+					_player.inventory.Add(inventoryItemSpyDevice);
+					BehaviourSingleton<QuestManager>.instance.InvokeCondition<InstallSpyDeviceCondition>(inventoryItemSpyDevice, _target.GetComponentInParent<Apartment>(), 1);
+				}
+			});
+		}
+	}
+
+	public class InstallTap : PlayerActionCallback
+	{
+		public override bool Available(Player _player, Transform _target, PlayerAction _action)
+		{
+			if (_action.Item == null)
+			{
+				return false;
+			}
+			SearchableProps component = _target.GetComponent<SearchableProps>();
+			InventoryItemBase inventoryItemBase = _player.inventory.Find(_action.Item.name);
+			if ((bool)inventoryItemBase && (bool)(inventoryItemBase as InventoryItemSpyDevice) && (bool)component)
+			{
+				return true;
+			}
+			return false;
+		}
+
+		protected override void Run(Player _player, Transform _target, PlayerAction _action)
+		{
+			_player.ApplyAction(_target, _action, delegate
+			{
+				if (Available(_player, _target, _action))
+				{
+				}
+			});
+		}
+	}
+
+	public class AddPoster : PlayerActionCallback
+	{
+		public override bool Available(Player _player, Transform _target, PlayerAction _action)
+		{
+			return _player.inventory.Find(_action.Item.name) != null && _target.GetComponent<PosterController>().IsEmpty();
+		}
+
+		protected override void Run(Player _player, Transform _target, PlayerAction _action)
+		{
+			_player.ApplyAction(_target, _action, delegate
+			{
+				if (Available(_player, _target, _action))
+				{
+					InventoryItemFurniture inventoryItemFurniture = _player.inventory.Find(_action.Item.name) as InventoryItemFurniture;
+					inventoryItemFurniture.RemCount();
+					_target.GetComponent<PosterController>().AddPoster(inventoryItemFurniture);
+					BehaviourSingleton<QuestManager>.instance.InvokeCondition<AddPosterCondition>(inventoryItemFurniture, -1);
+				}
+			});
+		}
+	}
+
+	public class RemovePoster : PlayerActionCallback
+	{
+		public override bool Available(Player _player, Transform _target, PlayerAction _action)
+		{
+			return !_target.GetComponent<PosterController>().IsEmpty();
+		}
+
+		protected override void Run(Player _player, Transform _target, PlayerAction _action)
+		{
+			_player.ApplyAction(_target, _action, delegate
+			{
+				if (Available(_player, _target, _action))
+				{
+					InventoryItemFurniture inventoryItemFurniture = _target.GetComponent<PosterController>().TakePoster();
+					_player.inventory.Add(inventoryItemFurniture);
+					BehaviourSingleton<QuestManager>.instance.InvokeCondition<AddPosterCondition>(inventoryItemFurniture, 1);
+				}
+			});
+		}
+	}
+
+	public class OpenMailbox : PlayerActionCallback
+	{
+		public override bool Available(Player _player, Transform _target, PlayerAction _action)
+		{
+			return true;
+		}
+
+		protected override void Run(Player _player, Transform _target, PlayerAction _action)
+		{
+			_player.ApplyAction(_target, _action, delegate
+			{
+				if (Available(_player, _target, _action))
+				{
+					_target.GetComponentInChildren<MailboxWindow>(true).Show();
+				}
+			});
+		}
+	}
+
+	public class Callphone : PlayerActionCallback
+	{
+		public override bool Available(Player _player, Transform _target, PlayerAction _action)
+		{
+			return true;
+		}
+
+		protected override void Run(Player _player, Transform _target, PlayerAction _action)
+		{
+			_player.ApplyAction(_target, _action, delegate
+			{
+				if (Available(_player, _target, _action))
+				{
+					Npc component = _target.GetComponent<Npc>();
+					_player.StartDialogue(component.DialogId, component);
+					_target.GetComponentInChildren<Animator>().SetInteger("state", 0);
+					BehaviourSingleton<QuestManager>.instance.InvokeCondition<AnswerPhoneCondition>();
+				}
+			});
+		}
+	}
+
+	public class RemoveBox : PlayerActionCallback
+	{
+		public override bool Available(Player _player, Transform _target, PlayerAction _action)
+		{
+			return true;
+		}
+
+		protected override void Run(Player _player, Transform _target, PlayerAction _action)
+		{
+			_player.ApplyAction(_target, _action, delegate
+			{
+				if (Available(_player, _target, _action))
+				{
+					_target.GetComponent<SearchableProps>().Inventory.Clear();
+					_target.gameObject.SetActive(false);
+				}
+			});
+		}
+	}
+
+	public enum ActivityState
+	{
+		IdleOrWalk = 0,
+		SpyPeep = 1,
+		Search = 2,
+		KnockKnock = 3,
+		Beating = 4,
+		Killing = 5,
+		Poisoning = 6
+	}
+
+	public Sprite Avatar;
+
+	public float NormalSpeed = 2f;
+
+	public float RunSpeed = 4f;
+
+	public bool FixedZ;
+
+	public Transform Pointer;
+
+	public Transform Anchor;
+
+	public LayerMask Mask;
+
+	public LayerMask BlockingMask;
+
+	public Toggle Pause;
+
+	public ActionAudioSettings TalkToNpcSound;
+
+	private List<InventoryItemBase> m_StealedItems = new List<InventoryItemBase>();
+
+	private int m_Rooms;
+
+	private float m_Duration;
+
+	private NavMeshAgent m_NavAgent;
+
+	private Animator m_Animator;
+
+	private Animator m_PointerAnim;
+
+	private SkeletonAnimation m_Skeleton;
+
+	private Action m_NavFinishCallback;
+
+	private Action m_ActionCallback;
+
+	private Action m_CancelCallback;
+
+	private Apartment m_Apartment;
+
+	private bool m_Guilty;
+
+	private ActivityState m_ActivityState;
+
+	private Vector3 m_MouseDownPosition;
+
+	private Vector3 m_HitPosition;
+
+	private int m_GlobalStealedItems;
+
+	private int m_DailyStealedItems;
+
+	private bool m_FirstSteal = true;
+
+	private Transform m_LastTarget;
+
+	private int m_MovementLocksCount;
+
+	private int m_MaskTmp;
+
+	/// <summary>
+	/// Save and load must enqueue and dequeue in the same order and types; the inventory follows
+	/// the player fields.
+	/// </summary>
+	void SaveLoadHandler.OnSave(Queue<object> data)
+	{
+		data.Enqueue(base.transform.position);
+		data.Enqueue(GlobalPenalties);
+		data.Enqueue(Penalties);
+		data.Enqueue(m_FirstSteal);
+		inventory.OnSave(data);
+	}
+
+	void SaveLoadHandler.OnLoad(Queue<object> data)
+	{
+		// Warp moves the agent so the nav mesh position matches the loaded one.
+		GetComponent<NavMeshAgent>().Warp((Vector3)data.Dequeue());
+		GlobalPenalties = (int)data.Dequeue();
+		Penalties = (int)data.Dequeue();
+		m_FirstSteal = (bool)data.Dequeue();
+		inventory.OnLoad(data);
+	}
+
+	string SaveLoadHandler.HandlerID()
+	{
+		return SaveLoadManager.GetUID(base.gameObject);
+	}
+
+	public int GlobalPenalties { get; private set; }
+
+	public int Penalties { get; private set; }
+
+	public bool InApartment { get; private set; }
+
+	private void Awake()
+	{
+		SaveLoadManager.Handle(this);
+	}
+
+	private void Start()
+	{
+		inventory = new Inventory<InventoryItemBase>();
+		m_NavAgent = base.gameObject.GetComponent<NavMeshAgent>();
+		m_NavAgent.enabled = true;
+		m_Animator = GetComponentInChildren<Animator>();
+		m_Skeleton = GetComponentInChildren<SkeletonAnimation>();
+		if ((bool)Pointer)
+		{
+			m_PointerAnim = Pointer.GetComponent<Animator>();
+		}
+		inventory.ItemAddedEvent += delegate(InventoryItemBase item)
+		{
+			// Money is removed from the inventory after half a second and credited as blackmail
+			// funds.
+			if (item is InventoryItemMoney)
+			{
+				Misc.DelayedAction(this, 0.5f, delegate
+				{
+					inventory.Remove(item, false);
+					BehaviourSingleton<Funds>.instance.AddBlackmailMoney((item as InventoryItemMoney).Nominal);
+				}, true);
+			}
+			BehaviourSingleton<QuestManager>.instance.InvokeCondition<GetToInventoryObjectCondition>(item);
+		};
+		ExampleDialogueUI.CommandEvent += OnDialogCommand;
+		BehaviourSingleton<TimeManager>.instance.DayStartedEvent += delegate
+		{
+			m_DailyStealedItems = 0;
+		};
+	}
+
+	public Inventory<InventoryItemBase> inventory { get; private set; }
+
+	public Npc Interlocutor { get; private set; }
+
+	public void TakeItem(InventoryItemBase item)
+	{
+		bool flag = IsItemStolen(item);
+		// The first theft attempt only shows the warning and does not take the item; the flag
+		// clears when the box is dismissed, so the next attempt proceeds.
+		if (m_FirstSteal && flag)
+		{
+			MessageBox.Show("$9141", delegate
+			{
+				m_FirstSteal = false;
+			});
+		}
+		else
+		{
+			item.RemCount();
+			inventory.Add(item);
+		}
+		if (!flag)
+		{
+			return;
+		}
+		// Each stolen item is counted only once while the player stays inside; the list is cleared
+		// on leaving the apartment, so taking the same item again after re-entering counts again.
+		if (!m_StealedItems.Contains(item))
+		{
+			m_StealedItems.Add(item);
+		}
+		else
+		{
+			return;
+		}
+		m_GlobalStealedItems++;
+		m_DailyStealedItems++;
+		// Relies on m_LastTarget being the searched prop; CancelAction clears it to null, so a
+		// take after cancelling would fail here.
+		SearchableProps component = m_LastTarget.GetComponent<SearchableProps>();
+		if (!m_Apartment.SomethingLost.Contains(component))
+		{
+			m_Apartment.SomethingLost.Add(component);
+		}
+		// The threshold grows with the product of daily and global theft counts, so repeat thefts
+		// across days reach it faster; e.g. 3 today and 5 overall gives 15, which trips a limit of
+		// 14.
+		if (m_DailyStealedItems * m_GlobalStealedItems > BalanceSingleton<GameSettings>.instance.StealLimit)
+		{
+			BehaviourSingleton<SceneGui>.instance.ClosePropsInventory();
+			m_Apartment.Access = false;
+			GlobalPenalties++;
+			Penalties++;
+			m_GlobalStealedItems = 0;
+			m_DailyStealedItems = 0;
+			// Caught items are taken back from the inventory, and counters reset, so the next
+			// day's tally starts from zero after a penalty.
+			foreach (InventoryItemBase stealedItem in m_StealedItems)
+			{
+				inventory.Remove(stealedItem, false);
+			}
+			m_StealedItems.Clear();
+			m_Apartment.SomethingLost.Clear();
+			BehaviourSingleton<Police>.instance.StartPenaltyPlayer(m_Apartment);
+		}
+	}
+
+	public bool IsItemStolen(InventoryItemBase item)
+	{
+		// Taking is theft only inside an apartment that is not always open, and only for items
+		// with a positive price.
+		return m_Apartment && !m_Apartment.AlwaysOpen && item.Price > 0;
+	}
+
+	private void ResetPath()
+	{
+		m_ActivityState = ActivityState.IdleOrWalk;
+		if (m_NavAgent.enabled)
+		{
+			m_NavAgent.ResetPath();
+		}
+		m_NavFinishCallback = null;
+	}
+
+	private void OnCollisionEnter(Collision _collision)
+	{
+		GameObject gameObject = _collision.gameObject;
+		if (gameObject.CompareTag("Door"))
+		{
+			// Inside an apartment any touched door is granted permission so the player can walk
+			// out; outside, bumping a door reroutes to its nearest waypoint and cancels the
+			// current action.
+			if (m_Rooms > 0)
+			{
+				gameObject.GetComponent<Door>().FullPermission = true;
+				return;
+			}
+			Transform transform = NearestWapoint(gameObject.transform);
+			if ((bool)transform)
+			{
+				m_NavAgent.SetDestination(transform.position);
+			}
+			else
+			{
+				ResetPath();
+			}
+			CancelAction();
+		}
+	}
+
+	private void OnTriggerEnter(Collider _collider)
+	{
+		if (_collider.CompareTag("Door"))
+		{
+			Door component = _collider.GetComponent<Door>();
+			if ((bool)component && component.FullPermission)
+			{
+				component.Open(m_NavAgent.velocity);
+			}
+		}
+		else if (_collider.CompareTag("Apartment"))
+		{
+			// m_Rooms counts nested apartment trigger volumes entered; the apartment is only
+			// reassigned while the count is positive.
+			if ((m_Rooms += 1) > 0)
+			{
+				m_Apartment = _collider.GetComponentInParent<Apartment>();
+			}
+		}
+		else if (_collider.CompareTag("NPC"))
+		{
+		}
+	}
+
+	private void Guilty()
+	{
+		if (m_Guilty)
+		{
+		}
+	}
+
+	private void OnTriggerExit(Collider _collider)
+	{
+		if (_collider.CompareTag("Door"))
+		{
+			Door component = _collider.GetComponent<Door>();
+			if ((bool)component)
+			{
+				component.Close();
+				// Permission is withdrawn only when the player is in no apartment, keeping doors
+				// usable from inside.
+				if (m_Rooms == 0)
+				{
+					component.FullPermission = false;
+				}
+			}
+		}
+		else if (_collider.CompareTag("Apartment"))
+		{
+			// Apartment state is dropped only when the last overlapping apartment volume is left;
+			// per-visit theft tracking is reset with it.
+			if ((m_Rooms -= 1) == 0)
+			{
+				m_Apartment.FullAccess = false;
+				m_Apartment = null;
+				m_StealedItems.Clear();
+			}
+		}
+	}
+
+	private bool RightRaycast(out RaycastHit _hit)
+	{
+		if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out _hit, float.PositiveInfinity, Mask.value, QueryTriggerInteraction.Collide))
+		{
+			return true;
+		}
+		return false;
+	}
+
+	private bool LeftRaycast(out RaycastHit _hit)
+	{
+		if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out _hit, float.PositiveInfinity, Mask.value))
+		{
+			return true;
+		}
+		return false;
+	}
+
+	private bool IsBlocked()
+	{
+		PointerEventData pointerEventData = new PointerEventData(EventSystem.current);
+		pointerEventData.position = Input.mousePosition;
+		List<RaycastResult> list = new List<RaycastResult>();
+		EventSystem.current.RaycastAll(pointerEventData, list);
+		foreach (RaycastResult item in list)
+		{
+			// Only a UI object whose layer bit equals the whole mask blocks clicks, so
+			// BlockingMask is expected to hold a single layer.
+			if (1 << item.gameObject.layer == BlockingMask.value)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private Transform NearestWapoint(Transform _obj)
+	{
+		// With no waypoints the object's own transform is returned.
+		Transform result = _obj;
+		WayPoint[] array;
+		WayPoint[] componentsInChildren = _obj.GetComponentsInChildren<WayPoint>();
+		if (_obj.CompareTag("NPC"))
+		{
+			NavMeshHit hit;
+			// For NPCs, waypoints within 0.1 of the nav mesh are preferred; if none qualify, all
+			// waypoints are used.
+			WayPoint[] array2 = componentsInChildren.Where((WayPoint way) => NavMesh.SamplePosition(way.transform.position, out hit, 0.1f, -1)).ToArray();
+			array = ((array2.Length > 0) ? array2 : componentsInChildren);
+		}
+		else
+		{
+			array = componentsInChildren;
+		}
+		float num = float.MaxValue;
+		WayPoint[] array3 = array;
+		foreach (WayPoint wayPoint in array3)
+		{
+			float magnitude = (wayPoint.transform.position - base.transform.position).magnitude;
+			if (num > magnitude)
+			{
+				num = magnitude;
+				result = wayPoint.transform;
+			}
+		}
+		return result;
+	}
+
+	public void StartDialogue(string _id, Npc _npc, Action _complete = null)
+	{
+		RotateToTarget(_npc.transform);
+		m_ActivityState = ActivityState.IdleOrWalk;
+		RTSCameraController.instance.SetTarget(Anchor);
+		RTSCameraController.instance.LockDrag = true;
+		LockMovement();
+		BehaviourSingleton<QuestManager>.instance.InvokeCondition<TalkNpcCondition>(_npc, TalkNpcCondition.TalkType.BeginDialog);
+		BehaviourSingleton<SceneGui>.instance.ClosePropsInventory();
+		_npc.Pause();
+		if (_npc.CompareTag("NPC"))
+		{
+			_npc.LookAtTarget(base.transform);
+			ActionAudioPlayer.PlayActionAudio(_npc, TalkToNpcSound, (int)_npc.Data.Gender);
+		}
+		DialogueRunner.instance.dialogueUI.SendMessage("SetOrientation", (_npc.transform.position.x > base.transform.position.x));
+		DialogueRunner.instance.dialogueUI.SendMessage("SetAvatar", _npc.Data.Photo);
+		// An empty id falls back to the NPC's default dialogue.
+		if (_id == string.Empty)
+		{
+			_id = _npc.Data.defaultDialog;
+		}
+		Interlocutor = _npc;
+		// Subscribed here and removed in the completion callback, so the NPC receives dialogue
+		// commands only while it is the interlocutor.
+		ExampleDialogueUI.CommandEvent += _npc.OnDialogCommand;
+		SetupDialogue(_id, _npc, _complete);
+	}
+
+	private void SetupDialogue(string _id, Npc _npc, Action _complete = null)
+	{
+		// The completion callback undoes StartDialogue: resumes the NPC, unlocks the camera and
+		// movement, then calls _complete last.
+		DialogueRunner.instance.StartDialogue(_id, delegate
+		{
+			_npc.Resume();
+			Interlocutor = null;
+			ExampleDialogueUI.CommandEvent -= _npc.OnDialogCommand;
+			m_ActivityState = ActivityState.IdleOrWalk;
+			BehaviourSingleton<QuestManager>.instance.InvokeCondition<TalkNpcCondition>(_npc, TalkNpcCondition.TalkType.EndDialog);
+			RTSCameraController.instance.LockDrag = false;
+			RTSCameraController.instance.SetTarget(null);
+			UnlockMovement();
+			if (_complete != null)
+			{
+				_complete();
+			}
+		});
+	}
+
+	private bool Interact(RaycastHit _hit)
+	{
+		ActionsList componentInChildren = _hit.transform.GetComponentInChildren<ActionsList>();
+		if (_hit.transform.CompareTag("Apartment"))
+		{
+			return true;
+		}
+		if (_hit.transform.GetComponent<ApartmentLabel>() != null)
+		{
+			return true;
+		}
+		if ((bool)componentInChildren && !Pause.isOn)
+		{
+			List<PlayerAction> list = new List<PlayerAction>();
+			foreach (PlayerAction action in componentInChildren.Actions)
+			{
+				if (ActionAvalible(action))
+				{
+					list.Add(action);
+				}
+			}
+			if (_hit.transform.CompareTag("Door"))
+			{
+				Door component = _hit.transform.GetComponent<Door>();
+				InApartment = m_Apartment && m_Apartment.IsChildrenDoor(component);
+			}
+			PlayerActionsUI.instance.Show(list.ToArray(), _hit, this);
+		}
+		else if (!TalkToNpc(_hit.transform))
+		{
+			return false;
+		}
+		return true;
+	}
+
+	private bool ActionAvalible(PlayerAction _action)
+	{
+		return _action.Callback != null && (_action.Item == null || (bool)inventory.Find(_action.Item.name) || _action.IsVisible);
+	}
+
+	public void Present(Npc npc, InventoryItemBase item)
+	{
+	}
+
+	private void Update()
+	{
+		m_Animator.SetInteger("state", (int)m_ActivityState);
+		if (m_NavAgent.enabled)
+		{
+			m_Animator.SetFloat("speed", m_NavAgent.velocity.magnitude);
+			m_Animator.SetFloat("z_normal", m_NavAgent.velocity.normalized.z);
+			// Off-mesh links are crossed instantly by teleporting to their end point rather than
+			// animated.
+			if (m_NavAgent.isOnOffMeshLink)
+			{
+				base.transform.position = m_NavAgent.currentOffMeshLinkData.endPos;
+				m_NavAgent.CompleteOffMeshLink();
+			}
+			else if (m_NavAgent.pathPending || m_NavAgent.hasPath)
+			{
+				Flip(m_NavAgent.velocity.x);
+			}
+			else if (m_NavFinishCallback != null)
+			{
+				m_NavFinishCallback();
+				m_NavFinishCallback = null;
+			}
+			// While m_Duration is zero the pending action callback fires every frame it exists, so
+			// a zero-duration action completes right after arrival.
+			if (m_Duration > 0f)
+			{
+				m_Duration -= Time.deltaTime;
+			}
+			else
+			{
+				InvokeAction();
+			}
+			if (!IsBlocked())
+			{
+				if (Input.GetMouseButtonDown(0))
+				{
+					PlayerActionsUI.instance.Hide();
+					m_MouseDownPosition = Input.mousePosition;
+				}
+				else if (Input.GetMouseButtonUp(0) && Vector3.Distance(m_MouseDownPosition, Input.mousePosition) < EventSystem.current.pixelDragThreshold)
+				{
+					MouseClick();
+				}
+			}
+		}
+	}
+
+	private void LateUpdate()
+	{
+		if ((bool)Pointer)
+		{
+			Pointer.position = Camera.main.WorldToScreenPoint(m_HitPosition);
+		}
+	}
+
+	private void MouseClick()
+	{
+		RaycastHit _hit;
+		if (!LeftRaycast(out _hit))
+		{
+			return;
+		}
+		m_NavAgent.speed = NormalSpeed;
+		if (Interact(_hit))
+		{
+			return;
+		}
+		if ((bool)Pointer)
+		{
+			m_PointerAnim.SetTrigger("show");
+		}
+		m_HitPosition = _hit.point;
+		CancelAction();
+		// Captured before Move because Move replaces the agent destination.
+		Vector3 destination = m_NavAgent.destination;
+		Move(_hit.point);
+		// A second click on the same spot while already moving switches to running: the
+		// destination is unchanged within float epsilon and the agent has speed.
+		if (Mathf.Abs(m_NavAgent.velocity.magnitude) > 0f && Mathf.Abs((destination - m_NavAgent.destination).magnitude) < float.Epsilon)
+		{
+			m_NavAgent.speed = RunSpeed;
+		}
+	}
+
+	private bool Move(Vector3 _point)
+	{
+		return SetDestination(new Vector3(_point.x, _point.y, FixedZ ? base.transform.position.z : _point.z));
+	}
+
+	public void ApplyAction(Transform _target, PlayerAction _action, Action _callback = null, Action _cancel_callback = null)
+	{
+		Action(_target, _action.Action, _action.State, _action.Duration, _action.Audio, _action.CompleteAudio, _callback);
+		m_Guilty = _action.Guilty;
+		// Cancel callbacks are chained, not replaced, so each queued action's cleanup runs when
+		// CancelAction fires; CancelAction then clears the chain.
+		m_CancelCallback = (Action)Delegate.Combine(m_CancelCallback, _cancel_callback);
+	}
+
+	private void Action(Transform _target, ActivityState _action, ActivityState _state = ActivityState.IdleOrWalk, float _duration = 0f, ActionAudioSettings _clip = null, ActionAudioSettings _complete_clip = null, Action _callback = null)
+	{
+		// SetDestination cancels any running action before the new one is queued, so the previous
+		// cancel callback fires first.
+		if (SetDestination(_target))
+		{
+			m_LastTarget = _target;
+			// Runs when the agent stops with no path; the action then lasts _duration seconds,
+			// counted down in Update, before m_ActionCallback fires.
+			m_NavFinishCallback = delegate
+			{
+				m_ActivityState = _action;
+				RotateToTarget(_target);
+				BehaviourSingleton<SceneGui>.instance.AccelerationOff();
+				m_Duration = _duration;
+				ActionAudioPlayer.PlayActionAudio(this, _clip);
+				m_ActionCallback = delegate
+				{
+					m_ActivityState = _state;
+					ActionAudioPlayer.PlayActionAudio(this, _complete_clip);
+					if (_callback != null)
+					{
+						_callback();
+					}
+				};
+			};
+		}
+	}
+
+	private bool SetDestination(Transform _transform)
+	{
+		// A null target counts as success with no movement, so the action starts on the next frame
+		// the agent is idle.
+		if (_transform == null)
+		{
+			return true;
+		}
+		Transform transform = NearestWapoint(_transform);
+		return SetDestination(transform.position);
+	}
+
+	private bool SetDestination(Vector3 _point)
+	{
+		if (!m_NavAgent.SetDestination(_point))
+		{
+			Debug.LogError("SetDestination FAILED! Player has wrong destination!");
+			return false;
+		}
+		CancelAction();
+		return true;
+	}
+
+	private void InvokeAction()
+	{
+		if (m_ActionCallback != null)
+		{
+			m_ActionCallback();
+			m_ActionCallback = null;
+		}
+	}
+
+	private void CancelAction()
+	{
+		if (m_CancelCallback != null)
+		{
+			m_CancelCallback();
+			m_CancelCallback = null;
+		}
+		m_NavFinishCallback = null;
+		m_Duration = 0f;
+		m_ActionCallback = null;
+		m_ActivityState = ActivityState.IdleOrWalk;
+		m_Guilty = false;
+		m_LastTarget = null;
+		ActionAudioPlayer.StopActionAudio(this);
+	}
+
+	private void Flip(float direction)
+	{
+		if (!(Mathf.Abs(direction) < 0.1f))
+		{
+			Vector3 localScale = m_Skeleton.transform.localScale;
+			// Sprite faces left for positive direction; readings below 0.1 are ignored to avoid
+			// jitter at low speed.
+			localScale.x = (0f - Mathf.Abs(localScale.x)) * Mathf.Sign(direction);
+			m_Skeleton.transform.localScale = localScale;
+		}
+	}
+
+	private void RotateToTarget(Transform _target)
+	{
+		if (_target == null)
+		{
+			return;
+		}
+		// Waypoints face toward their parent object rather than themselves.
+		if (_target.CompareTag("WayPoint"))
+		{
+			_target = _target.parent;
+		}
+		Flip((_target.position - base.transform.position).x);
+	}
+
+	public bool IsLocked
+	{
+		get
+		{
+			return m_MovementLocksCount > 0;
+		}
+		private set
+		{
+			if (value)
+			{
+				m_MovementLocksCount++;
+			}
+			else
+			{
+				m_MovementLocksCount--;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Locks nest: only the first lock saves the click mask and zeroes it so raycasts hit nothing;
+	/// only the matching last unlock restores it. Every LockMovement needs exactly one
+	/// UnlockMovement.
+	/// </summary>
+	public void LockMovement()
+	{
+		if (!IsLocked)
+		{
+			ResetPath();
+			m_MaskTmp = Mask.value;
+			Mask.value = 0;
+		}
+		IsLocked = true;
+	}
+
+	public void UnlockMovement()
+	{
+		// Decrement first, then restore only when the count reaches zero; an extra unlock drives
+		// the count negative and still restores the mask.
+		IsLocked = false;
+		if (!IsLocked)
+		{
+			Mask.value = m_MaskTmp;
+		}
+	}
+
+	public void Dead()
+	{
+		GetComponentInChildren<AnimationProxy>().enabled = false;
+		GetComponentInChildren<Animator>().speed = 0f;
+		GetComponentInChildren<SkeletonAnimation>().timeScale = 0f;
+		MessageBox.Show("$234", delegate
+		{
+			BehaviourSingleton<FinalScreen>.instance.FinalDeath();
+		});
+	}
+
+	public void Fight()
+	{
+		BehaviourSingleton<Funds>.instance.FightPenalty(BalanceSingleton<GameSettings>.instance.m_HealthCost);
+	}
+
+	public void Trash()
+	{
+	}
+
+	public bool TalkToNpc(Transform _target)
+	{
+		Transform target = NearestWapoint(_target);
+		if (_target.CompareTag("NPC"))
+		{
+			Npc npc = _target.GetComponent<Npc>();
+			npc.ThoughtAbout(Avatar, !npc.IsAvailable());
+			if (npc.IsAvailable())
+			{
+				npc.Pause();
+				// The NPC is paused while the player walks up; its cancel callback resumes it if
+				// the walk is interrupted. On arrival the cancel chain is cleared before the
+				// dialogue starts so it does not resume the NPC a second time.
+				Action(_target, ActivityState.IdleOrWalk, ActivityState.IdleOrWalk, 0f, null, null, delegate
+				{
+					npc.Resume();
+					m_CancelCallback = null;
+					StartDialogue(npc.DialogId, npc);
+				});
+				m_Guilty = false;
+				m_CancelCallback = (Action)Delegate.Combine(m_CancelCallback, (Action)delegate
+				{
+					npc.Resume();
+				});
+			}
+			return true;
+		}
+		return false;
+	}
+
+	private void OnDialogCommand(string command, string[] args)
+	{
+		if (command.Equals("give_item") && args.Length >= 1)
+		{
+			string text = args[0];
+			InventoryItemBase inventoryItemBase = inventory.Find(text);
+			if (inventoryItemBase == null)
+			{
+				Debug.LogError(string.Format("item {0} not found in player inventory", text));
+			}
+			else
+			{
+				BehaviourSingleton<QuestManager>.instance.InvokeCondition<GiveFromInventoryObjectCondition>(inventoryItemBase);
+				// Only one unit of the item is given away.
+				inventory.Remove(inventoryItemBase, 1, false);
+			}
+		}
+		else if (command.Equals("get_item") && args.Length >= 1)
+		{
+			string text2 = args[0];
+			InventoryItemBase inventoryItemBase2 = InventoryItemBase.FindItem(text2);
+			if (inventoryItemBase2 == null)
+			{
+				Debug.LogError(string.Format("get_item: item {0} not found", text2));
+			}
+			else
+			{
+				inventory.Add(inventoryItemBase2);
+				InventoryWindow.instance.InventoryToggle.isOn = true;
+				InventoryWindow.instance.CurrentPropsWindow = null;
+				// Assumes the inventory window already holds a view for the added item; the view
+				// fades in with a pulse and is then selected.
+				InventoryItemView view = InventoryWindow.instance.InventoryItems.FirstOrDefault((InventoryItemView it) => it.item.name.Equals(inventoryItemBase2.name));
+				view.m_Image.CrossFadeAlpha(0f, 0f, true);
+				DossierInterestView.PulseImage(this, view.m_Image, delegate
+				{
+					view.m_SelectButton.isOn = true;
+				});
+				BehaviourSingleton<QuestManager>.instance.InvokeCondition<TakeObjectCondition>(inventoryItemBase2);
+			}
+		}
+		else if (command.Equals("money") && args.Length >= 1)
+		{
+			int result = 0;
+			if (!int.TryParse(args[0], out result))
+			{
+				Debug.LogError(string.Format("bad money value: {0}", args[0]));
+			}
+			else
+			{
+				BehaviourSingleton<Funds>.instance.AddDialogueMoney(result);
+			}
+		}
+		else if (command.Equals("state_points") && args.Length >= 1)
+		{
+			int result2 = 0;
+			if (!int.TryParse(args[0], out result2))
+			{
+				Debug.LogError(string.Format("bad state_points value: {0}", args[0]));
+			}
+			else
+			{
+				BehaviourSingleton<Funds>.instance.AddDialogueSP(result2);
+			}
+		}
+		else if (command.Equals("nopenalties"))
+		{
+			// Clears only the current penalties; the global count is kept.
+			Penalties = 0;
+		}
+	}
+}

@@ -1,0 +1,16 @@
+using System.Linq;
+
+public class SetNpcAction : QuestAction
+{
+    public NPCData NpcData;
+
+    public NPCAction Action;
+
+    public override void Run()
+    {
+        var npc = Npc.GetAllNpcs().FirstOrDefault(n => n.Data.Equals(NpcData));
+
+        // Forces Action on the first NPC whose data matches NpcData.
+        npc.ForceApplyAction(Action);
+    }
+}

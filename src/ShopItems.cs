@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public class ShopItems : BalanceObject
+{
+    public readonly InventoryItem[] Furniture;
+    public readonly InventoryItemSpyDevice[] Devices;
+
+    [FullInspector.NotSerialized]
+    private List<ShopItem[]> m_AllItems = new List<ShopItem[]>();
+
+    public ShopItems()
+    { }
+
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+    }
+
+    /// <summary>
+    /// Returns the first item across all arrays whose name equals id, or null. Null arrays are
+    /// skipped, and the match is case-sensitive.
+    /// </summary>
+    public ShopItem Find(string id)
+    {
+        if (m_AllItems != null)
+            foreach (var m_Values in m_AllItems)
+            {
+                if (m_Values != null)
+                {
+                    var findShopItem = m_Values.FirstOrDefault(i => i.name.Equals(id));
+
+                    if (findShopItem != null)
+                        return findShopItem;
+                }
+            }
+        return null;
+    }
+}
