@@ -1,0 +1,241 @@
+// Stand-in for UnityEngine.Resources: Load reads <repo>/Resources/<path>.* from disk. Text files
+// (xml, txt, yarn) come back as TextAsset; a .json file becomes the ScriptableObject its "$type"
+// names, fields filled by name (readonly ones too), another asset referenced by its path; missing
+// art (sprite, texture, audio clip) is a blank placeholder. FindObjectsOfTypeAll sees every object:
+// inactive ones, prefab templates and loaded assets.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static string s_Root;
+        static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The Resources folder; found by walking up from the working and program folders.</summary>
+        public static string Root
+        {
+            get
+            {
+                if (s_Root == null)
+                    s_Root = FindRoot(Directory.GetCurrentDirectory()) ?? FindRoot(AppContext.BaseDirectory);
+                return s_Root;
+            }
+            set { s_Root = value; }
+        }
+
+        static string FindRoot(string dir)
+        {
+            for (var d = new DirectoryInfo(dir); d != null; d = d.Parent)
+                if (File.Exists(Path.Combine(d.FullName, "Assembly-CSharp.csproj")))
+                    return Path.Combine(d.FullName, "Resources");
+            return null;
+        }
+
+        public static Object Load(string path)
+        {
+            return Load(path, typeof(Object));
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return Load(path, typeof(T)) as T;
+        }
+
+        public static Object Load(string path, Type type)
+        {
+            if (string.IsNullOrEmpty(path))
+                return null;
+            Object asset;
+            if (!s_Cache.TryGetValue(path, out asset) || asset == null)
+            {
+                asset = ReadAsset(path, type);
+                if (asset != null)
+                    s_Cache[path] = asset;
+            }
+            return type.IsInstanceOfType(asset) ? asset : null;
+        }
+
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+        {
+            return Engine.FindObjects(typeof(T), true).Cast<T>().ToArray();
+        }
+
+        public static Object[] FindObjectsOfTypeAll(Type type)
+        {
+            var found = Engine.FindObjects(type, true);
+            var result = (Object[])Array.CreateInstance(type, found.Count);
+            for (int i = 0; i < found.Count; i++)
+                result[i] = found[i];
+            return result;
+        }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            return new AsyncOperation { isDone = true };
+        }
+
+        static Object ReadAsset(string path, Type type)
+        {
+            string full = Path.Combine(Root, path);
+            string dir = Path.GetDirectoryName(full);
+            string file = Path.GetFileName(full);
+            string found = Directory.Exists(dir)
+                ? Directory.GetFiles(dir, file + ".*").OrderBy(f => f.Length).FirstOrDefault(f => Path.GetFileName(f).Split('.')[0] == file)
+                : null;
+            if (found == null)
+                return Placeholder(file, type);
+            if (found.EndsWith(".json"))
+                return ReadJsonAsset(file, File.ReadAllText(found), type);
+            return new TextAsset(File.ReadAllText(found)) { name = file };
+        }
+
+        /// <summary>Missing art is a blank stand-in; a missing asset of any other kind is null.</summary>
+        static Object Placeholder(string name, Type type)
+        {
+            Object asset = null;
+            if (type == typeof(Sprite))
+                asset = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+            else if (type == typeof(Texture2D) || type == typeof(Texture))
+                asset = new Texture2D(1, 1);
+            else if (type == typeof(AudioClip))
+                asset = new AudioClip();
+            if (asset != null)
+                asset.name = name;
+            return asset;
+        }
+
+        static Object ReadJsonAsset(string name, string json, Type requested)
+        {
+            var data = JObject.Parse(json);
+            var typeName = (string)data["$type"];
+            data.Remove("$type");
+            var type = typeName == null ? requested : FindType(typeName);
+            if (type == null || !typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                Debug.LogError("Asset " + name + ": unknown type " + typeName);
+                return null;
+            }
+            var asset = (ScriptableObject)Activator.CreateInstance(type, true);
+            asset.name = name;
+            using (var reader = data.CreateReader())
+                Serializer.Populate(reader, asset);
+            ScriptableObject.Enable(asset);
+            return asset;
+        }
+
+        internal static Type FindType(string name)
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                var t = assembly.GetType(name, false);
+                if (t != null)
+                    return t;
+            }
+            return null;
+        }
+
+        static JsonSerializer s_Serializer;
+
+        /// <summary>Fills the fields a Unity asset serializes, readonly ones too, and turns asset paths into assets.</summary>
+        static JsonSerializer Serializer
+        {
+            get
+            {
+                if (s_Serializer == null)
+                {
+                    s_Serializer = JsonSerializer.Create(new JsonSerializerSettings
+                    {
+                        ContractResolver = new FieldResolver(),
+                        ObjectCreationHandling = ObjectCreationHandling.Replace
+                    });
+                    s_Serializer.Converters.Add(new AssetReferenceConverter());
+                    s_Serializer.Converters.Add(new Newtonsoft.Json.Converters.StringEnumConverter());
+                }
+                return s_Serializer;
+            }
+        }
+
+        class FieldResolver : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+            {
+                var members = new List<MemberInfo>();
+                for (var t = objectType; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
+                    members.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsNotSerialized));
+                return members;
+            }
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var property = base.CreateProperty(member, memberSerialization);
+                property.ValueProvider = new ReflectionValueProvider(member);
+                property.Writable = true;
+                property.Readable = true;
+                return property;
+            }
+        }
+
+        class AssetReferenceConverter : JsonConverter
+        {
+            public override bool CanConvert(Type objectType)
+            {
+                return typeof(Object).IsAssignableFrom(objectType);
+            }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                if (reader.TokenType == JsonToken.Null)
+                    return null;
+                var path = (string)reader.Value;
+                var asset = Load(path, objectType);
+                if (asset == null)
+                    Debug.LogError("Asset reference '" + path + "' is not a " + objectType.Name);
+                return asset;
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                writer.WriteValue(((Object)value).name);
+            }
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        readonly string m_Text;
+
+        public TextAsset()
+        {
+            m_Text = "";
+        }
+
+        public TextAsset(string text)
+        {
+            m_Text = text;
+        }
+
+        public string text
+        {
+            get { return m_Text; }
+        }
+
+        public byte[] bytes
+        {
+            get { return System.Text.Encoding.UTF8.GetBytes(m_Text); }
+        }
+
+        public override string ToString()
+        {
+            return m_Text;
+        }
+    }
+}

@@ -1,0 +1,272 @@
+// Stand-in for UnityEngine.Transform and RectTransform: position, rotation and scale in a
+// parent/child hierarchy, with path lookup (Find/FindChild) and sibling order.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        [NonSerialized] internal Transform m_Parent;
+        [NonSerialized] internal readonly List<Transform> m_Children = new List<Transform>();
+        [NonSerialized] internal Vector3 m_LocalPosition;
+        [NonSerialized] internal Quaternion m_LocalRotation = Quaternion.identity;
+        [NonSerialized] internal Vector3 m_LocalScale = Vector3.one;
+
+        public Transform parent
+        {
+            get { return m_Parent; }
+            set { SetParent(value, true); }
+        }
+
+        public Transform root
+        {
+            get { return m_Parent == null ? this : m_Parent.root; }
+        }
+
+        public int childCount
+        {
+            get { return m_Children.Count; }
+        }
+
+        public Transform GetChild(int index)
+        {
+            return m_Children[index];
+        }
+
+        public Vector3 localPosition
+        {
+            get { return m_LocalPosition; }
+            set { m_LocalPosition = value; }
+        }
+
+        public Quaternion localRotation
+        {
+            get { return m_LocalRotation; }
+            set { m_LocalRotation = value; }
+        }
+
+        public Vector3 localScale
+        {
+            get { return m_LocalScale; }
+            set { m_LocalScale = value; }
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get { return m_LocalRotation.eulerAngles; }
+            set { m_LocalRotation = Quaternion.Euler(value); }
+        }
+
+        public Vector3 lossyScale
+        {
+            get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
+            set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+        }
+
+        public Vector3 eulerAngles
+        {
+            get { return rotation.eulerAngles; }
+            set { rotation = Quaternion.Euler(value); }
+        }
+
+        public Vector3 position
+        {
+            get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
+            set { m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+        }
+
+        public Vector3 forward
+        {
+            get { return rotation * Vector3.forward; }
+        }
+
+        public Vector3 right
+        {
+            get { return rotation * Vector3.right; }
+        }
+
+        public Vector3 up
+        {
+            get { return rotation * Vector3.up; }
+        }
+
+        public Vector3 TransformPoint(Vector3 point)
+        {
+            return position + rotation * Vector3.Scale(lossyScale, point);
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 point)
+        {
+            Vector3 local = Quaternion.Inverse(rotation) * (point - position);
+            Vector3 s = lossyScale;
+            return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
+        }
+
+        public Vector3 TransformDirection(Vector3 direction)
+        {
+            return rotation * direction;
+        }
+
+        public void Translate(Vector3 translation)
+        {
+            position += rotation * translation;
+        }
+
+        public void Rotate(Vector3 eulers)
+        {
+            m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
+        }
+
+        public void Rotate(float x, float y, float z)
+        {
+            Rotate(new Vector3(x, y, z));
+        }
+
+        public void LookAt(Transform target)
+        {
+            LookAt(target.position);
+        }
+
+        public void LookAt(Vector3 worldPosition)
+        {
+            rotation = Quaternion.LookRotation(worldPosition - position);
+        }
+
+        public void SetParent(Transform parent)
+        {
+            SetParent(parent, true);
+        }
+
+        public void SetParent(Transform parent, bool worldPositionStays)
+        {
+            if (parent == m_Parent)
+                return;
+            Vector3 pos = position;
+            Quaternion rot = rotation;
+            Vector3 scale = lossyScale;
+            bool wasLive = gameObject.IsLive;
+            if (m_Parent != null)
+                m_Parent.m_Children.Remove(this);
+            m_Parent = parent;
+            if (parent != null)
+            {
+                parent.m_Children.Add(this);
+                SceneManagement.SceneManager.SetSceneRecursive(gameObject, parent.gameObject.m_Scene);
+            }
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+                Vector3 ps = parent == null ? Vector3.one : parent.lossyScale;
+                m_LocalScale = new Vector3(ps.x == 0 ? 0 : scale.x / ps.x, ps.y == 0 ? 0 : scale.y / ps.y, ps.z == 0 ? 0 : scale.z / ps.z);
+            }
+            bool isLive = gameObject.IsLive;
+            if (!wasLive && isLive)
+                Engine.Activate(gameObject);
+            else if (wasLive && !isLive)
+                Engine.Deactivate(gameObject);
+        }
+
+        public int GetSiblingIndex()
+        {
+            return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
+        }
+
+        public void SetSiblingIndex(int index)
+        {
+            if (m_Parent == null)
+                return;
+            m_Parent.m_Children.Remove(this);
+            m_Parent.m_Children.Insert(Mathf.Clamp(index, 0, m_Parent.m_Children.Count), this);
+        }
+
+        public void SetAsLastSibling()
+        {
+            SetSiblingIndex(int.MaxValue);
+        }
+
+        public void SetAsFirstSibling()
+        {
+            SetSiblingIndex(0);
+        }
+
+        public bool IsChildOf(Transform parent)
+        {
+            for (var t = this; t != null; t = t.m_Parent)
+                if (t == parent)
+                    return true;
+            return false;
+        }
+
+        /// <summary>Finds a descendant by a path of child names such as "Panel/Ok".</summary>
+        public Transform Find(string name)
+        {
+            Transform current = this;
+            foreach (var part in name.Split('/'))
+            {
+                current = current.m_Children.FirstOrDefault(c => !c.m_Destroyed && c.gameObject.name == part);
+                if (current == null)
+                    return null;
+            }
+            return current;
+        }
+
+        public Transform FindChild(string name)
+        {
+            return Find(name);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return m_Children.ToList().GetEnumerator();
+        }
+    }
+
+    public class RectTransform : Transform
+    {
+        public Vector2 anchoredPosition;
+        public Vector2 sizeDelta = new Vector2(100, 100);
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 offsetMin;
+        public Vector2 offsetMax;
+
+        /// <summary>The rectangle in local space around the pivot, sized by sizeDelta.</summary>
+        public Rect rect
+        {
+            get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); }
+        }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            if (axis == Axis.Horizontal)
+                sizeDelta.x = size;
+            else
+                sizeDelta.y = size;
+        }
+
+        public void GetWorldCorners(Vector3[] fourCornersArray)
+        {
+            Rect r = rect;
+            fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
+            fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
+            fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
+            fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
+        }
+
+        public enum Axis
+        {
+            Horizontal,
+            Vertical
+        }
+    }
+}
