@@ -98,6 +98,25 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
+        /// <summary>Host and tests: forgets every object, asset and timer, as a fresh start of the player.</summary>
+        public static void Reset()
+        {
+            foreach (var go in s_GameObjects.Where(g => g.transform.parent == null).ToList())
+                DestroyNow(go);
+            foreach (var asset in s_Assets.ToList())
+                DestroyNow(asset);
+            s_GameObjects.Clear();
+            s_Coroutines.Clear();
+            s_Invokes.Clear();
+            s_PendingAwake.Clear();
+            s_PendingStart.Clear();
+            s_PendingDestroy.Clear();
+            Resources.Clear();
+            SceneManager.Clear();
+            Input.Clear();
+            Time.timeScale = 1;
+        }
+
         /// <summary>Runs frames for the given real seconds.</summary>
         public static void Run(float seconds)
         {

@@ -36,6 +36,14 @@ namespace UnityEngine
             s_PendingScroll = delta;
         }
 
+        internal static void Clear()
+        {
+            s_Held.Clear();
+            s_Current.Clear();
+            s_Previous.Clear();
+            mousePosition = Vector3.zero;
+        }
+
         internal static void BeginFrame()
         {
             s_Current.Clear();

@@ -39,6 +39,11 @@ namespace UnityEngine
             return null;
         }
 
+        internal static void Clear()
+        {
+            s_Cache.Clear();
+        }
+
         public static Object Load(string path)
         {
             return Load(path, typeof(Object));

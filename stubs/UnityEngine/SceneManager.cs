@@ -110,6 +110,13 @@ namespace UnityEngine.SceneManagement
             return s_PendingOperation;
         }
 
+        internal static void Clear()
+        {
+            s_Pending = null;
+            s_PendingOperation = null;
+            s_Active = null;
+        }
+
         internal static void ProcessPendingLoad()
         {
             if (s_Pending == null)
