@@ -39,6 +39,7 @@ namespace Host
                 m_Log.AppendLine(type + ": " + message);
                 Console.Error.WriteLine(type + ": " + message);
             };
+            Engine.Reset();
             Application.Quitting += () => Finished = true;
             Scenes.Register();
             SceneManager.LoadScene(scene);
