@@ -240,6 +240,16 @@ namespace UnityEngine
         public Vector2 offsetMin;
         public Vector2 offsetMax;
 
+        public Vector3 anchoredPosition3D
+        {
+            get { return new Vector3(anchoredPosition.x, anchoredPosition.y, m_LocalPosition.z); }
+            set
+            {
+                anchoredPosition = value;
+                m_LocalPosition.z = value.z;
+            }
+        }
+
         /// <summary>The rectangle in local space around the pivot, sized by sizeDelta.</summary>
         public Rect rect
         {
