@@ -108,6 +108,37 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// What Unity's serializer gives a new component or asset: serialized fields left null get an
+        /// empty string, array or list, or a new instance of their [Serializable] class.
+        /// </summary>
+        internal static void InitSerializedFields(object target, int depth)
+        {
+            if (depth > 7)
+                return;
+            foreach (var f in SerializedFields(target.GetType()))
+            {
+                var type = f.FieldType;
+                if (f.GetValue(target) != null || f.IsInitOnly || typeof(Object).IsAssignableFrom(type) || typeof(Delegate).IsAssignableFrom(type) || f.DeclaringType.Assembly == typeof(Object).Assembly && !f.IsPublic)
+                    continue;
+                object value = null;
+                if (type == typeof(string))
+                    value = "";
+                else if (type.IsArray)
+                    value = Array.CreateInstance(type.GetElementType(), 0);
+                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                    value = Activator.CreateInstance(type);
+                else if (type.IsClass && !type.IsAbstract && type.IsSerializable && !type.IsGenericTypeDefinition
+                    && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                {
+                    value = Activator.CreateInstance(type, true);
+                    InitSerializedFields(value, depth + 1);
+                }
+                if (value != null)
+                    f.SetValue(target, value);
+            }
+        }
+
         static void CopyFields(object from, object to, Dictionary<object, object> map)
         {
             foreach (var f in SerializedFields(from.GetType()))

@@ -106,7 +106,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
-            Events.UnityEventBase.CreateSerializedEvents(c);
+            Cloner.InitSerializedFields(c, 0);
             AttachComponent(c);
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })

@@ -47,24 +47,6 @@ namespace UnityEngine.Events
                 }
             }
         }
-
-        /// <summary>
-        /// Gives each null serialized UnityEvent field of a new component an empty event, as Unity's
-        /// serializer does (called by GameObject.AddComponent).
-        /// </summary>
-        internal static void CreateSerializedEvents(Component component)
-        {
-            for (var t = component.GetType(); t != null && t != typeof(Component); t = t.BaseType)
-            {
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.IsNotSerialized || f.IsInitOnly || !typeof(UnityEventBase).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract)
-                        continue;
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && f.GetValue(component) == null)
-                        f.SetValue(component, Activator.CreateInstance(f.FieldType, true));
-                }
-            }
-        }
     }
 
     [Serializable]
