@@ -129,6 +129,7 @@ namespace UnityEngine
                 return null;
             }
             var asset = (ScriptableObject)Activator.CreateInstance(type, true);
+            Cloner.InitSerializedFields(asset, 0);
             asset.name = name;
             using (var reader = data.CreateReader())
                 Serializer.Populate(reader, asset);

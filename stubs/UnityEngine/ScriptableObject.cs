@@ -13,6 +13,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var asset = (ScriptableObject)Activator.CreateInstance(type, true);
+            Cloner.InitSerializedFields(asset, 0);
             asset.name = "";
             Enable(asset);
             return asset;
