@@ -1,6 +1,10 @@
 // Stand-in for UnityEngine.Camera and Screen: a camera maps world points to screen pixels and back
-// (perspective by fieldOfView, or orthographic), on a fixed 1920x1080 screen. Nothing is rendered.
+// (perspective by fieldOfView, or orthographic), on a fixed 1920x1080 screen. Nothing is rendered;
+// command buffers added to a camera are only kept.
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
@@ -14,6 +18,8 @@ namespace UnityEngine
         public Color backgroundColor;
         public int cullingMask = -1;
         public float depth;
+
+        [NonSerialized] readonly List<KeyValuePair<CameraEvent, CommandBuffer>> m_CommandBuffers = new List<KeyValuePair<CameraEvent, CommandBuffer>>();
 
         public static Camera main
         {
@@ -90,6 +96,21 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 position)
         {
             return ViewportPointToRay(ScreenToViewportPoint(position));
+        }
+
+        public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer)
+        {
+            m_CommandBuffers.Add(new KeyValuePair<CameraEvent, CommandBuffer>(evt, buffer));
+        }
+
+        public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer)
+        {
+            m_CommandBuffers.RemoveAll(p => p.Key == evt && p.Value == buffer);
+        }
+
+        public CommandBuffer[] GetCommandBuffers(CameraEvent evt)
+        {
+            return m_CommandBuffers.Where(p => p.Key == evt).Select(p => p.Value).ToArray();
         }
     }
 

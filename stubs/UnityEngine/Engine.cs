@@ -92,6 +92,7 @@ namespace UnityEngine
 
             RunStarts();
             CallAll("LateUpdate");
+            GUI.CallOnGUI();
             RunCoroutines(true);
 
             RunDestroys();

@@ -12,6 +12,11 @@ namespace UnityEngine
         [SerializeField] bool m_Enabled = true;
         public bool isTrigger;
 
+        static Collider()
+        {
+            Engine.FixedStep += PhysicsMessages.Step;
+        }
+
         public bool enabled
         {
             get { return m_Enabled; }
@@ -66,6 +71,21 @@ namespace UnityEngine
         public bool isKinematic;
         public bool useGravity = true;
         public Vector3 velocity;
+
+        public void MovePosition(Vector3 position)
+        {
+            transform.position = position;
+        }
+
+        public void MoveRotation(Quaternion rotation)
+        {
+            transform.rotation = rotation;
+        }
+    }
+
+    public class Joint : Component
+    {
+        public Vector3 connectedAnchor;
     }
 
     public struct RaycastHit
