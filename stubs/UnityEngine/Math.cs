@@ -97,11 +97,16 @@ namespace UnityEngine
         /// <summary>The critically damped spring Unity uses, per axis.</summary>
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
         {
+            return SmoothDamp(current, target, ref currentVelocity, smoothTime, float.PositiveInfinity, Time.deltaTime);
+        }
+
+        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
+        {
             float vx = currentVelocity.x, vy = currentVelocity.y, vz = currentVelocity.z;
             var result = new Vector3(
-                Mathf.SmoothDamp(current.x, target.x, ref vx, smoothTime, float.PositiveInfinity, Time.deltaTime),
-                Mathf.SmoothDamp(current.y, target.y, ref vy, smoothTime, float.PositiveInfinity, Time.deltaTime),
-                Mathf.SmoothDamp(current.z, target.z, ref vz, smoothTime, float.PositiveInfinity, Time.deltaTime));
+                Mathf.SmoothDamp(current.x, target.x, ref vx, smoothTime, maxSpeed, deltaTime),
+                Mathf.SmoothDamp(current.y, target.y, ref vy, smoothTime, maxSpeed, deltaTime),
+                Mathf.SmoothDamp(current.z, target.z, ref vz, smoothTime, maxSpeed, deltaTime));
             currentVelocity = new Vector3(vx, vy, vz);
             return result;
         }
@@ -211,6 +216,19 @@ namespace UnityEngine
                 a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
                 a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
         }
+
+        public static bool operator ==(Quaternion a, Quaternion b)
+        {
+            return Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w) > 0.999999f;
+        }
+
+        public static bool operator !=(Quaternion a, Quaternion b)
+        {
+            return !(a == b);
+        }
+
+        public override bool Equals(object other) { return other is Quaternion && this == (Quaternion)other; }
+        public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode() ^ w.GetHashCode(); }
 
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
@@ -537,6 +555,11 @@ namespace UnityEngine
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+        }
+
+        public int length
+        {
+            get { return keys == null ? 0 : keys.Length; }
         }
 
         public float Evaluate(float time)
