@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A fresh game for each test, driven through the host's command runner; saves go to a
+/// temporary home folder.
+/// </summary>
+public class Game
+{
+    static Game()
+    {
+        string home = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+        Directory.CreateDirectory(home);
+        Environment.SetEnvironmentVariable("HOME", home);
+    }
+
+    public readonly CommandRunner Runner = new CommandRunner();
+
+    public Game(string scene = CommandRunner.FirstScene)
+    {
+        Runner.Start(scene);
+    }
+
+    /// <summary>Runs commands, one a line; returns what the last one printed.</summary>
+    public string Do(params string[] commands)
+    {
+        string output = "";
+        foreach (var command in commands)
+        {
+            output = Runner.Execute(command);
+            Assert.False(output.StartsWith("error"), command + ": " + output);
+        }
+        return output;
+    }
+
+    public string Scene
+    {
+        get { return SceneManager.GetActiveScene().name; }
+    }
+
+    public static T Find<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+}
