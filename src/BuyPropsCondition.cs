@@ -1,5 +1,4 @@
 using UnityEngine;
-using SavedData;
 using System.Collections.Generic;
 using System.Collections;
 

@@ -81,7 +81,7 @@ public class CharacteristicsWindow : DropHandler<DossierInterest>
 			foreach (var npc in Apartment.GetAllRoomers()) {
 				// The chosen NPC is left out of its own family options.
 				if (!m_Npc.Equals(npc)) {
-					m_FamilyList.options.Add(new DropdownEx.OptionData(string.Format(LC.T((m_Npc.Data.Gender == NPCData.NPCGender.Male) ? 584 : 585), LC.T(npc.GetName()))));
+					m_FamilyList.options.Add(new DropdownEx.OptionData(string.Format(LC.T((m_Npc.Data.Gender == NPCData.NPCGender.Man) ? 584 : 585), LC.T(npc.GetName()))));
 					m_Npcs.Add(npc);
 				}
 			}
@@ -99,7 +99,7 @@ public class CharacteristicsWindow : DropHandler<DossierInterest>
 
 	public void Send() {
 		Characteristic c = new Characteristic (m_Npc, m_Department.text, m_ApartmentList.value,
-		                    m_Male.isOn ? NPCData.NPCGender.Male : NPCData.NPCGender.Female,
+		                    m_Male.isOn ? NPCData.NPCGender.Man : NPCData.NPCGender.Woman,
 		                    m_Npcs[m_FamilyList.value - 1], m_JobsData[m_JobsList.value - 1], m_Interests.ToArray());
 		BehaviourSingleton<ReportChecker>.instance.AddCharacteristics(c);
 		Close();

@@ -7,12 +7,12 @@ using UnityEngine;
 
 public static class Misc
 {
-    public static T RandomElement<T>( IEnumerable<T> _enumerable )
+    public static T RandomElement<T>( this IEnumerable<T> _enumerable )
     {
         return RandomElement( _enumerable.ToArray() );
     }
 
-    public static T RandomElement<T>( T[] _list )
+    public static T RandomElement<T>( this T[] _list )
     {
         // An empty array throws, because Range(0, 0) returns 0.
         return _list[UnityEngine.Random.Range( 0, _list.Length )];

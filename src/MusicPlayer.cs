@@ -20,6 +20,7 @@ public class MusicPlayer : BehaviourSingleton<MusicPlayer>
 
     private int m_Index;
     private AudioSource m_Source;
+    private bool m_PreventBackMusic;
 
 
 
@@ -39,7 +40,7 @@ public class MusicPlayer : BehaviourSingleton<MusicPlayer>
 
     private void Update()
     {
-        if (!m_Source.isPlaying)
+        if (!m_Source.isPlaying && !m_PreventBackMusic)
         {
             if (m_Index >= TrackList.Length)
                 m_Index = 0;
@@ -48,6 +49,18 @@ public class MusicPlayer : BehaviourSingleton<MusicPlayer>
             m_Source.clip = TrackList[m_Index++];
             m_Source.Play();
         }
+    }
+
+    /// <summary>
+    /// While prevented, the background track is paused and Update starts no other one.
+    /// </summary>
+    public void PreventBackMusicUse(bool _prevent)
+    {
+        m_PreventBackMusic = _prevent;
+        if (_prevent)
+            m_Source.Pause();
+        else
+            m_Source.UnPause();
     }
 
     public void Pause()

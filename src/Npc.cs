@@ -631,9 +631,9 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		// The spy camera flags are set in OnTriggerStay, which runs after FixedUpdate. They are
 		// read here and then cleared, so they only stay on while the resident is still inside a
 		// camera trigger on each physics step.
-		m_Bubble.SetFlag(BubbleController.BubbleActions.Offence, (m_InSpyCamera || ForceBubbles) ? 1 : 0);
+		m_Bubble.SetFlag(BubbleController.BubbleActions.Action, (m_InSpyCamera || ForceBubbles) ? 1 : 0);
 		m_Bubble.SetFlag(BubbleController.BubbleActions.Thoughts, (m_InSpyCamera || ForceBubbles) ? 1 : 0);
-		m_Bubble.SetFlag(BubbleController.BubbleActions.Mood, (m_InSpyCamera || ForceBubbles) ? 1 : 0);
+		m_Bubble.SetFlag(BubbleController.BubbleActions.Conversation, (m_InSpyCamera || ForceBubbles) ? 1 : 0);
 		m_Bubble.SetInteractive(m_InSpyCameraRecord);
 
 		m_InSpyCamera = false;
@@ -1176,7 +1176,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		{
 			// Only the first modifier that applies to this NPC type, or to every type through
 			// None, is used. The break skips any later modifiers that would also match.
-			if (mod.Id == NpcType.Id || mod.Id == NPCActions.None)
+			if (mod.Id == NpcType.Id || mod.Id == NPCType.NPCTypes.None)
 			{
 				ChangeMood(mod.Stats.Mood);
 				ChangePatriotism(mod.Stats.Patriotism);
@@ -1243,7 +1243,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 			// Only the first condition that targets this NPC type (or targets every type, through
 			// None) and is met is needed. One matching condition is enough, so the list acts as an
 			// OR.
-			if (condition.Id == NpcType.Id || condition.Id == NPCActions.None)
+			if (condition.Id == NpcType.Id || condition.Id == NPCType.NPCTypes.None)
 			{
 				if (CompareTime(condition.Left, condition.Right) &&
 				    CompareState(Stats.Mood, condition.Mood) &&

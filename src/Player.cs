@@ -1253,7 +1253,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 				{
 					view.m_SelectButton.isOn = true;
 				});
-				BehaviourSingleton<QuestManager>.instance.InvokeCondition<TakeObjectCondition>(inventoryItemBase2);
+				BehaviourSingleton<QuestManager>.instance.InvokeCondition<TakeObjectCondition>(inventoryItemBase2, -1);
 			}
 		}
 		else if (command.Equals("money") && args.Length >= 1)

@@ -90,7 +90,7 @@ public class QuestCompletion
             {
                 if (c.Callback != null)
                 {
-                    c.Callback();
+                    c.Callback.Invoke();
                 }
             }
             else

@@ -46,7 +46,7 @@ public class ReportResultView : MonoBehaviour {
             EnableText(true);
 			m_Text.text = m_Result.shortMessage;
 		}
-		else if (m_Result.Type == ReportResult.RaportType.Criminal) {
+		else if (m_Result.Type == ReportResult.RaportType.Raport) {
             EnableText(false);
             m_Title.text = string.Format(LC.T(605), m_Result.Number);
 			m_Date.text = string.Format(LC.T(845), m_Result.Date);

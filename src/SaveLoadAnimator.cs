@@ -7,8 +7,8 @@ using UnityEngine;
 public class SaveLoadAnimator : MonoBehaviour, SaveLoadHandler
 {
     /// <summary>
-    /// Writes the parameter count, then a name and value per parameter; trigger parameters get a
-    /// name but no value, which breaks the name/value pairing OnLoad expects.
+    /// Writes the parameter count, then a name and value per parameter; bools and triggers are
+    /// saved as bools, and OnLoad skips the trigger values.
     /// </summary>
     void SaveLoadHandler.OnSave(Queue<object> data)
     {
@@ -25,7 +25,7 @@ public class SaveLoadAnimator : MonoBehaviour, SaveLoadHandler
             {
                 data.Enqueue(animator.GetInteger(param.name));
             }
-            else if(param.type == AnimatorControllerParameterType.Bool)
+            else
             {
                 data.Enqueue(animator.GetBool(param.name));
             }

@@ -47,7 +47,7 @@ public class TelegramsController : MonoBehaviour
     {
         gameObject.SetActive(false);
         TimeManager.instance.Pause(false);
-        MusicManager.instance.PreventBackMusicUse(false);
+        MusicPlayer.instance.PreventBackMusicUse(false);
 
         // Paying clears the whole accumulated debt.
         if (MoneySample.isOn)
@@ -83,7 +83,7 @@ public class TelegramsController : MonoBehaviour
     {
         gameObject.SetActive(true);
         TimeManager.instance.Pause(true);
-        MusicManager.instance.PreventBackMusicUse(true);
+        MusicPlayer.instance.PreventBackMusicUse(true);
 
         Telegram tg = Telegrams[_day - 1];
 

@@ -556,7 +556,7 @@ public class PoliceArrest : PoliceCall
                 m_CopAgent.speed = m_CopSpeed;
                 m_NpcAgent.speed = 0.0f;
                 m_Escort = false;
-                m_Npc.SetAnimatorState(HumanAnimator.State.NpcDeath);
+                m_Npc.SetAnimatorState((int)Npc.NPCActions.Death);
                 Cop.ApplyAction(m_Kick, m_NpcAgent.GetComponentsInChildren<WayPoint>().GetNearest(Cop.transform.position).transform, null, () => {
                     m_NpcAgent.speed = m_NpcSpeed;
                     m_Escort = true;

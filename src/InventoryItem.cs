@@ -1,0 +1,6 @@
+/// <summary>
+/// An ordinary item: personal things, evidence, sale goods, blackmail payments.
+/// </summary>
+public class InventoryItem : InventoryItemBase
+{
+}

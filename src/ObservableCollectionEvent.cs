@@ -1,0 +1,9 @@
+/// <summary>
+/// What changed in an observable collection.
+/// </summary>
+public enum ObservableCollectionEvent
+{
+    Added,
+    Removed,
+    Cleared
+}
