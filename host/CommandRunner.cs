@@ -12,7 +12,7 @@ namespace Host
 {
     /// <summary>
     /// Plays the user's part: each command a line. click PATH, key KEYCODE, drag PATH PATH,
-    /// set PATH VALUE, wait SECONDS, show [PATH], quit. PATH is a hierarchy path such as
+    /// set PATH VALUE, scroll AMOUNT (the mouse wheel), wait SECONDS, show [PATH], quit. PATH is a hierarchy path such as
     /// SceneGui/ShopWindow/Buy, or a unique object name. Tests drive jobs through the same runner.
     /// </summary>
     public class CommandRunner
@@ -66,6 +66,10 @@ namespace Host
                     case "set":
                         int space = arg.IndexOf(' ');
                         return Set(Resolve(arg.Substring(0, space)), arg.Substring(space + 1));
+                    case "scroll":
+                        Input.Scroll(new Vector2(0, float.Parse(arg, CultureInfo.InvariantCulture)));
+                        Engine.Frame();
+                        return "";
                     case "wait":
                         Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));
                         return "";
@@ -160,8 +164,25 @@ namespace Host
             return "";
         }
 
+        /// <summary>A UI element is dragged through the event system; in the world the mouse is held and moved.</summary>
         string Drag(GameObject source, GameObject target)
         {
+            if (!IsUi(source))
+            {
+                Vector3 from = Camera.main.WorldToScreenPoint(source.transform.position);
+                Vector3 to = Camera.main.WorldToScreenPoint(target.transform.position);
+                Input.MoveMouse(from);
+                Input.Hold(KeyCode.Mouse0);
+                Engine.Frame();
+                for (int i = 1; i <= 10; i++)
+                {
+                    Input.MoveMouse(Vector3.Lerp(from, to, i / 10f));
+                    Engine.Frame();
+                }
+                Input.Release(KeyCode.Mouse0);
+                Engine.Frame();
+                return "";
+            }
             var data = Pointer(source, source.transform.position);
             data.pointerDrag = source;
             ExecuteEvents.Execute(source, data, ExecuteEvents.beginDragHandler);
@@ -222,8 +243,8 @@ namespace Host
             }
             else
                 Show(root.transform, 0, sb);
-            foreach (var label in GUI.Labels)
-                sb.AppendLine("gui \"" + label + "\"");
+            foreach (var label in GUI.labels)
+                sb.AppendLine("gui \"" + label.text + "\"");
             return sb.ToString().TrimEnd();
         }
 

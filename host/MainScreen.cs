@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -5,8 +6,9 @@ namespace Host
 {
     /// <summary>
     /// main_screen: the managers, the camera rig, the HUD (SceneGui) and its windows, the player
-    /// and the house. Each part is built by a method of its own (MainScreen.*.cs); the references
-    /// between parts go through the fields below.
+    /// and the house. Each part is built by a method of its own (MainScreen.*.cs). A part finds
+    /// what another part made by type (Part&lt;T&gt;), and wires such references in its Wire
+    /// method, which runs once every part is built.
     /// </summary>
     public static partial class Scenes
     {
@@ -22,6 +24,37 @@ namespace Host
             Managers();
             CameraRig();
             Hud();
+            BuildMenus();
+            BuildBook();
+            BuildDialogues();
+            BuildCheats();
+            BuildHouse();
+            BuildShop();
+            BuildWorktable();
+            WireHouse();
+            WireShop();
+            WireWorktable();
+            WireBook();
+            WireDialogues();
+        }
+
+        static partial void BuildMenus();
+        static partial void BuildBook();
+        static partial void BuildDialogues();
+        static partial void BuildCheats();
+        static partial void BuildHouse();
+        static partial void BuildShop();
+        static partial void BuildWorktable();
+        static partial void WireHouse();
+        static partial void WireShop();
+        static partial void WireWorktable();
+        static partial void WireBook();
+        static partial void WireDialogues();
+
+        /// <summary>The component of a type somewhere in the scene being built, inactive ones too.</summary>
+        static T Part<T>() where T : Component
+        {
+            return Resources.FindObjectsOfTypeAll<T>().FirstOrDefault(c => c.gameObject.scene.isLoaded);
         }
 
         /// <summary>An object holding a save handler, keyed by its UniqueId.</summary>
@@ -39,12 +72,17 @@ namespace Host
             Handler<TimeManager>("TimeManager", s_Managers);
             Handler<Funds>("Funds", s_Managers);
             Build.Add<CloseableWindowsStack>("CloseableWindowsStack", s_Managers);
+            Handler<QuestManager>("QuestManager", s_Managers);
+            Handler<Directives>("Directives", s_Managers);
+            Handler<Dossier>("Dossier", s_Managers);
+            Handler<ReportChecker>("ReportChecker", s_Managers);
+            Handler<Police>("Police", s_Managers);
             var night = Build.Add<NightController>("NightController", s_Managers);
             night.m_Animator = night.gameObject.AddComponent<Animator>();
 
             var music = Build.Add<MusicPlayer>("MusicPlayer", s_Managers);
             music.gameObject.AddComponent<AudioSource>();
-            music.TrackList = new[] { Track("track1", 120), Track("track2", 90), Track("track3", 150) };
+            music.TrackList = new[] { Track("track1", 5), Track("track2", 4), Track("track3", 6) };
             music.TrackSnapshot = new UnityEngine.Audio.AudioMixerSnapshot { name = "Track", audioMixer = MusicMixer };
             music.PoliceSnapshot = new UnityEngine.Audio.AudioMixerSnapshot { name = "Police", audioMixer = MusicMixer };
             music.WarningSnapshot = new UnityEngine.Audio.AudioMixerSnapshot { name = "Warning", audioMixer = MusicMixer };
@@ -117,6 +155,34 @@ namespace Host
             gui.m_PauseButton.gameObject.AddComponent<Animator>();
             gui.m_AccelerationButton = Build.Toggle(hud, "SpeedUp");
             gui.m_AccelerationButton.gameObject.AddComponent<Animator>();
+            FinalScreen();
+        }
+
+        /// <summary>
+        /// The endings: a fade (fade_in, fade_out clips raising OnFadedIn/OnFadedOut), then an
+        /// ending's pictures step by step (its "step" clip raising OnAnimationStep), a key for each.
+        /// </summary>
+        static void FinalScreen()
+        {
+            var final = Build.Ui("FinalScreen", s_Gui.transform).AddComponent<global::FinalScreen>();
+            var fade = final.gameObject.AddComponent<Animator>();
+            fade.AddPlaceholderClip("fade_in", 1, "OnFadedIn");
+            fade.AddPlaceholderClip("fade_out", 1, "OnFadedOut");
+            final.gameObject.AddComponent<AudioSource>().enabled = false;
+            final.SoundMixer = SoundMixer;
+            final.EnvironmentMixer = EnvironmentMixer;
+            var types = new[] { global::FinalScreen.FinalTypes.Success, global::FinalScreen.FinalTypes.Arrest, global::FinalScreen.FinalTypes.Death };
+            var texts = new[] { "$9010", "$9011", "$9012" };
+            final.Finals = new global::FinalScreen.Final[types.Length];
+            for (int i = 0; i < types.Length; i++)
+            {
+                var ending = Build.Ui(types[i].ToString(), final.transform);
+                Build.Label(ending.transform, "Text", texts[i]);
+                ending.AddComponent<Animator>().AddPlaceholderClip("step", 2, "OnAnimationStep");
+                ending.AddComponent<FinalAnimation>();
+                ending.SetActive(false);
+                final.Finals[i] = new global::FinalScreen.Final { Type = types[i], Object = ending, Steps = 2 };
+            }
         }
     }
 }

@@ -429,6 +429,7 @@ public class Funds : BehaviourSingleton<Funds>, SaveLoadHandler
     }
     public void FightPenalty(int healthCost)
     {
+        money -= healthCost;
     }
 
     void Buy(int price, System.Action<bool> buyCallback, InventoryItemBase.CurrencyInShop _currency = InventoryItemBase.CurrencyInShop.Money)

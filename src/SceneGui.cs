@@ -172,6 +172,8 @@ public class SceneGui : BehaviourSingleton<SceneGui> {
                 }, true);
             }
         };
+
+        UpdateFunds(Funds.instance.money, Funds.instance.statePoints);
     }
 
     public void AccelerationOff()
