@@ -1988,7 +1988,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 
 	public virtual void OnSaleItem(InventoryItemBase m_Item)
 	{
-		
+		SaleItems.Remove(m_Item, 1, false);
 	}
 
 	void OnAnimationEvent(Spine.AnimationState state, int idx, Spine.Event e)
