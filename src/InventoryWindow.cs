@@ -58,6 +58,10 @@ public class InventoryWindow : MonoBehaviour
     void Awake()
     {
         instance = this;
+    }
+
+    void Start()
+    {
         m_List.SetDataSource<InventoryItemView, InventoryItemBase>(m_Items, (view, item) => view.Init(item, GetComponent<ToggleGroup>(), OnSelected));
         InventoryToggle.onValueChanged.AddListener(OnToggle);
         m_Panel.GetComponent<CloseableWindow>().OnEscape.AddListener(Close);

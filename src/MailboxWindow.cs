@@ -20,7 +20,7 @@ public class MailboxWindow : MonoBehaviour
     private bool m_Face;
     private bool m_Open;
 
-    void Awake()
+    void Start()
     {
         m_PreviousButton.onClick.AddListener(() => ShowPage(m_Page - 1, true));
         m_NextButton.onClick.AddListener(() => ShowPage(m_Page + 1, true));

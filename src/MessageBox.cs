@@ -47,7 +47,7 @@ public class MessageBox : BehaviourSingleton<MessageBox>
         }
     }
 
-    void Awake()
+    void Start()
     {
         m_OkButton.onClick.AddListener(() => Answer(true));
         m_CancelButton.onClick.AddListener(() => Answer(false));

@@ -21,7 +21,7 @@ public class NpcShopWindow : MonoBehaviour
     private Npc m_Npc;
     private InventoryItemBase m_Selected;
 
-    void Awake()
+    void Start()
     {
         m_BuyButton.onClick.AddListener(Buy);
         m_CloseButton.onClick.AddListener(Close);

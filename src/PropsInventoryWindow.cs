@@ -20,7 +20,7 @@ public class PropsInventoryWindow : MonoBehaviour
     private SearchableProps m_Props;
     private InventoryItemBase m_Selected;
 
-    void Awake()
+    void Start()
     {
         m_TakeButton.onClick.AddListener(Take);
         m_CloseButton.onClick.AddListener(Close);
