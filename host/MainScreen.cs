@@ -155,7 +155,20 @@ namespace Host
             gui.m_PauseButton.gameObject.AddComponent<Animator>();
             gui.m_AccelerationButton = Build.Toggle(hud, "SpeedUp");
             gui.m_AccelerationButton.gameObject.AddComponent<Animator>();
+            MessageBox();
             FinalScreen();
+        }
+
+        /// <summary>The message box: a panel with the text and OK/Cancel, on an always active holder.</summary>
+        static void MessageBox()
+        {
+            var box = Build.Ui("MessageBox", s_Gui.transform).AddComponent<global::MessageBox>();
+            box.m_Window = Build.Ui("Window", box.transform);
+            box.m_Window.AddComponent<CloseableWindow>();
+            box.m_Text = Build.Label(box.m_Window.transform, "Text");
+            box.m_OkButton = Build.Button(box.m_Window.transform, "Ok", null, "$9600");
+            box.m_CancelButton = Build.Button(box.m_Window.transform, "Cancel", null, "$9601");
+            box.m_Window.SetActive(false);
         }
 
         /// <summary>
@@ -166,6 +179,7 @@ namespace Host
         {
             var final = Build.Ui("FinalScreen", s_Gui.transform).AddComponent<global::FinalScreen>();
             var fade = final.gameObject.AddComponent<Animator>();
+            fade.updateMode = AnimatorUpdateMode.UnscaledTime;
             fade.AddPlaceholderClip("fade_in", 1, "OnFadedIn");
             fade.AddPlaceholderClip("fade_out", 1, "OnFadedOut");
             final.gameObject.AddComponent<AudioSource>().enabled = false;
@@ -178,7 +192,9 @@ namespace Host
             {
                 var ending = Build.Ui(types[i].ToString(), final.transform);
                 Build.Label(ending.transform, "Text", texts[i]);
-                ending.AddComponent<Animator>().AddPlaceholderClip("step", 2, "OnAnimationStep");
+                var steps = ending.AddComponent<Animator>();
+                steps.updateMode = AnimatorUpdateMode.UnscaledTime;
+                steps.AddPlaceholderClip("step", 2, "OnAnimationStep");
                 ending.AddComponent<FinalAnimation>();
                 ending.SetActive(false);
                 final.Finals[i] = new global::FinalScreen.Final { Type = types[i], Object = ending, Steps = 2 };

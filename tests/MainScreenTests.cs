@@ -41,6 +41,34 @@ public class MainScreenTests
     }
 
     [Fact]
+    public void MoneyShowsOnTheHudAndDebtPastTheCreditEndsInArrest()
+    {
+        var game = new Game("main_screen");
+        game.Do("wait 1");
+        Assert.Equal("1000", Text("Hud/Money"));
+        Assert.Equal("300", Text("Hud/StatePoints"));
+
+        Funds.instance.AddQuestMoney(250);
+        Funds.instance.AddDossierSP(15);
+        game.Do("wait 3");
+        Assert.Equal("1250", Text("Hud/Money"));
+        Assert.Equal("315", Text("Hud/StatePoints"));
+
+        Funds.instance.FightPenalty(1300);
+        game.Do("wait 3");
+        Assert.Equal("-50", Text("Hud/Money"));
+        Assert.Contains("credit of no more than $500", game.Do("show MessageBox"));
+        game.Do("click MessageBox/Window/Ok");
+
+        Funds.instance.FightPenalty(600);
+        Assert.Contains("past the credit", game.Do("show MessageBox"));
+        game.Do("click MessageBox/Window/Ok", "wait 3");
+        Assert.Contains("You are under arrest", game.Do("show FinalScreen"));
+        game.Do("wait 2", "key Return", "wait 2.5", "key Return", "wait 2");
+        Assert.Equal("main_menu", game.Scene);
+    }
+
+    [Fact]
     public void CameraPansAndZoomsWithinItsArea()
     {
         var game = new Game("main_screen");
