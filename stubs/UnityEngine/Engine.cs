@@ -29,7 +29,7 @@ namespace UnityEngine
         static readonly List<Component> s_PendingAwake = new List<Component>();
         static readonly List<Component> s_PendingStart = new List<Component>();
         static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
-        static readonly Dictionary<string, MethodInfo> s_Messages = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> s_Messages = new Dictionary<(Type, string, int), MethodInfo>();
 
         /// <summary>
         /// Builds objects that belong to no scene: prefab templates and assets. They never receive
@@ -156,7 +156,7 @@ namespace UnityEngine
         /// <summary>Finds a message method by name on the type or its bases, private ones too.</summary>
         internal static MethodInfo FindMessage(Type type, string name, int argCount = -1)
         {
-            string key = type.FullName + ":" + name + ":" + argCount;
+            var key = (type, name, argCount);
             MethodInfo result;
             if (s_Messages.TryGetValue(key, out result))
                 return result;
