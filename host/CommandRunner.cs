@@ -13,7 +13,8 @@ namespace Host
     /// <summary>
     /// Plays the user's part: each command a line. click PATH, key KEYCODE, drag PATH PATH,
     /// set PATH VALUE, scroll AMOUNT (the mouse wheel), wait SECONDS, show [PATH], quit. PATH is a hierarchy path such as
-    /// SceneGui/ShopWindow/Buy, or a unique object name. Tests drive jobs through the same runner.
+    /// SceneGui/ShopWindow/Buy, a unique object name, or what an object shows (its text, its image's sprite).
+    /// Tests drive jobs through the same runner.
     /// </summary>
     public class CommandRunner
     {
@@ -97,8 +98,20 @@ namespace Host
                 .ThenBy(g => PathOf(g).Length)
                 .FirstOrDefault();
             if (found == null)
+                found = all.FirstOrDefault(g => g.activeInHierarchy && Shown(g) == path);
+            if (found == null)
                 throw new ArgumentException("no object " + path);
             return found;
+        }
+
+        /// <summary>What an object shows: its text, else the name of its image's sprite.</summary>
+        static string Shown(GameObject go)
+        {
+            var text = go.GetComponent<Text>();
+            if (text != null && text.enabled)
+                return text.text;
+            var image = go.GetComponent<Image>();
+            return image != null && image.enabled && image.overrideSprite != null ? image.overrideSprite.name : null;
         }
 
         public static string PathOf(GameObject go)
@@ -256,8 +269,11 @@ namespace Host
             var text = t.GetComponent<Text>();
             var mesh = t.GetComponent<TextMesh>();
             var toggle = t.GetComponent<Toggle>();
+            var image = t.GetComponent<Image>();
             if (text != null && text.enabled)
                 sb.Append(" \"").Append(text.text).Append('"');
+            else if (image != null && image.enabled && image.overrideSprite != null)
+                sb.Append(" <").Append(image.overrideSprite.name).Append('>');
             if (mesh != null)
                 sb.Append(" \"").Append(mesh.text).Append('"');
             if (toggle != null)

@@ -328,10 +328,22 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 
 		protected override void Run(Player _player, Transform _target, PlayerAction _action)
 		{
+			InventoryItemSpyDevice device = _player.inventory.Find(_action.Item.name) as InventoryItemSpyDevice;
 			_player.ApplyAction(_target, _action, delegate
 			{
 				if (Available(_player, _target, _action))
 				{
+					Apartment componentInParent = _target.GetComponentInParent<Apartment>();
+					if (componentInParent != null && !componentInParent.AlwaysOpen && componentInParent.GetBoundedNpcs().Count > 0)
+					{
+						componentInParent.FullAccess = false;
+					}
+					else
+					{
+						_target.GetComponentInChildren<TapDeviceController>().Increase();
+						device.RemCount();
+						BehaviourSingleton<QuestManager>.instance.InvokeCondition<InstallSpyDeviceCondition>(device, componentInParent, -1);
+					}
 				}
 			});
 		}

@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine.Resources: Load reads <repo>/Resources/<path>.* from disk. Text files
 // (xml, txt, yarn) come back as TextAsset; a .json file becomes the ScriptableObject its "$type"
-// names, fields filled by name (readonly ones too), another asset referenced by its path; missing
-// art (sprite, texture, audio clip) is a blank placeholder. FindObjectsOfTypeAll sees every object:
+// names, fields filled by name (readonly ones too), a nested object of a derived class by its own
+// "$type", another asset referenced by its path; missing art (sprite, texture, audio clip) is a
+// blank placeholder, a missing prefab (a GameObject or a component on one) a blank template that
+// the host's scene builder completes. FindObjectsOfTypeAll sees every object:
 // inactive ones, prefab templates and loaded assets.
 using System;
 using System.Collections.Generic;
@@ -102,10 +104,15 @@ namespace UnityEngine
             return new TextAsset(File.ReadAllText(found)) { name = file };
         }
 
-        /// <summary>Missing art is a blank stand-in; a missing asset of any other kind is null.</summary>
+        /// <summary>Missing art is a blank stand-in, a missing prefab a blank template; a missing asset of any other kind is null.</summary>
         static Object Placeholder(string name, Type type)
         {
             Object asset = null;
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                var prefab = Engine.CreateAssets(() => new GameObject(name));
+                return type == typeof(GameObject) ? (Object)prefab : prefab.AddComponent(type);
+            }
             if (type == typeof(Sprite))
                 asset = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
             else if (type == typeof(Texture2D) || type == typeof(Texture))
@@ -160,7 +167,9 @@ namespace UnityEngine
                     s_Serializer = JsonSerializer.Create(new JsonSerializerSettings
                     {
                         ContractResolver = new FieldResolver(),
-                        ObjectCreationHandling = ObjectCreationHandling.Replace
+                        ObjectCreationHandling = ObjectCreationHandling.Replace,
+                        TypeNameHandling = TypeNameHandling.Auto,
+                        SerializationBinder = new TypeBinder()
                     });
                     s_Serializer.Converters.Add(new AssetReferenceConverter());
                     s_Serializer.Converters.Add(new Newtonsoft.Json.Converters.StringEnumConverter());
@@ -187,6 +196,20 @@ namespace UnityEngine
                 property.Writable = true;
                 property.Readable = true;
                 return property;
+            }
+        }
+
+        class TypeBinder : ISerializationBinder
+        {
+            public Type BindToType(string assemblyName, string typeName)
+            {
+                return FindType(typeName);
+            }
+
+            public void BindToName(Type serializedType, out string assemblyName, out string typeName)
+            {
+                assemblyName = null;
+                typeName = serializedType.FullName;
             }
         }
 
