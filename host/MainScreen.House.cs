@@ -15,7 +15,7 @@ namespace Host
     /// name Npc loads and ApartmentLabel looks for. A tenant finds an action's waypoints by the
     /// names its prefab (a Prefabs/ template completed here) holds. World objects are clicked
     /// through their box colliders, front faces first: tenants and the player (z -0.8), objects
-    /// (z -0.6), a flat's own box (z -0.4, passed by once the player may enter), the floors behind.
+    /// (z -0.6), a flat's own box (z 0, passed by once the player may enter), the floors behind.
     /// </summary>
     public static partial class Scenes
     {
@@ -153,7 +153,7 @@ namespace Host
 
             var zone = Build.Obj("DarkZone", flat.transform, flat.transform.position);
             zone.layer = IgnoreRaycast;
-            Build.Box(zone, new Vector3(9, 3.5f, 3), true).center = new Vector3(0, 1.75f, 1.5f);
+            Build.Box(zone, new Vector3(9, 3.5f, 3), true).center = new Vector3(0, 1.75f, 1.7f);
             zone.AddComponent<DarkZoneController>();
 
             float doorX = x + side * 4.5f;
@@ -171,7 +171,7 @@ namespace Host
             door.PeepCone = Build.Obj("PeepCone", go.transform, new Vector3(doorX - side * 3, floor, 0));
             door.PeepCone.tag = "SpyCamera";
             door.PeepCone.layer = IgnoreRaycast;
-            Build.Box(door.PeepCone, new Vector3(5, 3, 2), true).center = new Vector3(0, 1.5f, 1);
+            Build.Box(door.PeepCone, new Vector3(5, 3, 2), true).center = new Vector3(0, 1.5f, 1.2f);
             door.PeepCone.SetActive(false);
 
             var label = Thing("Label", flat.transform, new Vector3(doorX + side * 0.8f, floor + 2.6f, 0), new Vector3(0.8f, 0.5f, 1.2f));
@@ -186,7 +186,7 @@ namespace Host
             flat.transform.position = new Vector3(x, floor, 0);
             flat.tag = "Apartment";
             flat.m_Settings = Build.Asset<ApartmentSettings>("House/" + flat.name);
-            Build.Box(flat.gameObject, new Vector3(9, 3.5f, 3.4f), true).center = new Vector3(0, 1.75f, 1.3f);
+            Build.Box(flat.gameObject, new Vector3(9, 3.5f, 3.4f), true).center = new Vector3(0, 1.75f, 1.7f);
             flat.m_Props = Build.Obj("Props", flat.transform, flat.transform.position);
             flat.m_OutBox = Prop(flat, "Box", x, "search", "remove_box");
             flat.m_OutBox.transform.SetParent(flat.transform, true);
@@ -202,7 +202,7 @@ namespace Host
             var view = Build.Obj("Level0", go.transform, flat.transform.position);
             view.tag = "SpyCamera";
             view.layer = IgnoreRaycast;
-            Build.Box(view, new Vector3(9, 3.5f, 3), true).center = new Vector3(0, 1.75f, 1.5f);
+            Build.Box(view, new Vector3(9, 3.5f, 3), true).center = new Vector3(0, 1.75f, 1.7f);
             view.SetActive(false);
             camera.CameraLevels = new[] { view };
             return camera;
@@ -272,7 +272,7 @@ namespace Host
             Build.Obj("Bell", phone.transform).AddComponent<Animator>().SetInteger("state", 1);
             Way("phone_wp", go.transform, new Vector3(-1.1f, Floor2, 0));
 
-            Poster("PosterWall", stairs, new Vector3(-1.2f, Floor1 + 1.6f, 0)).AddPoster(Build.Asset<InventoryItemFurniture>("poster"));
+            Poster("PosterWall", stairs, new Vector3(1.2f, Floor2 + 1.6f, 0)).AddPoster(Build.Asset<InventoryItemFurniture>("poster"));
         }
 
         /// <summary>The mail: two pages (the first written on both sides), turned by buttons; Escape closes.</summary>

@@ -16,9 +16,9 @@ public class HouseTests
         get { return Get<Npc>("Tenant1"); }
     }
 
-    static Game Start()
+    static Game Start(int seed = 7)
     {
-        Random.InitState(7);
+        Random.InitState(seed);
         var game = new Game("main_screen");
         game.Do("wait 0.5");
         return game;
@@ -27,9 +27,14 @@ public class HouseTests
     /// <summary>Runs until the tenant takes up the action (polled each 0.1 s), at most the seconds given.</summary>
     static bool Until(Game game, string action, float seconds)
     {
+        return Until(game, () => Tenant.CurrentAction != null && Tenant.CurrentAction.name == action, seconds);
+    }
+
+    static bool Until(Game game, System.Func<bool> done, float seconds)
+    {
         for (float t = 0; t < seconds; t += 0.1f)
         {
-            if (Tenant.CurrentAction != null && Tenant.CurrentAction.name == action)
+            if (done())
                 return true;
             game.Do("wait 0.1");
         }
@@ -68,19 +73,24 @@ public class HouseTests
     }
 
     [Fact]
-    public void MailboxPosterAndBox()
+    public void MailboxPosterBoxAndTap()
     {
         var game = Start();
+        Player.instance.inventory.Add(InventoryItemBase.FindItem("tap"));
         game.Do("click Mailbox", "click Open the mailbox", "wait 2", "click MailboxWindow/Turn");
         Assert.Contains("Signed: the Ministry of Housing.", game.Do("show MailboxWindow"));
         Assert.True(TimeManager.instance.paused);
         game.Do("click MailboxWindow/Close");
 
-        game.Do("click PosterWall", "click Take the poster down", "wait 2.5");
+        game.Do("click PosterWall", "click Take the poster down", "wait 4");
         Assert.True(Get<PosterController>("PosterWall").IsEmpty());
         game.Do("click Lodge/Box", "click Clear the box away", "wait 7");
         Assert.False(CommandRunner.Resolve("Lodge/Box").activeSelf);
         Assert.NotNull(Player.instance.inventory.Find("poster"));
+        // In the manager's own room the tap goes into the shelf.
+        game.Do("click Lodge/Props/Shelf", "click tap", "wait 4");
+        Assert.False(CommandRunner.Resolve("Lodge/Props/Shelf/Tap/area").activeSelf);
+        Assert.Null(Player.instance.inventory.Find("tap"));
     }
 
     [Fact]
@@ -118,5 +128,51 @@ public class HouseTests
         Assert.True(flat.repaired);
         Assert.True(flat.m_Props.activeSelf);
         Assert.True(flat.CanRent());
+    }
+
+    [Fact]
+    public void ACameraShowsTheTenantsBubblesAndAClickRecordsTheFact()
+    {
+        var game = Start(3);
+        var reading = Resources.FindObjectsOfTypeAll<NPCAction>().First(a => a.name == "read_samizdat");
+        Assert.True(Until(game, () => Tenant.CurrentAction == reading && CommandRunner.Resolve("action/frame").activeInHierarchy, 10));
+        Assert.Contains("icon <samizdat>", game.Do("show IconsLayer"));
+        game.Do("click action/frame");
+        Assert.True(Dossier.instance.GetDossier(Tenant).HasAction(reading));
+        Assert.Equal("Npc/Samizdat", "Npc/" + Dossier.instance.GetDossier(Tenant).interests.First().interest.name);
+
+        // Taking the camera out (the tenant lets the player in) gives the device back; the tenant's bubbles go.
+        game.Do("key Mouse1", "click apartment_01/Door", "click Knock", "wait 8");
+        game.Do("click apartment_01/CameraSlot", "click Take the camera out", "wait 6");
+        Assert.NotNull(Player.instance.inventory.Find("camera"));
+        Assert.False(CommandRunner.Resolve("apartment_01/CameraSlot/Level0").activeSelf);
+        Assert.Equal(-1, Get<CameraDeviceController>("apartment_01/CameraSlot").CurrentLevel());
+        game.Do("click apartment_02/CameraSlot", "click camera", "wait 12");
+        Assert.Equal(0, Get<CameraDeviceController>("apartment_02/CameraSlot").CurrentLevel());
+        Assert.Null(Player.instance.inventory.Find("camera"));
+    }
+
+    [Fact]
+    public void BrokenPropIsMendedAndATapIsNotPlantedUnderTheTenantsEyes()
+    {
+        var game = Start();
+        foreach (var item in new[] { "tap", "toolkit" })
+            Player.instance.inventory.Add(InventoryItemBase.FindItem(item));
+        var table = Get<SearchableProps>("apartment_01/Props/Table");
+        new BokeProps { apartment = Get<Apartment>("apartment_01").m_Settings, props = table.m_Settings }.Run();
+        Assert.True(table.Broke);
+
+        var flat = Get<Apartment>("apartment_01");
+        game.Do("click apartment_01/Door", "click Knock");
+        Assert.True(Until(game, () => flat.FullAccess, 10));
+        game.Do("click apartment_01/Props/Table", "click toolkit");
+        Assert.True(Until(game, "look_repaired", 6));
+        Assert.False(table.Broke);
+        Assert.Null(Player.instance.inventory.Find("toolkit"));
+
+        game.Do("click apartment_01/Props/Table", "click tap", "wait 3");
+        Assert.NotNull(Player.instance.inventory.Find("tap"));
+        Assert.True(CommandRunner.Resolve("apartment_01/Props/Table/Tap/area").activeSelf);
+        Assert.False(flat.FullAccess);
     }
 }
