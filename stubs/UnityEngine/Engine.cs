@@ -138,9 +138,11 @@ namespace UnityEngine
             if (type == typeof(GameObject))
                 result.AddRange(all ? s_GameObjects.ToList() : LiveObjects());
             else if (type.IsInterface || typeof(Component).IsAssignableFrom(type))
-                foreach (var go in s_GameObjects.ToList())
+                foreach (var go in s_GameObjects.ToArray())
                     if (all || go.IsLive)
-                        result.AddRange(go.m_Components.Where(c => !c.m_Destroyed && type.IsInstanceOfType(c)));
+                        foreach (var c in go.m_Components)
+                            if (!c.m_Destroyed && type.IsInstanceOfType(c))
+                                result.Add(c);
             if (!typeof(Component).IsAssignableFrom(type))
                 result.AddRange(s_Assets.Where(a => !a.m_Destroyed && type.IsInstanceOfType(a)));
             return result;

@@ -206,10 +206,11 @@ namespace UnityEngine
 
         public Component GetComponentInParent(Type type)
         {
-            for (var t = m_Transform; t != null; t = t.m_Parent)
+            var t = m_Transform;
+            while (t != null && !t.gameObject.activeInHierarchy)
+                t = t.m_Parent;
+            for (; t != null; t = t.m_Parent)
             {
-                if (!t.gameObject.activeInHierarchy)
-                    continue;
                 var c = t.gameObject.GetComponent(type);
                 if (c != null)
                     return c;

@@ -60,14 +60,40 @@ namespace UnityEngine
             set { m_LocalRotation = Quaternion.Euler(value); }
         }
 
+        /// <summary>Position, rotation and scale in the world, in one walk up the parents.</summary>
+        void World(out Vector3 position, out Quaternion rotation, out Vector3 scale)
+        {
+            position = m_LocalPosition;
+            rotation = m_LocalRotation;
+            scale = m_LocalScale;
+            for (var p = m_Parent; p != null; p = p.m_Parent)
+            {
+                position = p.m_LocalPosition + p.m_LocalRotation * Vector3.Scale(p.m_LocalScale, position);
+                rotation = p.m_LocalRotation * rotation;
+                scale = Vector3.Scale(p.m_LocalScale, scale);
+            }
+        }
+
         public Vector3 lossyScale
         {
-            get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
+            get
+            {
+                Vector3 position, scale;
+                Quaternion rotation;
+                World(out position, out rotation, out scale);
+                return scale;
+            }
         }
 
         public Quaternion rotation
         {
-            get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
+            get
+            {
+                Vector3 position, scale;
+                Quaternion rotation;
+                World(out position, out rotation, out scale);
+                return rotation;
+            }
             set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
@@ -79,7 +105,13 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
+            get
+            {
+                Vector3 position, scale;
+                Quaternion rotation;
+                World(out position, out rotation, out scale);
+                return position;
+            }
             set { m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
         }
 
@@ -100,13 +132,18 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 point)
         {
-            return position + rotation * Vector3.Scale(lossyScale, point);
+            Vector3 position, scale;
+            Quaternion rotation;
+            World(out position, out rotation, out scale);
+            return position + rotation * Vector3.Scale(scale, point);
         }
 
         public Vector3 InverseTransformPoint(Vector3 point)
         {
+            Vector3 position, s;
+            Quaternion rotation;
+            World(out position, out rotation, out s);
             Vector3 local = Quaternion.Inverse(rotation) * (point - position);
-            Vector3 s = lossyScale;
             return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
         }
 

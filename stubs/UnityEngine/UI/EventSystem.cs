@@ -119,8 +119,22 @@ namespace UnityEngine.EventSystems
         /// Raycasts every active raycaster and sorts the hits as Unity does: overlay UI before the
         /// world, then by sorting order, graphic depth (top first) and distance (near first).
         /// </summary>
+        int m_CachedFrame = -1;
+        Vector2 m_CachedPosition;
+        readonly List<RaycastResult> m_Cached = new List<RaycastResult>();
+
+        /// <summary>
+        /// Every raycaster's hits at the pointer, front first. The scripts ask several times a frame
+        /// at the same point; the answer is kept for the rest of the frame.
+        /// </summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
+            if (m_CachedFrame == Time.frameCount && m_CachedPosition == eventData.position)
+            {
+                raycastResults.Clear();
+                raycastResults.AddRange(m_Cached);
+                return;
+            }
             raycastResults.Clear();
             foreach (BaseRaycaster raycaster in Engine.FindObjects(typeof(BaseRaycaster), false))
                 if (raycaster.IsActive())
@@ -134,6 +148,10 @@ namespace UnityEngine.EventSystems
                 .ToList();
             raycastResults.Clear();
             raycastResults.AddRange(sorted);
+            m_CachedFrame = Time.frameCount;
+            m_CachedPosition = eventData.position;
+            m_Cached.Clear();
+            m_Cached.AddRange(sorted);
         }
 
         /// <summary>Whether the mouse pointer is over an object some raycaster hits (UI, or the world through a PhysicsRaycaster).</summary>

@@ -105,46 +105,49 @@ namespace UnityEngine.EventSystems
             if (c == null || !c.isActiveAndEnabled)
                 return;
             Camera camera = eventCamera;
-            var graphics = c.GetComponentsInChildren<Graphic>();
-            var hits = new List<KeyValuePair<Graphic, int>>();
-            for (int depth = 0; depth < graphics.Length; depth++)
+            var hits = new List<Graphic>();
+            Collect(c.transform, c.transform, true, eventData.position, camera, hits);
+            for (int depth = hits.Count - 1; depth >= 0; depth--)
             {
-                Graphic g = graphics[depth];
-                if (g.raycastTarget && g.isActiveAndEnabled && g.canvas == c && BlocksRaycasts(g)
-                    && RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position, camera))
-                    hits.Add(new KeyValuePair<Graphic, int>(g, depth));
-            }
-            foreach (var hit in hits.OrderByDescending(h => h.Value))
-            {
-                Vector3 world = camera == null ? (Vector3)eventData.position : hit.Key.transform.position;
+                Graphic g = hits[depth];
+                Vector3 world = camera == null ? (Vector3)eventData.position : g.transform.position;
                 resultAppendList.Add(new RaycastResult
                 {
-                    gameObject = hit.Key.gameObject,
+                    gameObject = g.gameObject,
                     module = this,
                     distance = camera == null ? 0 : Vector3.Distance(camera.transform.position, world),
                     worldPosition = world,
-                    worldNormal = -hit.Key.transform.forward,
+                    worldNormal = -g.transform.forward,
                     screenPosition = eventData.position,
                     index = resultAppendList.Count,
-                    depth = hit.Value,
+                    depth = depth,
                     sortingOrder = c.sortingOrder
                 });
             }
         }
 
-        /// <summary>False when a CanvasGroup above the graphic turns raycasts off.</summary>
-        static bool BlocksRaycasts(Graphic g)
+        /// <summary>
+        /// The graphics of this canvas under the point, in drawing order (later ones on top), in one
+        /// walk down the hierarchy; a CanvasGroup that turns raycasts off hides its children.
+        /// </summary>
+        static void Collect(Transform t, Transform root, bool blocks, Vector2 point, Camera camera, List<Graphic> hits)
         {
-            foreach (var group in g.GetComponentsInParent<CanvasGroup>())
-            {
-                if (!group.enabled)
-                    continue;
-                if (!group.blocksRaycasts)
-                    return false;
-                if (group.ignoreParentGroups)
-                    break;
-            }
-            return true;
+            if (!t.gameObject.activeSelf || t != root && t.GetComponent<Canvas>() != null)
+                return;
+            var group = t.GetComponent<CanvasGroup>();
+            if (group != null && group.enabled)
+                blocks = group.blocksRaycasts && (blocks || group.ignoreParentGroups);
+            var g = t.GetComponent<Graphic>();
+            if (blocks && g != null && g.enabled && g.raycastTarget
+                && RectangleContains(g.rectTransform, point, camera))
+                hits.Add(g);
+            for (int i = 0; i < t.childCount; i++)
+                Collect(t.GetChild(i), root, blocks, point, camera, hits);
+        }
+
+        static bool RectangleContains(RectTransform rect, Vector2 point, Camera camera)
+        {
+            return rect != null && RectTransformUtility.RectangleContainsScreenPoint(rect, point, camera);
         }
     }
 }
