@@ -270,7 +270,7 @@ namespace Host
             var mesh = t.GetComponent<TextMesh>();
             var toggle = t.GetComponent<Toggle>();
             var image = t.GetComponent<Image>();
-            if (text != null && text.enabled)
+            if (text != null && text.enabled && text.canvasRenderer.GetAlpha() > 0)
                 sb.Append(" \"").Append(text.text).Append('"');
             else if (image != null && image.enabled && image.overrideSprite != null)
                 sb.Append(" <").Append(image.overrideSprite.name).Append('>');

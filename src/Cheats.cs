@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Developer panel with test grants and an on-screen frame rate readout.
@@ -21,9 +22,11 @@ public class Cheats : BehaviourSingleton<Cheats> {
         m_FpsTimer = m_FpsMeasureInterval;
     }
     public void RestartScene() {
+        SceneManager.LoadScene("main_screen");
     }
 
     public void PoliceSearch() {
+        BehaviourSingleton<Police>.instance.StartGlobalSearch();
     }
 
     public void OnFogWar(bool check)
@@ -82,6 +85,7 @@ public class Cheats : BehaviourSingleton<Cheats> {
 
     public void DeductionStatePoints()
     {
+        BehaviourSingleton<Funds>.instance.AddStatePoints(-100);
     }
 
     void Update()
