@@ -11,7 +11,7 @@ namespace Host
         /// </summary>
         static partial void BuildCheats()
         {
-            var cheats = Build.Ui("Cheats", s_Gui.transform).AddComponent<Cheats>();
+            var cheats = Build.Ui("Cheats", s_Gui.transform, new Vector2(70, 1040)).AddComponent<Cheats>();
             s_SceneGui.m_Cheats = cheats.gameObject;
             cheats.Music = Part<MusicPlayer>().gameObject;
             var panel = cheats.transform;
@@ -24,8 +24,10 @@ namespace Host
             Build.Toggle(panel, "FogWar", true).onValueChanged.AddListener(cheats.OnFogWar);
             Build.Toggle(panel, "BasementLock").onValueChanged.AddListener(cheats.OnBasementLock);
             Build.Toggle(panel, "Music", true).onValueChanged.AddListener(cheats.OnMusic);
+            for (int i = 0; i < panel.childCount; i++)
+                panel.GetChild(i).localPosition = new Vector3(0, -32 * i, 0);
 
-            var console = Build.Image(s_Gui.transform, "Debug").gameObject.AddComponent<DebugConsole>();
+            var console = Build.Ui("Debug", s_Gui.transform, new Vector2(1700, 540), new Vector2(400, 600)).AddComponent<Image>().gameObject.AddComponent<DebugConsole>();
             s_SceneGui.m_Debug = console.gameObject;
             console.Scroll = Build.Ui("Scroll", console.transform).AddComponent<ScrollRect>();
             console.Scroll.content = Build.Ui("Lines", console.Scroll.transform).GetComponent<RectTransform>();
@@ -36,7 +38,7 @@ namespace Host
             var texts = selection.transform;
             selection.Name = Build.Label(texts, "Name");
             selection.Type = Build.Label(texts, "Type");
-            selection.Job = Build.Label(texts, "Job");
+            selection.Job = Build.Ui("Job", texts).AddComponent<LocalizedText>();
             selection.MoodValue = Build.Label(texts, "Mood");
             selection.PatriotValue = Build.Label(texts, "Patriotism");
             selection.LoyaltyValue = Build.Label(texts, "Loyalty");
