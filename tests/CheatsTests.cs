@@ -27,6 +27,37 @@ public class CheatsTests
     }
 
     [Fact]
+    public void CheatsReachThePlayerTheFogTheBasementAndTheSelectedTenant()
+    {
+        var game = new Game("main_screen");
+        game.Do("wait 1", "click AddBomb");
+        Assert.NotNull(Player.instance.inventory.Find("bomb"));
+
+        game.Do("click Tenant1", "wait 0.1");
+        var selection = game.Do("show Debug/Selection");
+        Assert.Contains("Name \"Ivan Petrov\"", selection);
+        Assert.Contains("Job \"Factory worker\"", selection);
+
+        var zones = Object.FindObjectsOfType<DarkZoneGameplay>();
+        game.Do("click FogWar");
+        Assert.All(zones, z => Assert.False(z.enabled));
+        game.Do("click FogWar");
+        Assert.All(zones, z => Assert.True(z.enabled));
+
+        var camera = Camera.main.transform;
+        game.Do("click BasementLock", "wait 6");
+        Input.MoveMouse(new Vector3(960, 540));
+        game.Do("scroll -100", "wait 10");
+        Assert.InRange(camera.localPosition.y, -6.05f, -5.95f);
+        Assert.InRange(camera.localPosition.z, -10.05f, -9.95f);
+        game.Do("click BasementLock");
+        Input.MoveMouse(new Vector3(960, 540));
+        game.Do("scroll -100", "wait 10");
+        Assert.InRange(camera.localPosition.z, -20.05f, -19.95f);
+        Assert.Equal("", game.Runner.Log);
+    }
+
+    [Fact]
     public void DebugConsoleCollectsLinesAndDToggles()
     {
         var game = new Game("main_screen");
