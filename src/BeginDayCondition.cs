@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class BeginDayCondition : Condition
+public class BeginDayCondition : QuestCondition
 {
     public readonly int Day;
 

@@ -90,10 +90,10 @@ public class QuestView : GroupedQuestView {
 		var moneyReward = Quests.Sum(q => q.MoneyReward);
 		var stateReward = Quests.Sum(q => q.StateReward);
 
-		m_RewardMoney.GetComponentInChildren<Text>().text = moneyReward.ToString();
+		m_RewardMoney.GetComponentInChildren<Text>(true).text = moneyReward.ToString();
 		m_RewardMoney.SetActive(moneyReward != 0);
 		
-		m_RewardState.GetComponentInChildren<Text>().text = stateReward.ToString();
+		m_RewardState.GetComponentInChildren<Text>(true).text = stateReward.ToString();
 		m_RewardState.SetActive(stateReward != 0);
 
 		m_RewardTitle.SetActive(moneyReward != 0 || stateReward != 0);
@@ -106,9 +106,9 @@ public class QuestView : GroupedQuestView {
 	private void OnConditionCompleted(Condition _c){
 		var item = m_Conditions.GetItem(_c);
 		if(item){
-			var text = item.GetComponentInChildren<Text>();
+			var text = item.GetComponentInChildren<Text>(true);
 			text.color = m_CompleteColor;
-			item.GetComponentInChildren<Animator>().enabled = true;
+			item.GetComponentInChildren<Animator>(true).enabled = true;
 			item.FindChild("text/line").gameObject.SetActive(true);
 		}
 	}
