@@ -127,13 +127,7 @@ public class Quest : fiStateBehaviour
     }
 
     #region time
-    public DateTime activateTime
-    {
-        get
-        {
-            return new DateTimeOffset().DateTime;
-        }
-    }
+    public DateTime activateTime { get; private set; }
     #endregion
 
     #region state manage
@@ -151,6 +145,7 @@ public class Quest : fiStateBehaviour
         if (!active && !complete)
         {
             active = true;
+            activateTime = BehaviourSingleton<TimeManager>.instance.DateTime;
 
             LoadDialogues();
 
@@ -346,6 +341,7 @@ public class Quest : fiStateBehaviour
         data.Enqueue(active);
         data.Enqueue(enabled);
         data.Enqueue(complete);
+        data.Enqueue(activateTime.Ticks);
         foreach (var completion in Completions)
         {
             completion.OnSave(data);
@@ -365,6 +361,7 @@ public class Quest : fiStateBehaviour
         active = (bool)data.Dequeue();
         enabled = (bool)data.Dequeue();
         complete = (bool)data.Dequeue();
+        activateTime = new DateTime((long)data.Dequeue());
         if (complete)
         {
             // Completed quests skip activation's first branch, so their dialogs are loaded here.
