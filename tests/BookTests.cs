@@ -69,6 +69,16 @@ public class BookTests
     }
 
     [Fact]
+    public void LoadedGameListsQuestsInTheOrderTheyCame()
+    {
+        var game = new Game("main_screen");
+        game.Do("wait 1", "click SpeedUp", "wait 40");
+        game = new Game();
+        game.Do("wait 3", "click Continue", "wait 3", "click BookToggle", "click Book/Quests/Tab");
+        Assert.Matches("Done\n(.|\n)*Header \"Search\"(.|\n)*Header \"First day\"", game.Do("show Book/Quests/Content"));
+    }
+
+    [Fact]
     public void MoneyOnTheHudOpensTheEconomicsPage()
     {
         var game = new Game("main_screen");
