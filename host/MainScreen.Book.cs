@@ -89,7 +89,11 @@ namespace Host
             Build.Label(book.m_Toggle.transform, "Text", "$9408");
             book.m_Toggle.onValueChanged.AddListener(book.Show);
             book.m_Toggle.gameObject.AddComponent<EscapeToggleOff>();
-            window.OnEscape.AddListener(() => book.m_Toggle.isOn = false);
+            window.OnEscape.AddListener(() =>
+            {
+                book.m_Toggle.isOn = false;
+                book.Show(false);
+            });
 
             var money = s_SceneGui.m_MoneyText.gameObject.AddComponent<Money>();
             money.Toggle = book.m_Toggle;
