@@ -15,10 +15,20 @@ namespace Host
         static readonly string[] s_DirectiveStates = { "Directive1", "Directive2", "Directive3" };
 
         /// <summary>The story: each quest leads to the next, whichever way it ends.</summary>
-        static readonly string[] s_StoryQuests = { "FirstDay", "SearchFlat" };
+        static readonly string[] s_StoryQuests = { "SearchFlat", "FirstDay", "Evidence" };
 
         /// <summary>The calendar: a day's start (a hidden quest), then the directive published on it.</summary>
         static readonly string[] s_Calendar = { "Day2", "Directive2", "Day3", "Directive3" };
+
+        static partial void WireBook()
+        {
+            Part<global::IconsLayer>().QuestGiverIcon = Build.Template("QuestGiverIcon", go =>
+            {
+                go.AddComponent<RectTransform>();
+                go.AddComponent<Image>();
+                go.AddComponent<QuestGiverIcon>();
+            }).GetComponent<RectTransform>();
+        }
 
         static partial void BuildBook()
         {
@@ -242,8 +252,8 @@ namespace Host
             view.m_Photo = Build.Image(t, "Photo");
             view.m_NameText = Build.Label(t, "Name");
             view.m_Age = Build.Label(t, "Age");
-            view.m_Job = Build.Label(t, "Job");
-            view.m_Desription = Build.Label(t, "Description");
+            view.m_Job = Build.Ui("Job", t).AddComponent<LocalizedText>();
+            view.m_Desription = Build.Ui("Description", t).AddComponent<LocalizedText>();
             Build.Label(t, "ForbiddenTitle", "$9413");
             view.m_ForbiddenList = BookList(t, "Forbidden", Build.Template("DossierForbiddenItemView", go =>
             {
@@ -370,18 +380,6 @@ namespace Host
             for (int i = 0; i + 1 < list.Count; i++)
                 foreach (var transition in list[i].transitions)
                     transition.destination = list[i + 1];
-        }
-    }
-}
-// TEMP until the house lands: no apartments yet.
-namespace Host
-{
-    public static partial class Scenes
-    {
-        static partial void WireBook()
-        {
-            if (Apartment.GetAllApartments() == null)
-                typeof(Apartment).GetField("s_AllApartments", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new Apartment[0]);
         }
     }
 }

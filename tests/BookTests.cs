@@ -16,13 +16,22 @@ public class BookTests
         game.Do("wait 1", "click BookToggle", "click Book/Directives/Tab");
         Assert.Contains("Directive No. 1\"\n      Date \"01.03.84\"", game.Do("show Book/Directives/Content"));
         var directives = Directives.instance;
-        var radio = Resources.Load<NPCAction>("Actions/listen_radio");
+        var tv = Resources.Load<NPCAction>("watch_tv");
         Assert.True(directives.IsItemForbidden(Item("jeans"), Directive.Importance.Middle));
         Assert.False(directives.IsItemForbidden(Item("jeans"), Directive.Importance.Hard));
         Assert.False(directives.IsItemForbidden(Item("vodka")));
-        Assert.True(directives.IsActionForbidden(radio));
+        Assert.True(directives.IsActionForbidden(tv));
 
-        game.Do("click SpeedUp", "wait 19");
+        // Directive No. 2 comes a few frames after the day starts and raises the tenant's patriotism.
+        game.Do("click SpeedUp", "wait 17");
+        var tenant = Host.CommandRunner.Resolve("Tenant1").GetComponent<Npc>();
+        float patriotism = 0;
+        while (directives.activeDirectives.Length < 2)
+        {
+            patriotism = tenant.Stats.Patriotism;
+            game.Do("wait 0.02");
+        }
+        Assert.Equal(patriotism + 4, tenant.Stats.Patriotism);
         Assert.Equal(2, TimeManager.instance.day);
         var page = game.Do("show Book/Directives/Content");
         Assert.Contains("New \"New\"\n      Number \"Directive No. 2\"", page);
@@ -34,48 +43,56 @@ public class BookTests
         Assert.Contains("Number \"Directive No. 3\"\n      Date \"03.03.84\"", page);
         Assert.EndsWith("State \"Canceled\"", page);
         Assert.False(directives.IsItemForbidden(Item("jeans")));
-        Assert.False(directives.IsActionForbidden(radio));
+        Assert.False(directives.IsActionForbidden(tv));
         Assert.Equal(Directive.Importance.Middle, (Directive.Importance)directives.GetForbiddenItemImportance(Item("vodka")));
 
         game.Do("click Book/Forbidden/Tab");
         page = game.Do("show Book/Forbidden/Content");
-        Assert.Contains("Red\n    DirectiveItemView(Clone)\n      Icon\n      Name \"Bible\"", page);
+        Assert.Matches("Red\n    DirectiveItemView\\(Clone\\)\n      Icon.*\n      Name \"Bible\"", page);
         Assert.Contains("Name \"Vodka\"\n      Importance \"Medium\"", page);
         Assert.DoesNotContain("Jeans", page);
         Assert.DoesNotContain("Exception", game.Runner.Log);
     }
 
     [Fact]
-    public void QuestCompletesAtDayStartPaysAndTheNextCountsDownToItsFine()
+    public void SearchingTheFlatCompletesTheQuestAndTheNextStarts()
     {
         var game = new Game("main_screen");
-        game.Do("wait 1");
+        var tenant = Host.CommandRunner.Resolve("Tenant1").GetComponent<Npc>();
+        Assert.Contains("Text \"Inspection\"\n      Time \"12 h left\"", game.Do("wait 0.1", "show QuestLog"));
+        for (int i = 0; i < 200 && (tenant.CurrentAction == null || tenant.CurrentAction.name != "go_to_work"); i++)
+            game.Do("wait 0.1");
+        game.Do("wait 3", "click apartment_01/Door", "click Unlock the door", "wait 3", "click apartment_01/Props/Wardrobe", "click Search", "wait 12");
+        Assert.Equal(1150, Funds.instance.Money);
+        Assert.Equal(310, Funds.instance.StatePoints);
         Assert.Contains("Text \"First day\"", game.Do("show QuestLog"));
-
-        game.Do("click SpeedUp", "wait 19");
-        Assert.Equal(1100, Funds.instance.Money);
-        var log = game.Do("show QuestLog");
-        Assert.Matches("Text \"Search\"\n      Time \"1[01] h left\"", log);
         game.Do("click BookToggle", "click Book/Quests/Tab");
         var page = game.Do("show Book/Quests/Content");
-        Assert.Contains("Current\n      QuestView(Clone)\n        Header \"Search\"", page);
-        Assert.Contains("Done\n      QuestView(Clone)\n        Header \"First day\"", page);
-        Assert.Contains("text \"Keep order until the morning of day 2\"\n              line", page);
-
-        game.Do("wait 10");
-        Assert.Equal(1050, Funds.instance.Money);
-        Assert.DoesNotContain("Search", game.Do("show QuestLog"));
-        Assert.DoesNotContain("Exception", game.Runner.Log);
+        Assert.Contains("Current\n      QuestView(Clone)\n        Header \"First day\"", page);
+        Assert.Contains("Done\n      QuestView(Clone)\n        Header \"Inspection\"", page);
+        Assert.Contains("text \"Search apartment 1\"\n              line", page);
     }
 
     [Fact]
-    public void LoadedGameListsQuestsInTheOrderTheyCame()
+    public void DayStartsCompleteQuestsAMissedDeadlineFinesAndTheGiverIsMarked()
     {
         var game = new Game("main_screen");
-        game.Do("wait 1", "click SpeedUp", "wait 40");
+        game.Do("wait 1", "click SpeedUp", "wait 10");
+        Assert.Equal(950, Funds.instance.Money);
+        Assert.Contains("Text \"First day\"", game.Do("show QuestLog"));
+        Assert.DoesNotContain("QuestGiverIcon", game.Do("show IconsLayer"));
+
+        game.Do("wait 9");
+        Assert.Equal(2, TimeManager.instance.day);
+        Assert.Equal(1050, Funds.instance.Money);
+        Assert.Contains("Text \"Evidence\"", game.Do("show QuestLog"));
+        Assert.Contains("QuestGiverIcon(Clone)", game.Do("show IconsLayer"));
+        Assert.DoesNotContain("Exception", game.Runner.Log);
+
+        game.Do("wait 20");
         game = new Game();
         game.Do("wait 3", "click Continue", "wait 3", "click BookToggle", "click Book/Quests/Tab");
-        Assert.Matches("Done\n(.|\n)*Header \"Search\"(.|\n)*Header \"First day\"", game.Do("show Book/Quests/Content"));
+        Assert.Matches("Done\n(.|\n)*Header \"First day\"(.|\n)*Header \"Inspection\"", game.Do("show Book/Quests/Content"));
     }
 
     [Fact]
