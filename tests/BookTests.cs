@@ -96,6 +96,32 @@ public class BookTests
     }
 
     [Fact]
+    public void DossierListsWhatWasFoundAboutTheTenant()
+    {
+        UnityEngine.Random.InitState(7);
+        var game = new Game("main_screen");
+        var tenant = Host.CommandRunner.Resolve("Tenant1").GetComponent<Npc>();
+        game.Do("click BookToggle", "click Book/Dossier/Tab", "click DossierNpcInfo(Clone)");
+        Assert.Contains("Name \"Ivan Petrov\"\n  Age \"Age: 45\"", game.Do("show npc_dossier"));
+
+        // The camera shows him watching television, which directive No. 1 forbids: his bubble is evidence.
+        while (tenant.CurrentAction == null || tenant.CurrentAction.name != "watch_tv")
+            game.Do("wait 0.1");
+        game.Do("wait 2.5", "click action/frame", "wait 0.5");
+        Assert.Contains("Forbidden\n    DossierForbiddenItemView(Clone)\n      Icon <tv>\n  InterestsTitle", game.Do("show npc_dossier"));
+
+        // What his talk gives away: what he is interested in joins the interests, vodka is not forbidden yet.
+        var dossier = Dossier.instance;
+        dossier.AddItem(tenant, Item("jeans"));
+        dossier.AddItem(tenant, Item("vodka"));
+        dossier.AddItem(tenant, Resources.Load<InventoryItemBase>("samizdat"));
+        dossier.AddAction(tenant, Resources.Load<NPCAction>("read_samizdat"));
+        var page = game.Do("wait 1", "show npc_dossier");
+        Assert.Matches("Icon <tv>(.|\n)*Icon <jeans>(.|\n)*Interests\n(.|\n)*Icon <samizdat>(.|\n)*DossierInterestView(.|\n)*Icon <samizdat>", page);
+        Assert.DoesNotContain("vodka", page);
+    }
+
+    [Fact]
     public void MoneyOnTheHudOpensTheEconomicsPage()
     {
         var game = new Game("main_screen");
