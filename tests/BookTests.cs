@@ -54,15 +54,25 @@ public class BookTests
         Assert.DoesNotContain("Exception", game.Runner.Log);
     }
 
+    /// <summary>Runs frames until done, at most the seconds given.</summary>
+    static bool Until(Game game, System.Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.1f)
+            game.Do("wait 0.1");
+        return done();
+    }
+
     [Fact]
     public void SearchingTheFlatCompletesTheQuestAndTheNextStarts()
     {
+        UnityEngine.Random.InitState(7);
         var game = new Game("main_screen");
         var tenant = Host.CommandRunner.Resolve("Tenant1").GetComponent<Npc>();
+        var flat = Host.CommandRunner.Resolve("apartment_01").GetComponent<Apartment>();
         Assert.Contains("Text \"Inspection\"\n      Time \"12 h left\"", game.Do("wait 0.1", "show QuestLog"));
-        for (int i = 0; i < 200 && (tenant.CurrentAction == null || tenant.CurrentAction.name != "go_to_work"); i++)
-            game.Do("wait 0.1");
-        game.Do("wait 3", "click apartment_01/Door", "click Unlock the door", "wait 3", "click apartment_01/Props/Wardrobe", "click Search", "wait 12");
+        Assert.True(Until(game, () => tenant.CurrentAction != null && tenant.CurrentAction.name == "go_to_work" && tenant.transform.position.x > 2, 30));
+        game.Do("click apartment_01/Door", "click Unlock the door", "wait 3", "click apartment_01/Props/Wardrobe", "click Search");
+        Assert.True(Until(game, () => Funds.instance.Money != 1000, 15));
         Assert.Equal(1150, Funds.instance.Money);
         Assert.Equal(310, Funds.instance.StatePoints);
         Assert.Contains("Text \"First day\"", game.Do("show QuestLog"));
