@@ -41,7 +41,7 @@ public class BookTests
         Assert.Equal(3, TimeManager.instance.day);
         page = game.Do("show Book/Directives/Content");
         Assert.Contains("Number \"Directive No. 3\"\n      Date \"03.03.84\"", page);
-        Assert.EndsWith("State \"Canceled\"", page);
+        Assert.Matches("Number \"Directive No. 1\"\n.*\n.*\n      State \"Canceled\"", page);
         Assert.False(directives.IsItemForbidden(Item("jeans")));
         Assert.False(directives.IsActionForbidden(tv));
         Assert.Equal(Directive.Importance.Middle, (Directive.Importance)directives.GetForbiddenItemImportance(Item("vodka")));
