@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 
 namespace Host
 {
@@ -10,6 +11,10 @@ namespace Host
     {
         public static int Main(string[] args)
         {
+            // The code saves under the user's documents folder, which .NET finds only if it exists.
+            string home = Environment.GetEnvironmentVariable("HOME");
+            if (!string.IsNullOrEmpty(home))
+                Directory.CreateDirectory(Path.Combine(home, "Documents"));
             var runner = new CommandRunner();
             runner.Start();
             string line;

@@ -17,7 +17,7 @@ public class Game
     static Game()
     {
         string home = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
-        Directory.CreateDirectory(home);
+        Directory.CreateDirectory(Path.Combine(home, "Documents"));
         Environment.SetEnvironmentVariable("HOME", home);
     }
 
