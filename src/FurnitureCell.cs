@@ -57,6 +57,10 @@ public class FurnitureCell : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 
     // Use this for initialization
     void Start () {
+		m_Collider = GetComponentsInChildren<Collider>(true);
+		m_Renderer = GetComponentsInChildren<Renderer>(true);
+		m_Canvas = GetComponentsInChildren<Canvas>(true);
+		apartmet = GetComponentInParent<Apartment>();
 	}
 
 	// Update is called once per frame

@@ -1,0 +1,193 @@
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Renting and moving (J6), the shop and furniture (J8), the inventory and searching props (J9).</summary>
+public class ShopTests
+{
+    static T Get<T>(string path) where T : Component
+    {
+        return CommandRunner.Resolve(path).GetComponent<T>();
+    }
+
+    static Game Start()
+    {
+        Random.InitState(7);
+        var game = new Game("main_screen");
+        game.Do("wait 0.5");
+        return game;
+    }
+
+    static bool Until(Game game, System.Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds; t += 0.2f)
+        {
+            if (done())
+                return true;
+            game.Do("wait 0.2");
+        }
+        return done();
+    }
+
+    static int Held(string item)
+    {
+        var held = Player.instance.inventory.Find(item);
+        return held != null ? held.count : 0;
+    }
+
+    [Fact]
+    public void ARepairedFreeFlatListsTheCandidateAndTheBusBringsHerHome()
+    {
+        var game = Start();
+        game.Do("click apartment_02", "click MessageBox/Window/Ok", "wait 6", "click apartment_02");
+        var window = game.Do("show RentWindow");
+        Assert.Contains("Cost \"Rent: $100\"", window);
+        Assert.Contains("Name \"Anna Sidorova\"", window);
+        Assert.Contains("Job \"Factory worker\"", window);
+
+        game.Do("click RentWindow/Ads/Ad(Clone)/Rent");
+        var anna = Get<Npc>("Tenant2");
+        Assert.Equal(new[] { anna }, Get<Apartment>("apartment_02").roomers);
+        Assert.Empty(NPCRespawnController.instance.ads);
+        Assert.False(CommandRunner.Resolve("RentWindow").activeSelf);
+        Assert.True(anna.IsPaused());
+        // A rented flat opens nothing.
+        game.Do("click apartment_02");
+        Assert.False(CommandRunner.Resolve("RentWindow").activeSelf);
+        // She waits for the bus, which lets her out at its stop; she walks in at her door.
+        Assert.True(Until(game, () => !anna.IsPaused(), 13));
+        Assert.InRange(anna.transform.position.x, -4.5f, -3.5f);
+        Assert.True(Until(game, () => anna.transform.position.x > 3.5f, 10));
+        Assert.Equal("", game.Runner.Log);
+    }
+
+    [Fact]
+    public void QuestActionsMoveATenantInAndTheOtherOutOnTheBus()
+    {
+        var game = Start();
+        var ivan = Get<Npc>("Tenant1");
+        var anna = Get<Npc>("Tenant2");
+        var flat = Get<Apartment>("apartment_01");
+        new MoveinNpc { Candidate = anna.Data, ApartmentU = Get<Apartment>("apartment_02").m_Settings }.Run();
+        new MoveoutApartment { apartment = flat.m_Settings }.Run();
+        Assert.Equal(anna.apartment, Get<Apartment>("apartment_02"));
+
+        // Ivan walks to the stop, moves out there and leaves with the bus.
+        Assert.True(Until(game, () => flat.IsEmpty(), 5));
+        Assert.Equal("RecentNpcs/Tenant1", CommandRunner.PathOf(ivan.gameObject));
+        Assert.True(Until(game, () => !ivan.IsVisible(), 12));
+        Assert.True(Until(game, () => !ivan.gameObject.activeSelf, 8));
+        Assert.False(ivan.Settler);
+        // His flat is cleared out: what the furniture held is in the box, the flat needs repair.
+        Assert.True(Until(game, () => !flat.repaired, 5));
+        Assert.Contains(flat.m_OutBox.Inventory, i => i.name == "letter");
+        Assert.True(flat.m_OutBox.gameObject.activeSelf);
+        Assert.Equal("", game.Runner.Log);
+    }
+
+    [Fact]
+    public void TheShopSellsForMoneyOrStatePointsIntoTheInventory()
+    {
+        var game = Start();
+        game.Do("click Hud/Shop");
+        var shop = game.Do("show ShopWindow");
+        Assert.Contains("poster\n      Texture\n      Select [ ]\n        Icon <poster>\n      Money\n        Text \"10\"", shop.Replace("\r", ""));
+        Assert.Contains("StatePoints\n        Text \"100\"\n        Sign <statepoints>", shop.Replace("\r", ""));
+        Assert.Contains("Inventory [x]", game.Do("show Hud"));
+
+        game.Do("click ShopWindow/Furniture/poster/Buy", "click ShopWindow/Devices/tap/Buy", "click ShopWindow/Furniture/picture/Buy");
+        // The piano costs more than the player has: its button does nothing.
+        game.Do("click ShopWindow/Furniture/piano/Buy", "click ShopWindow/Furniture/piano/Select");
+        Assert.Equal(930, Funds.instance.money);
+        Assert.Equal(200, Funds.instance.statePoints);
+        Assert.Equal(new[] { 1, 1, 1, 0 }, new[] { "poster", "tap", "picture", "piano" }.Select(Held));
+        Assert.Contains("Description \"Piano\n\nAn upright piano.\"", game.Do("show ShopWindow/Description"));
+        Assert.Contains("Icon <picture>", game.Do("show Inventory/Panel/List"));
+
+        game.Do("click ShopWindow/Close");
+        Assert.False(CommandRunner.Resolve("ShopWindow").activeSelf);
+        Assert.False(CommandRunner.Resolve("Inventory/Panel").activeSelf);
+        Assert.Equal("", game.Runner.Log);
+    }
+
+    [Fact]
+    public void FurnitureGoesIntoTheChosenCellOrAFreeOneOfItsSize()
+    {
+        var game = Start();
+        // A cell's shop button opens the shop for that cell; the piece bought stands in it.
+        game.Do("click Hud/Furniture", "click Slot/Cell/Canvas/Shop", "click ShopWindow/Pieces/TV");
+        Assert.Equal(0, Time.timeScale);
+        game.Do("click Hud/Furniture", "wait 0.1");
+        Assert.Equal("TV(Clone)", Get<FurnitureCell>("Slot/Cell").Item.name);
+        Assert.Equal(920, Funds.instance.money);
+        Assert.False(CommandRunner.Resolve("ShopWindow").activeSelf);
+
+        // From the HUD's shop the piece follows the cursor: only a free cell of its size takes it.
+        game.Do("click Hud/Shop", "click ShopWindow/Pieces/Wardrobe", "click Stand/Cell");
+        Assert.True(Get<FurnitureCell>("Stand/Cell").IsEmpy());
+        Assert.True(Get<Collider>("Corner/Cell").enabled);
+        Assert.False(Get<Collider>("Slot/Cell").enabled);
+        game.Do("click Corner/Cell");
+        Assert.Equal("Wardrobe(Clone)", Get<FurnitureCell>("Corner/Cell").Item.name);
+        Assert.Equal(870, Funds.instance.money);
+        Assert.Equal("", game.Runner.Log);
+    }
+
+    [Fact]
+    public void SearchingTheLodgeShelfListsItsItemsAndTakingIsNoTheft()
+    {
+        var game = Start();
+        game.Do("click Lodge/Props/Shelf", "click Search");
+        Assert.True(Until(game, () => CommandRunner.Resolve("PropsInventoryWindow").activeSelf, 12));
+        var props = game.Do("show PropsInventoryWindow");
+        Assert.Contains("Caption \"Shelf\"", props);
+        Assert.Contains("Icon <newspaper>", props);
+        Assert.True(TimeManager.instance.paused);
+
+        game.Do("click PropsInventoryWindow/List/toolkit/Select");
+        Assert.Contains("Tool kit\n\nMends broken furniture.", game.Do("show PropsInventoryWindow/Description"));
+        game.Do("click PropsInventoryWindow/Take", "wait 0.1");
+        Assert.DoesNotContain("toolkit", game.Do("show PropsInventoryWindow/List"));
+        Assert.Contains("Icon <toolkit>", game.Do("show Inventory/Panel/List"));
+        Assert.Equal(0, Player.instance.Penalties);
+
+        // Escape closes the inventory beside it, then the window.
+        game.Do("key Escape");
+        Assert.False(CommandRunner.Resolve("Inventory/Panel").activeSelf);
+        game.Do("key Escape");
+        Assert.False(CommandRunner.Resolve("PropsInventoryWindow").activeSelf);
+        Assert.False(TimeManager.instance.paused);
+        Assert.Equal("", game.Runner.Log);
+    }
+
+    [Fact]
+    public void TheFirstTheftWarnsAndThefsPastTheLimitBringThePenalty()
+    {
+        var game = Start();
+        var flat = Get<Apartment>("apartment_01");
+        Assert.True(Until(game, () => !Get<Npc>("Tenant1").IsVisible() && !flat.GetBoundedNpcs().Any(), 40));
+        game.Do("click apartment_01/Door", "click Unlock the door", "wait 6", "click apartment_01/Props/Wardrobe", "click Search");
+        Assert.True(Until(game, () => CommandRunner.Resolve("PropsInventoryWindow").activeSelf, 8));
+
+        // The letter is worth nothing: no theft. The newspaper is: a warning, nothing taken.
+        game.Do("click PropsInventoryWindow/List/letter/Select", "click PropsInventoryWindow/Take");
+        game.Do("click PropsInventoryWindow/List/newspaper/Select", "click PropsInventoryWindow/Take");
+        Assert.Contains("Taking things from a tenant's home is theft.", game.Do("show MessageBox"));
+        Assert.Equal(new[] { 1, 0 }, new[] { "letter", "newspaper" }.Select(Held));
+        game.Do("click MessageBox/Window/Ok");
+        foreach (var item in new[] { "newspaper", "toolkit", "tap" })
+            game.Do("click PropsInventoryWindow/List/" + item + "/Select", "click PropsInventoryWindow/Take");
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { "newspaper", "toolkit", "tap" }.Select(Held));
+        Assert.Equal(0, Player.instance.Penalties);
+        Assert.Equal("", game.Runner.Log);
+
+        // The fourth theft (4 today x 4 in all > StealLimit 10) is caught: the loot is taken back.
+        game.Do("click PropsInventoryWindow/List/camera/Select", "click PropsInventoryWindow/Take");
+        Assert.Equal(1, Player.instance.Penalties);
+        Assert.Equal(new[] { 1, 0, 0, 0, 0 }, new[] { "letter", "newspaper", "toolkit", "tap", "camera" }.Select(Held));
+        Assert.False(CommandRunner.Resolve("PropsInventoryWindow").activeSelf);
+        Assert.False(flat.Access);
+        Assert.Empty(flat.SomethingLost);
+    }
+}
