@@ -91,9 +91,8 @@ public class ShopTests
     {
         var game = Start();
         game.Do("click Hud/Shop");
-        var shop = game.Do("show ShopWindow");
-        Assert.Contains("poster\n      Texture\n      Select [ ]\n        Icon <poster>\n      Money\n        Text \"10\"", shop.Replace("\r", ""));
-        Assert.Contains("StatePoints\n        Text \"100\"\n        Sign <statepoints>", shop.Replace("\r", ""));
+        Assert.Contains("Money\n    Text \"10\"\n    Sign <money>", game.Do("show ShopWindow/Furniture/poster"));
+        Assert.Contains("StatePoints\n    Text \"100\"\n    Sign <statepoints>", game.Do("show ShopWindow/Furniture/picture"));
         Assert.Contains("Inventory [x]", game.Do("show Hud"));
 
         game.Do("click ShopWindow/Furniture/poster/Buy", "click ShopWindow/Devices/tap/Buy", "click ShopWindow/Furniture/picture/Buy");
@@ -162,7 +161,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void TheFirstTheftWarnsAndThefsPastTheLimitBringThePenalty()
+    public void TheFirstTheftWarnsAndTheftsPastTheLimitBringThePenalty()
     {
         var game = Start();
         var flat = Get<Apartment>("apartment_01");
