@@ -52,6 +52,9 @@ public class ShopTests
         Assert.Empty(NPCRespawnController.instance.ads);
         Assert.False(CommandRunner.Resolve("RentWindow").activeSelf);
         Assert.True(anna.IsPaused());
+        // Letting the flat completes the side quest: $100 for the repair, $50 reward.
+        Assert.True(Get<Quest>("RentFlat").complete);
+        Assert.Equal(950, Funds.instance.money);
         // A rented flat opens nothing.
         game.Do("click apartment_02");
         Assert.False(CommandRunner.Resolve("RentWindow").activeSelf);
