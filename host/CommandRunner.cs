@@ -196,6 +196,7 @@ namespace Host
                 Engine.Frame();
                 return "";
             }
+            source = ExecuteEvents.GetEventHandler<IDragHandler>(source) ?? source;
             var data = Pointer(source, source.transform.position);
             data.pointerDrag = source;
             ExecuteEvents.Execute(source, data, ExecuteEvents.beginDragHandler);

@@ -517,7 +517,9 @@ public class PoliceArrest : PoliceCall
         m_CopAgent = Cop.GetComponent<NavMeshAgent>();
         m_CopSpeed = m_CopAgent.speed;
 
-        // The tenant is paused while the cop reaches the door, then resumed for the beat.
+        // The tenant is paused while the cop reaches the door, then resumed for the beat; the car
+        // takes him away when he reaches it.
+        Police.instance.Car.AddPrisoners(new[] { m_Npc });
         m_Npc.Pause();
         TryOpenDoor(m_Npc.CurrentApatment, () =>
         {

@@ -145,6 +145,12 @@ namespace UnityEngine
                 f.SetValue(to, CopyValue(f.GetValue(from), map, false));
         }
 
+        /// <summary>A lambda's captured values: copied with the listener, as a persistent call's target and argument would be.</summary>
+        static bool IsClosure(object target)
+        {
+            return target.GetType().IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false);
+        }
+
         static object CopyValue(object value, Dictionary<object, object> map, bool root)
         {
             if (value == null)
@@ -164,7 +170,7 @@ namespace UnityEngine
                 foreach (var d in del.GetInvocationList())
                 {
                     object target;
-                    if (d.Target != null && map.TryGetValue(d.Target, out target))
+                    if (d.Target != null && (map.TryGetValue(d.Target, out target) || IsClosure(d.Target) && (target = CopyValue(d.Target, map, true)) != null))
                         result = Delegate.Combine(result, Delegate.CreateDelegate(d.GetType(), target, d.Method));
                     else
                         result = Delegate.Combine(result, d);
