@@ -104,10 +104,14 @@ public class ReportChecker : BehaviourSingleton<ReportChecker>, SaveLoadHandler
     public void CheckBlackmail(Npc npc, bool success)
     {
         // This sets every result for the npc, including old reports and characteristics, not only
-        // blackmail.
+        // blackmail. A blackmail stays pending until the tenant decides here.
         foreach (var r in m_Results.Where(r => r.NpcId.Equals(npc.Data.name)))
         {
             r.Success = success;
+            if (r.Type == ReportResult.RaportType.Blackmail && !r.Complete)
+            {
+                OnCheckComplete(r);
+            }
         }
     }
 
@@ -119,11 +123,7 @@ public class ReportChecker : BehaviourSingleton<ReportChecker>, SaveLoadHandler
         {
             ReportResult r = result;
             r.Processed = true;
-            if (r.Type == ReportResult.RaportType.Blackmail)
-            {
-                OnCheckComplete(r);
-            }
-            else if (r.Type == ReportResult.RaportType.Characteristic)
+            if (r.Type == ReportResult.RaportType.Characteristic)
             {
                 if (r.Success)
                 {

@@ -1,0 +1,176 @@
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The worktable: report (J13), characteristic (J14), blackmail (J15); the police (J16).</summary>
+public class WorktableTests
+{
+    static Npc Tenant
+    {
+        get { return CommandRunner.Resolve("Tenant1").GetComponent<Npc>(); }
+    }
+
+    static ReportResult Result
+    {
+        get { return ReportChecker.instance.reportResults.First(); }
+    }
+
+    /// <summary>The player sits at the desk, the book shows Ivan Petrov's page, a form opens.</summary>
+    static Game Open(string form)
+    {
+        Random.InitState(7);
+        var game = new Game("main_screen");
+        game.Do("wait 0.5", "click Lodge/Props/Worktable", "click Sit at the desk", "wait 5", "click DossierNpcInfo(Clone)", "click worktable/" + form);
+        return game;
+    }
+
+    static void Until(Game game, System.Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.2f)
+            game.Do("wait 0.2");
+        Assert.True(done());
+    }
+
+    static void Fill(Game game, string form, params string[] fields)
+    {
+        for (int i = 0; i < fields.Length; i += 2)
+            game.Do("set " + form + "/" + fields[i] + " " + fields[i + 1]);
+    }
+
+    [Fact]
+    public void ATrueReportBringsThePoliceTheArrestAndTheAward()
+    {
+        var game = Open("Report");
+        var tenant = Tenant;
+        Dossier.instance.AddAction(tenant, Resources.Load<NPCAction>("watch_tv"));
+        // Sending an empty form does nothing.
+        game.Do("click RaportWindow(Clone)/Send");
+        Assert.Empty(ReportChecker.instance.reportResults);
+        Fill(game, "RaportWindow(Clone)", "Department", "Militia", "Tenant", "Ivan Petrov", "Apartment", "1", "Directive", "1", "Date", "01.03.84");
+        game.Do("drag tv RaportWindow(Clone)");
+        Assert.False(Dossier.instance.GetDossier(tenant).HasAction("watch_tv"));
+        int money = Funds.instance.money;
+        game.Do("click RaportWindow(Clone)/Send", "wait 0.5");
+        Assert.Contains("The report on Ivan Petrov is being checked.", game.Do("show Book/Results"));
+        Assert.False(ReportChecker.instance.AvailableForRaport(tenant));
+
+        Until(game, () => Result.Complete, 40);
+        Assert.Equal(ReportResult.NpcPunishment.Arrest, Result.Punishment);
+        Assert.Equal(money + 100, Funds.instance.money);
+        Assert.Empty(CommandRunner.Resolve("apartment_01").GetComponent<Apartment>().roomers);
+        Assert.False(tenant.gameObject.activeSelf);
+        Assert.Contains("Verdict \"Arrested\"\n          VerdictMark\n          Money \"Award: $100\"", game.Do("show Book/Results"));
+        Until(game, () => !CommandRunner.Resolve("PoliceCar/Model").activeSelf, 20);
+        Assert.DoesNotContain("Cop", game.Do("show Managers/Police"));
+        Assert.DoesNotContain("Exception", game.Runner.Log);
+    }
+
+    [Fact]
+    public void ACharacteristicIsAcceptedAndAWrongOneFined()
+    {
+        var game = Open("Characteristic");
+        Dossier.instance.AddItem(Tenant, Resources.Load<InventoryItemBase>("samizdat"));
+        int money = Funds.instance.money;
+        foreach (var job in new[] { "worker", "Unemployed" })
+        {
+            Fill(game, "CharacteristicsWindow(Clone)", "Tenant", "Ivan Petrov", "Apartment", "1", "Family", "Single", "Job", job);
+            game.Do("drag npc_dossier/Interests/DossierInterestView(Clone) CharacteristicsWindow(Clone)", "click CharacteristicsWindow(Clone)/Send", "wait 0.5");
+            Assert.True(Result.Complete);
+            if (job == "worker")
+                game.Do("click worktable/Characteristic", "click Book/Dossier/Tab");
+        }
+        var page = game.Do("show Book/Results");
+        Assert.Contains("Verdict \"Rejected. Findings: wrong job.\"\n          VerdictMark\n          Money \"Penalty: $50\"", page);
+        Assert.Contains("Title \"Characteristic No. 0\"\n          Date \"Date: 01.03.84\"\n          Subject \"Subject: Ivan Petrov\"\n          Verdict \"Accepted.\"", page);
+        Assert.Equal(money - 50, Funds.instance.money);
+    }
+
+    [Fact]
+    public void BlackmailIsPaidOrRefusedAndTheSignFollows()
+    {
+        var game = Open("Blackmail");
+        var tenant = Tenant;
+        var flat = CommandRunner.Resolve("apartment_01").GetComponent<Apartment>();
+        var table = CommandRunner.Resolve("apartment_01/Props/Table").GetComponent<SearchableProps>();
+        foreach (var apartment in new[] { "2", "1" })
+        {
+            Dossier.instance.AddAction(tenant, Resources.Load<NPCAction>("watch_tv"));
+            Fill(game, "BlackmailWindow(Clone)", "Tenant", "Ivan Petrov", "Apartment", apartment, "Directive", "1", "Date", "01.03.84", "Demand", "$100");
+            game.Do("drag tv BlackmailWindow(Clone)", "click BlackmailWindow(Clone)/Send", "wait 0.1");
+            Assert.True(flat.m_Blackmail.activeSelf);
+            Assert.Contains("Ivan Petrov has found the letter.", game.Do("show Book/Results"));
+            Until(game, () => Result.Complete, 15);
+            Assert.False(flat.m_Blackmail.activeSelf);
+            Assert.Equal(apartment == "1", Result.Success);
+            if (apartment == "2")
+            {
+                Assert.Contains("Ivan Petrov refused to pay.", game.Do("show Book/Results"));
+                game.Do("wait 4", "click worktable/Blackmail", "click Book/Dossier/Tab");
+                Assert.Null(table.Inventory.Find("money_100"));
+            }
+        }
+        Assert.Contains("Ivan Petrov paid.", game.Do("show Book/Results"));
+        Until(game, () => table.Inventory.Find("money_100") != null, 10);
+        int money = Funds.instance.money;
+        Player.instance.TakeItem(table.Inventory.Find("money_100"));
+        game.Do("wait 1");
+        Assert.Equal(money + 100, Funds.instance.money);
+    }
+
+    [Fact]
+    public void PoliceSearchFinesATenantThenBeatsAndArrestsThePlayer()
+    {
+        Random.InitState(7);
+        var game = new Game("main_screen");
+        var wardrobe = CommandRunner.Resolve("apartment_01/Props/Wardrobe").GetComponent<SearchableProps>();
+        wardrobe.Inventory.Add(Resources.Load<InventoryItemBase>("Items/jeans"));
+        var seen = new System.Collections.Generic.HashSet<string>();
+        game.Do("wait 0.5", "click Cheats/PoliceSearch");
+        Until(game, () =>
+        {
+            if (Tenant.CurrentAction != null)
+                seen.Add(Tenant.CurrentAction.name);
+            return seen.Contains("npc_penalty");
+        }, 40);
+        Assert.Null(wardrobe.Inventory.Find("jeans"));
+        Until(game, () => !CommandRunner.Resolve("PoliceCar/Model").activeSelf, 30);
+
+        int money = Funds.instance.money;
+        Police.instance.StartBeatPlayer(null);
+        Until(game, () => Funds.instance.money == money - 300, 30);
+        Police.instance.StartArrestPlayer(null);
+        Until(game, () => CommandRunner.Resolve("FinalScreen/Arrest").activeSelf, 40);
+        Assert.DoesNotContain("Exception", game.Runner.Log);
+    }
+
+    [Fact]
+    public void ReportChecksEachPointAndFinesAWrongOneAtOnce()
+    {
+        var game = new Game("main_screen");
+        game.Do("wait 0.5");
+        var tenant = Tenant;
+        var tv = new DossierItem(Resources.Load<NPCAction>("watch_tv"), tenant);
+        var militia = LC.T(577);
+        var cases = new[]
+        {
+            new Raport(tenant, LC.T(578), 1, 1, "01.03.84", new[] { tv }),
+            new Raport(tenant, militia, 2, 1, "01.03.84", new[] { tv }),
+            new Raport(tenant, militia, 1, 2, "01.03.84", new[] { tv }),
+            new Raport(tenant, militia, 1, 1, "02.03.84", new[] { tv }),
+            new Raport(tenant, militia, 1, 1, "01.03.84", new[] { new DossierItem(Resources.Load<NPCAction>("eat"), tenant) }),
+            new Raport(tenant, militia, 1, 1, "01.03.84", new DossierItem[0]),
+        };
+        Assert.Equal(new[] { "wrong department.", "wrong apartment.", "no such directive.", "wrong date of the directive.", "the evidence breaks no point of the directive.", "the evidence breaks no point of the directive." },
+            cases.Select(r => r.Check(0)).Select(r => r.Success ? "" : r.Message.Substring("Findings: ".Length)));
+
+        int money = Funds.instance.money;
+        ReportChecker.instance.AddRaport(cases[1]);
+        game.Do("wait 0.1");
+        Assert.True(Result.Complete);
+        Assert.Equal(money - 50, Funds.instance.money);
+        Assert.True(ReportChecker.instance.AvailableForRaport(tenant));
+        var woman = new Characteristic(tenant, LC.T(578), 1, NPCData.NPCGender.Woman, null, tenant.Job, new DossierInterest[0]);
+        Assert.Contains("wrong sex.", woman.Check(0).Message);
+    }
+}
