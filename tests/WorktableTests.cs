@@ -44,9 +44,11 @@ public class WorktableTests
         var game = Open("Report");
         var tenant = Tenant;
         Dossier.instance.AddAction(tenant, Resources.Load<NPCAction>("watch_tv"));
-        // Sending an empty form does nothing.
-        game.Do("click RaportWindow(Clone)/Send");
+        // Sending an empty form does nothing; cancelling gives the evidence back to the dossier.
+        game.Do("drag npc_dossier/Forbidden/DossierForbiddenItemView(Clone) RaportWindow(Clone)", "click RaportWindow(Clone)/Send", "click RaportWindow(Clone)/Cancel");
         Assert.Empty(ReportChecker.instance.reportResults);
+        Assert.True(Dossier.instance.GetDossier(tenant).HasAction("watch_tv"));
+        game.Do("wait 0.1", "click worktable/Report");
         Fill(game, "RaportWindow(Clone)", "Department", "Militia", "Tenant", "Ivan Petrov", "Apartment", "1", "Directive", "1", "Date", "01.03.84");
         game.Do("drag tv RaportWindow(Clone)");
         Assert.False(Dossier.instance.GetDossier(tenant).HasAction("watch_tv"));
@@ -72,12 +74,12 @@ public class WorktableTests
         var game = Open("Characteristic");
         Dossier.instance.AddItem(Tenant, Resources.Load<InventoryItemBase>("samizdat"));
         int money = Funds.instance.money;
-        foreach (var job in new[] { "worker", "Unemployed" })
+        foreach (var job in new[] { "Factory worker", "Unemployed" })
         {
             Fill(game, "CharacteristicsWindow(Clone)", "Tenant", "Ivan Petrov", "Apartment", "1", "Family", "Single", "Job", job);
             game.Do("drag npc_dossier/Interests/DossierInterestView(Clone) CharacteristicsWindow(Clone)", "click CharacteristicsWindow(Clone)/Send", "wait 0.5");
             Assert.True(Result.Complete);
-            if (job == "worker")
+            if (job == "Factory worker")
                 game.Do("click worktable/Characteristic", "click Book/Dossier/Tab");
         }
         var page = game.Do("show Book/Results");
