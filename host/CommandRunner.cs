@@ -11,7 +11,7 @@ using UnityEngine.UI;
 namespace Host
 {
     /// <summary>
-    /// Plays the user's part: each command a line. click PATH, key KEYCODE, drag PATH PATH,
+    /// Plays the user's part: each command a line. click PATH, key KEYCODE[+KEYCODE], drag PATH PATH,
     /// set PATH VALUE, scroll AMOUNT (the mouse wheel), wait SECONDS, show [PATH], quit. PATH is a hierarchy path such as
     /// SceneGui/ShopWindow/Buy, a unique object name, or what an object shows (its text, its image's sprite).
     /// Tests drive jobs through the same runner.
@@ -60,7 +60,7 @@ namespace Host
                     case "click":
                         return Click(Resolve(arg));
                     case "key":
-                        return Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
+                        return Key(arg.Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray());
                     case "drag":
                         var ends = arg.Split(' ');
                         return Drag(Resolve(ends[0]), Resolve(ends[1]));
@@ -89,13 +89,17 @@ namespace Host
             }
         }
 
-        /// <summary>An object by hierarchy path or by unique name, active ones first.</summary>
+        /// <summary>An object by hierarchy path or by unique name, active ones first; PATH#N is the Nth of same-named active ones.</summary>
         public static GameObject Resolve(string path)
         {
+            int nth = 1, hash = path.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth))
+                path = path.Substring(0, hash);
             var all = Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.scene.isLoaded).ToList();
             var found = all.Where(g => PathOf(g) == path || PathOf(g).EndsWith("/" + path) || g.name == path)
                 .OrderByDescending(g => g.activeInHierarchy)
                 .ThenBy(g => PathOf(g).Length)
+                .Skip(nth - 1)
                 .FirstOrDefault();
             if (found == null)
                 found = all.FirstOrDefault(g => g.activeInHierarchy && Shown(g) == path);
@@ -168,11 +172,14 @@ namespace Host
             return data;
         }
 
-        string Key(KeyCode key)
+        /// <summary>Holds the keys (e.g. LeftControl+Q) together for one frame.</summary>
+        string Key(KeyCode[] keys)
         {
-            Input.Hold(key);
+            foreach (var key in keys)
+                Input.Hold(key);
             Engine.Frame();
-            Input.Release(key);
+            foreach (var key in keys)
+                Input.Release(key);
             Engine.Frame();
             return "";
         }
@@ -279,6 +286,9 @@ namespace Host
                 sb.Append(" \"").Append(mesh.text).Append('"');
             if (toggle != null)
                 sb.Append(toggle.isOn ? " [x]" : " [ ]");
+            var slider = t.GetComponent<Slider>();
+            if (slider != null)
+                sb.Append(" [").Append(slider.value.ToString(CultureInfo.InvariantCulture)).Append(']');
             sb.AppendLine();
             foreach (Transform child in t)
                 Show(child, depth + 1, sb);
