@@ -45,7 +45,10 @@ namespace Host
             var canvas = Build.Canvas("MainMenu");
             Build.Button(canvas.transform, "NewGame", () => global::SaveLoadController.instace.NewGame(), "$9000");
             Build.Button(canvas.transform, "Continue", () => global::SaveLoadController.instace.LoadAutoSave(), "$9001");
+            Build.Button(canvas.transform, "Saves", SavesWindow(canvas.transform).Show, "$9900");
+            Build.Button(canvas.transform, "Settings", SettingsWindow(canvas.transform).Show, "$9901");
             Build.Button(canvas.transform, "Exit", Application.Quit, "$9002");
+            Build.Add<CloseableWindowsStack>("CloseableWindowsStack");
         }
 
         /// <summary>The intro: a key starts the letter animation, its end loads the main screen.</summary>

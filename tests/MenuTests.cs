@@ -1,0 +1,170 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
+using Xunit;
+
+/// <summary>Save and load (J20), settings and language (J21), the in-game menu (J22).</summary>
+public class MenuTests
+{
+    static string Text(string path)
+    {
+        return Host.CommandRunner.Resolve(path).GetComponent<Text>().text;
+    }
+
+    static void RemoveSaves()
+    {
+        foreach (var save in SaveLoadManager.GetSaves())
+            SaveLoadManager.RemoveSave(save);
+    }
+
+    /// <summary>The row of a save in the saves window (PATH#N counts active rows, or active delete buttons).</summary>
+    static string Row(string name, string child = "")
+    {
+        var rows = Game.Find<SavesWindow>().List.transform.Cast<Transform>()
+            .Where(r => child == "" || r.Find(child).gameObject.activeSelf).ToList();
+        int n = rows.FindIndex(r => r.Find("Name").GetComponent<Text>().text == name);
+        Assert.True(n >= 0, name + " not listed");
+        return "SavesWindow/List/Save(Clone)" + (child == "" ? "" : "/" + child) + "#" + (n + 1);
+    }
+
+    [Fact]
+    public void SavesAreListedCopiedDeletedAndLoadedBack()
+    {
+        var game = new Game("main_screen");
+        RemoveSaves();
+        game.Do("wait 2");
+        Funds.instance.AddQuestMoney(250);
+        game.Do("scroll 100", "wait 3", "key Escape");
+        QuestManager.LastCompleteQuest = "Tenants";
+        SaveLoadController.instace.Save();
+        var clock = TimeManager.instance.DateTime;
+        var camera = Camera.main.transform.localPosition;
+
+        game.Do("click InGameMenu/Saves");
+        Assert.Equal(new[] { "Autosave" }, Game.Find<SavesWindow>().List.transform.Cast<Transform>().Select(r => r.Find("Name").GetComponent<Text>().text));
+        game.Do("click SavesWindow/NewSave", "key Escape", "key Escape");
+        Assert.False(TimeManager.instance.paused);
+        Funds.instance.FightPenalty(300);
+        game.Do("wait 4", "key Escape");
+        SaveLoadController.instace.Save();
+        game.Do("click InGameMenu/Saves", "click SavesWindow/NewSave");
+        Assert.Contains("Tenants (2)", game.Do("show SavesWindow"));
+        game.Do("click " + Row("Tenants (2)", "Button"));
+        Assert.Equal(new[] { "Autosave", "Tenants" }, SaveLoadManager.GetSaves().Select(Path.GetFileNameWithoutExtension).OrderBy(n => n));
+
+        game.Do("click " + Row("Tenants"), "wait 0.02");
+        Assert.Equal("main_screen", game.Scene);
+        Assert.Equal(1250, Funds.instance.money);
+        Assert.InRange((TimeManager.instance.DateTime - clock).TotalSeconds, 0, 30);
+        Assert.Equal(camera, Camera.main.transform.localPosition);
+        game.Do("wait 3");
+        Assert.Equal("1250", Text("Hud/Money"));
+        Assert.DoesNotContain("Exception", game.Runner.Log);
+        RemoveSaves();
+    }
+
+    [Fact]
+    public void MissingSaveKeepsTheMenuAndNoCopyWithoutAQuest()
+    {
+        var game = new Game("main_menu");
+        RemoveSaves();
+        QuestManager.LastCompleteQuest = null;
+        game.Do("wait 0.1", "click Continue", "wait 1");
+        Assert.Equal("main_menu", game.Scene);
+        Assert.Contains("LoadScreen", game.Do("show SaveLoadController"));
+        game.Do("click MainMenu/Saves");
+        Assert.Equal(0, Game.Find<SavesWindow>().List.Length);
+        Assert.False(Game.Find<SavesWindow>().NewSaveButton.interactable);
+        Assert.DoesNotContain("Exception", game.Runner.Log);
+    }
+
+    [Fact]
+    public void SettingsAreAppliedStoredAndBackAtTheNextStart()
+    {
+        try
+        {
+            var game = new Game("main_menu");
+            game.Do("wait 0.1", "click Settings", "set Music 50", "set Language Deutsch", "click SettingsWindow/Apply");
+            Assert.Equal("Neues Spiel", Text("NewGame/Text"));
+            game.Do("click Settings", "set Sound 20", "set Language English");
+            Assert.Equal("New game", Text("NewGame/Text"));
+            game.Do("click SettingsWindow/Close");
+            Assert.Equal("Neues Spiel", Text("NewGame/Text"));
+            float volume;
+            Host.Scenes.SoundMixer.GetFloat("Volume", out volume);
+            Assert.Equal(0, volume);
+
+            game = new Game("main_menu");
+            game.Do("wait 0.1");
+            Host.Scenes.MusicMixer.GetFloat("Volume", out volume);
+            Assert.Equal(-30, volume);
+            Assert.Equal("Neues Spiel", Text("NewGame/Text"));
+            game.Do("click Settings");
+            Assert.Contains("Music [50]", game.Do("show SettingsWindow"));
+            Assert.Contains("Caption \"Deutsch\"", game.Do("show SettingsWindow"));
+            Assert.DoesNotContain("Exception", game.Runner.Log);
+        }
+        finally
+        {
+            string home = Environment.GetEnvironmentVariable("HOME");
+            File.WriteAllText(Directory.GetFiles(home, "GameSettings", SearchOption.AllDirectories).Single(), "{}");
+            SaveLoadManager.GameSettings.Load();
+        }
+    }
+
+    [Fact]
+    public void QualityKeysAndScreenSettings()
+    {
+        var game = new Game("main_screen");
+        var camera = Camera.main;
+        try
+        {
+            game.Do("wait 0.1", "key LeftShift+Q", "key LeftShift+Q");
+            Assert.Equal(1, QualitySettings.GetQualityLevel());
+            Assert.False(camera.GetComponent<Bloom>().enabled);
+            Assert.False(camera.GetComponent<ScreenSpaceAmbientOcclusion>().enabled);
+            Assert.True(camera.GetComponent<Antialiasing>().enabled);
+
+            game.Do("key Escape", "click InGameMenu/Settings");
+            Assert.Equal("Medium", Text("Quality/Value1"));
+            game.Do("click Quality/Next", "click Quality/Next", "click Quality/Next");
+            Assert.False(Host.CommandRunner.Resolve("Quality/Next").GetComponent<Button>().interactable);
+            game.Do("click Fullscreen/Previous", "click Resolution/Previous", "click SettingsWindow/Apply");
+            Assert.Equal(3, QualitySettings.GetQualityLevel());
+            Assert.Equal(1600, Screen.width);
+            Assert.False(Screen.fullScreen);
+            game.Do("wait 0.1");
+            Assert.True(camera.GetComponent<Bloom>().enabled);
+        }
+        finally
+        {
+            QualitySettings.SetQualityLevel(3);
+            Screen.SetResolution(1920, 1080, true);
+        }
+    }
+
+    [Fact]
+    public void EscapeClosesTheTopWindowElseOpensTheMenu()
+    {
+        var game = new Game("main_screen");
+        game.Do("wait 0.1", "key Escape");
+        Assert.True(TimeManager.instance.paused);
+        Assert.Contains("Continue", game.Do("show InGameMenu"));
+        Assert.DoesNotContain("NewGame", game.Do("show InGameMenu"));
+        game.Do("click InGameMenu/Settings", "key Escape");
+        Assert.Null(Game.Find<SettingsWindow>());
+        Assert.NotNull(Game.Find<InGameMenuWindow>());
+        game.Do("key Escape");
+        Assert.False(TimeManager.instance.paused);
+        Assert.Null(Game.Find<InGameMenuWindow>());
+
+        game.Do("key Escape", "click InGameMenu/Continue");
+        Assert.False(TimeManager.instance.paused);
+        game.Do("key Escape", "click InGameMenu/Exit", "wait 0.1");
+        Assert.Equal("main_menu", game.Scene);
+        Assert.Equal(1, Time.timeScale);
+    }
+}
