@@ -35,7 +35,7 @@ public class MenuTests
     {
         var game = new Game("main_screen");
         RemoveSaves();
-        game.Do("wait 2");
+        game.Do("click SpeedUp", "wait 18", "click SpeedUp");
         Funds.instance.AddQuestMoney(250);
         game.Do("scroll 100", "wait 3", "key Escape");
         QuestManager.LastCompleteQuest = "Tenants";
@@ -55,9 +55,15 @@ public class MenuTests
         game.Do("click " + Row("Tenants (2)", "Button"));
         Assert.Equal(new[] { "Autosave", "Tenants" }, SaveLoadManager.GetSaves().Select(Path.GetFileNameWithoutExtension).OrderBy(n => n));
 
-        game.Do("click " + Row("Tenants"), "wait 0.02");
+        game.Do("click InGameMenu/Exit", "wait 0.1", "click Continue", "wait 0.1");
         Assert.Equal("main_screen", game.Scene);
+        Assert.Equal(2, TimeManager.instance.day);
+        Assert.Equal(950, Funds.instance.money);
+
+        game.Do("key Escape", "click InGameMenu/Saves");
+        game.Do("click " + Row("Tenants"), "wait 0.02");
         Assert.Equal(1250, Funds.instance.money);
+        Assert.Equal(2, TimeManager.instance.day);
         Assert.InRange((TimeManager.instance.DateTime - clock).TotalSeconds, 0, 30);
         Assert.Equal(camera, Camera.main.transform.localPosition);
         game.Do("wait 3");
