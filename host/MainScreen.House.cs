@@ -266,6 +266,7 @@ namespace Host
             var go = Thing("Phone", stairs, new Vector3(-1.8f, Floor2 + 1, 0), new Vector3(0.5f, 0.5f, 1.2f), "answer_phone");
             go.AddComponent<UniqueId>().UID = "Phone";
             var phone = go.AddComponent<Npc>();
+            phone.NoSaveLoad = true;
             phone.Data = Build.Asset<NPCData>("Npc/Caller");
             phone.ActionsList = Build.Asset<NPCActionsData>("Npc/TenantActions");
             phone.Anchor = Build.Obj("Anchor", phone.transform, phone.transform.position + new Vector3(0, 2, 0)).transform;

@@ -30,44 +30,47 @@ public class MenuTests
         return "SavesWindow/List/Save(Clone)" + (child == "" ? "" : "/" + child) + "#" + (n + 1);
     }
 
+    /// <summary>What a save holds: day and time, money, the camera, the player, tenants and flats.</summary>
+    static string State()
+    {
+        var npc = Host.CommandRunner.Resolve("Tenant1").transform;
+        return string.Join(" ", TimeManager.instance.day, TimeManager.instance.DateTime.ToString("HH:mm"), Funds.instance.money,
+            Camera.main.transform.localPosition, Player.instance.transform.position, Player.instance.inventory.Find("poster") != null,
+            npc.parent.name, npc.position.x.ToString("F1"), npc.position.y.ToString("F1"), Host.CommandRunner.Resolve("Tenant2").transform.parent.name,
+            Host.CommandRunner.Resolve("apartment_03").GetComponent<Apartment>().repairing);
+    }
+
     [Fact]
     public void SavesAreListedCopiedDeletedAndLoadedBack()
     {
         var game = new Game("main_screen");
         RemoveSaves();
         game.Do("click SpeedUp", "wait 18", "click SpeedUp");
-        Funds.instance.AddQuestMoney(250);
-        game.Do("scroll 100", "wait 3", "key Escape");
+        game.Do("click PosterWall", "click Take the poster down", "wait 4", "key Escape");
         QuestManager.LastCompleteQuest = "Tenants";
         SaveLoadController.instace.Save();
-        var clock = TimeManager.instance.DateTime;
-        var camera = Camera.main.transform.localPosition;
+        string saved = State();
 
         game.Do("click InGameMenu/Saves");
         Assert.Equal(new[] { "Autosave" }, Game.Find<SavesWindow>().List.transform.Cast<Transform>().Select(r => r.Find("Name").GetComponent<Text>().text));
         game.Do("click SavesWindow/NewSave", "key Escape", "key Escape");
         Assert.False(TimeManager.instance.paused);
-        Funds.instance.FightPenalty(300);
-        game.Do("wait 4", "key Escape");
+        game.Do("click apartment_03", "click MessageBox/Window/Ok", "wait 4", "key Escape");
         SaveLoadController.instace.Save();
+        string later = State();
+        Assert.NotEqual(saved, later);
         game.Do("click InGameMenu/Saves", "click SavesWindow/NewSave");
         Assert.Contains("Tenants (2)", game.Do("show SavesWindow"));
         game.Do("click " + Row("Tenants (2)", "Button"));
         Assert.Equal(new[] { "Autosave", "Tenants" }, SaveLoadManager.GetSaves().Select(Path.GetFileNameWithoutExtension).OrderBy(n => n));
 
-        game.Do("click InGameMenu/Exit", "wait 0.1", "click Continue", "wait 0.1");
+        game.Do("click InGameMenu/Exit", "wait 0.1", "click Continue", "wait 0.02");
         Assert.Equal("main_screen", game.Scene);
-        Assert.Equal(2, TimeManager.instance.day);
-        Assert.Equal(950, Funds.instance.money);
+        Assert.Equal(later, State());
 
         game.Do("key Escape", "click InGameMenu/Saves");
         game.Do("click " + Row("Tenants"), "wait 0.02");
-        Assert.Equal(1250, Funds.instance.money);
-        Assert.Equal(2, TimeManager.instance.day);
-        Assert.InRange((TimeManager.instance.DateTime - clock).TotalSeconds, 0, 30);
-        Assert.Equal(camera, Camera.main.transform.localPosition);
-        game.Do("wait 3");
-        Assert.Equal("1250", Text("Hud/Money"));
+        Assert.Equal(saved, State());
         Assert.DoesNotContain("Exception", game.Runner.Log);
         RemoveSaves();
     }
