@@ -71,7 +71,7 @@ public class MenuTests
         game.Do("key Escape", "click InGameMenu/Saves");
         game.Do("click " + Row("Tenants"), "wait 0.02");
         Assert.Equal(saved, State());
-        Assert.DoesNotContain("Exception", game.Runner.Log);
+        Assert.DoesNotMatch("Error|Exception", game.Runner.Log);
         RemoveSaves();
     }
 
