@@ -61,8 +61,9 @@ public class QuestManager : BehaviourSingleton<QuestManager>, SaveLoadHandler
         m_ActiveQuests.AddRange(active);
 
         // A quest can appear in the inactive list only if it reports complete; the active list
-        // takes only quests that are enabled.
-        Quest[] inactive = m_Quests.Where(q => q.complete).ToArray();
+        // takes only quests that are enabled. A quest saved as it completed is still enabled: its
+        // replayed Complete moves it to the inactive list.
+        Quest[] inactive = m_Quests.Where(q => q.complete && !q.enabled).ToArray();
         Array.Sort(inactive, (q1, q2) => q2.activateTime.CompareTo(q1.activateTime));
         m_InactiveQuests.AddRange(inactive);
     }
