@@ -43,7 +43,10 @@ namespace Host
             return window.AddComponent<T>();
         }
 
-        /// <summary>The saves: a row per save (picture, date, name, delete), a copy of the autosave, close.</summary>
+        /// <summary>
+        /// The saves: a row per save (picture, date, name, delete), a copy of the autosave, close. A
+        /// copy is named after the last quest's header, a string id, so the name is localized.
+        /// </summary>
         static SavesWindow SavesWindow(Transform parent)
         {
             var window = Window<SavesWindow>("SavesWindow", parent);
@@ -57,7 +60,7 @@ namespace Host
                 row.AddComponent<Button>();
                 Build.Image(row.transform, "RawImage");
                 Build.Label(row.transform, "Date");
-                Build.Label(row.transform, "Name");
+                Build.Ui("Name", row.transform).AddComponent<LocalizedText>();
                 Build.Button(row.transform, "Button", null, "$9903");
             });
             window.NewSaveButton = Build.Button(window.transform, "NewSave", window.SaveGame, "$9902");

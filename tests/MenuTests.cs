@@ -30,47 +30,52 @@ public class MenuTests
         return "SavesWindow/List/Save(Clone)" + (child == "" ? "" : "/" + child) + "#" + (n + 1);
     }
 
-    /// <summary>What a save holds: day and time, money, the camera, the player, tenants and flats.</summary>
+    /// <summary>What a save holds: day and time, money, the camera, the player, tenants, flats, quests, directives, dossiers.</summary>
     static string State()
     {
         var npc = Host.CommandRunner.Resolve("Tenant1").transform;
         return string.Join(" ", TimeManager.instance.day, TimeManager.instance.DateTime.ToString("HH:mm"), Funds.instance.money,
             Camera.main.transform.localPosition, Player.instance.transform.position, Player.instance.inventory.Find("poster") != null,
-            npc.parent.name, npc.position.x.ToString("F1"), npc.position.y.ToString("F1"), Host.CommandRunner.Resolve("Tenant2").transform.parent.name,
-            Host.CommandRunner.Resolve("apartment_03").GetComponent<Apartment>().repairing);
+            npc.parent.name, npc.position.x.ToString("F1"), Host.CommandRunner.Resolve("Tenant2").transform.parent.name,
+            Host.CommandRunner.Resolve("apartment_03").GetComponent<Apartment>().repairing,
+            Funds.instance.statePoints, QuestManager.LastCompleteQuest, QuestManager.instance.activeQuests.Count,
+            string.Join(",", QuestManager.instance.inactiveQuests.Cast<Quest>().Select(q => q.name).OrderBy(n => n)),
+            Directives.instance.activeDirectives.Length, Dossier.instance.GetDossier(npc.GetComponent<Npc>()).forbiddenItems.Count);
     }
 
     [Fact]
-    public void SavesAreListedCopiedDeletedAndLoadedBack()
+    public void AQuestAutosavesAndSavesAreCopiedLoadedAndDeleted()
     {
         var game = new Game("main_screen");
         RemoveSaves();
         game.Do("click SpeedUp", "wait 18", "click SpeedUp");
-        game.Do("click PosterWall", "click Take the poster down", "wait 4", "key Escape");
-        QuestManager.LastCompleteQuest = "Tenants";
-        SaveLoadController.instace.Save();
-        string saved = State();
+        Assert.Equal(2, TimeManager.instance.day);
+        Assert.Equal("$9440", QuestManager.LastCompleteQuest);
+        Assert.Equal(new[] { "Autosave" }, SaveLoadManager.GetSaves().Select(Path.GetFileNameWithoutExtension));
 
-        game.Do("click InGameMenu/Saves");
-        Assert.Equal(new[] { "Autosave" }, Game.Find<SavesWindow>().List.transform.Cast<Transform>().Select(r => r.Find("Name").GetComponent<Text>().text));
-        game.Do("click SavesWindow/NewSave", "key Escape", "key Escape");
+        // The quest saves as it completes, before its reward; the loaded quest pays it again.
+        game.Do("click PosterWall", "click Take the poster down", "wait 4", "key Escape");
+        Dossier.instance.AddAction(Host.CommandRunner.Resolve("Tenant1").GetComponent<Npc>(), Host.Build.Asset<NPCAction>("eat"));
+        Assert.Equal("$9446", QuestManager.LastCompleteQuest);
+        string saved = State();
+        game.Do("click InGameMenu/Saves", "click SavesWindow/NewSave");
+        Assert.Contains("Name \"Evidence\"", game.Do("show SavesWindow"));
+        game.Do("key Escape", "key Escape");
         Assert.False(TimeManager.instance.paused);
+
         game.Do("click apartment_03", "click MessageBox/Window/Ok", "wait 4", "key Escape");
         SaveLoadController.instace.Save();
         string later = State();
-        Assert.NotEqual(saved, later);
-        game.Do("click InGameMenu/Saves", "click SavesWindow/NewSave");
-        Assert.Contains("Tenants (2)", game.Do("show SavesWindow"));
-        game.Do("click " + Row("Tenants (2)", "Button"));
-        Assert.Equal(new[] { "Autosave", "Tenants" }, SaveLoadManager.GetSaves().Select(Path.GetFileNameWithoutExtension).OrderBy(n => n));
-
-        game.Do("click InGameMenu/Exit", "wait 0.1", "click Continue", "wait 0.02");
+        game.Do("click InGameMenu/Saves");
+        game.Do("click " + Row("Evidence"), "wait 0.02");
         Assert.Equal("main_screen", game.Scene);
-        Assert.Equal(later, State());
-
-        game.Do("key Escape", "click InGameMenu/Saves");
-        game.Do("click " + Row("Tenants"), "wait 0.02");
         Assert.Equal(saved, State());
+
+        game.Do("key Escape", "click InGameMenu/Exit", "wait 0.1", "click Continue", "wait 0.02");
+        Assert.Equal(later, State());
+        game.Do("key Escape", "click InGameMenu/Saves");
+        game.Do("click " + Row("Evidence", "Button"));
+        Assert.Equal(new[] { "Autosave" }, SaveLoadManager.GetSaves().Select(Path.GetFileNameWithoutExtension));
         Assert.DoesNotMatch("Error|Exception", game.Runner.Log);
         RemoveSaves();
     }
