@@ -53,7 +53,7 @@ public class MenuTests
         Assert.Equal("$9440", QuestManager.LastCompleteQuest);
         Assert.Equal(new[] { "Autosave" }, SaveLoadManager.GetSaves().Select(Path.GetFileNameWithoutExtension));
 
-        // The quest saves as it completes, before its reward; the loaded quest pays it again.
+        // The quest saves as it completes, before its reward, which the loaded quest pays then.
         game.Do("click PosterWall", "click Take the poster down", "wait 4", "key Escape");
         Dossier.instance.AddAction(Host.CommandRunner.Resolve("Tenant1").GetComponent<Npc>(), Host.Build.Asset<NPCAction>("eat"));
         Assert.Equal("$9446", QuestManager.LastCompleteQuest);
