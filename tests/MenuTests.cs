@@ -67,11 +67,11 @@ public class MenuTests
         SaveLoadController.instace.Save();
         string later = State();
         game.Do("click InGameMenu/Saves");
-        game.Do("click " + Row("Evidence"), "wait 0.02");
+        game.Do("click " + Row("Evidence"));
         Assert.Equal("main_screen", game.Scene);
         Assert.Equal(saved, State());
 
-        game.Do("key Escape", "click InGameMenu/Exit", "wait 0.1", "click Continue", "wait 0.02");
+        game.Do("key Escape", "click InGameMenu/Exit", "wait 0.1", "click Continue");
         Assert.Equal(later, State());
         game.Do("key Escape", "click InGameMenu/Saves");
         game.Do("click " + Row("Evidence", "Button"));
