@@ -350,9 +350,8 @@ namespace Host
             var blackboard = manager.gameObject.AddComponent<Blackboard>();
             blackboard.AddFsmEvent("FINISHED1");
             blackboard.AddFsmEvent("FINISHED2");
-            var story = Build.Add<StateMachine>("Story", manager).transform;
-            ChainStates(s_StoryQuests.Select(name => (StateBehaviour)QuestState(name, story)));
-
+            // The calendar comes first: its day quests pay nothing, so when one completes in the same
+            // frame as a story quest, the story quest's autosave is the later one.
             var calendar = Build.Add<StateMachine>("Calendar", manager).transform;
             var directives = Part<global::Directives>().GetComponentsInChildren<Directive>();
             ChainStates(s_Calendar.Select(name =>
@@ -365,6 +364,9 @@ namespace Host
                 publish.AddTransition(GlobalBlackboard.FINISHED);
                 return publish;
             }));
+
+            var story = Build.Add<StateMachine>("Story", manager).transform;
+            ChainStates(s_StoryQuests.Select(name => (StateBehaviour)QuestState(name, story)));
         }
 
         static Quest QuestState(string name, Transform machine)
