@@ -16,8 +16,11 @@ public class GameOverWindow : MonoBehaviour {
 	}
 
 	public void OnExit() {
+		BehaviourSingleton<TimeManager>.instance.Pause(false);
+		BehaviourSingleton<Level>.instance.ApplicationQuit();
 	}
 
 	public void OnRestart() {
+		SceneManager.LoadScene("main_screen");
 	}
 }

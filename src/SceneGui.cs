@@ -174,6 +174,7 @@ public class SceneGui : BehaviourSingleton<SceneGui> {
         };
 
         UpdateFunds(Funds.instance.money, Funds.instance.statePoints);
+        m_Telegram.Init();
     }
 
     public void AccelerationOff()

@@ -52,6 +52,7 @@ public class TelegramsController : MonoBehaviour
         // Paying clears the whole accumulated debt.
         if (MoneySample.isOn)
         {
+            Funds.instance.AddMoney(-m_Money);
             m_Money = 0;
         }
 

@@ -14,7 +14,7 @@ public class MainScreenTests
     public void ClockRunsPausesSpeedsUpAndStartsNewDays()
     {
         var game = new Game("main_screen");
-        game.Do("wait 1");
+        game.Do("wait 1", "click Telegram/Send");
         Assert.Equal("1 March", Text("Hud/Date"));
         Assert.Equal(1, TimeManager.instance.day);
 
@@ -97,7 +97,7 @@ public class MainScreenTests
     {
         var game = new Game("main_screen");
         var source = MusicPlayer.instance.GetComponent<AudioSource>();
-        game.Do("wait 0.1");
+        game.Do("click Telegram/Send", "wait 0.1");
         var first = source.clip;
         Assert.True(source.isPlaying);
         game.Do("wait 6.5");
