@@ -20,7 +20,7 @@ public class HouseTests
     {
         Random.InitState(seed);
         var game = new Game("main_screen");
-        game.Do("wait 0.5");
+        game.Do("wait 0.5", "click Telegram/Send");
         return game;
     }
 
