@@ -21,10 +21,26 @@ namespace Host
             Telegram();
         }
 
+        /// <summary>
+        /// The first tenant deals on the side; unless other parts built them, the tenant's shop and
+        /// the player's inventory (get_item shows what a dialogue gave) are built here.
+        /// </summary>
         static partial void WireDialogues()
         {
+            var itemView = Build.Template("Item", go =>
+            {
+                var view = go.AddComponent<InventoryItemView>();
+                view.m_SelectButton = go.AddComponent<Toggle>();
+                view.m_Image = Build.Image(go.transform, "Icon");
+                view.m_Count = Build.Label(go.transform, "Count");
+            });
             if (s_SceneGui.m_NpcShopWindow == null)
-                s_SceneGui.m_NpcShopWindow = NpcShopWindow();
+                s_SceneGui.m_NpcShopWindow = NpcShopWindow(itemView);
+            if (Part<InventoryWindow>() == null)
+                InventoryWindow(itemView);
+            var dealer = GameObject.Find("Tenant1").GetComponent<Npc>();
+            dealer.gameObject.AddComponent<Dealer>();
+            dealer.SaleItems.Add(Build.Asset<InventoryItemBase>("Medicine"), 2);
         }
 
         /// <summary>
@@ -68,7 +84,7 @@ namespace Host
             Build.Image(telegram.ItemSample.transform, "Image");
             Build.Label(telegram.ItemSample.transform, "Label");
             Build.Image(telegram.ItemSample.transform, "enable");
-            Build.Button(telegram.transform, "Send", telegram.Answer, "$9807");
+            Build.Button(telegram.transform, "Send", telegram.Answer, "$9806");
             telegram.WinItem = Build.Asset<InventoryItem>("ExitPapers");
             var days = new System.Collections.Generic.List<Telegram>();
             for (Telegram day; (day = Resources.Load<Telegram>("Telegrams/Day" + (days.Count + 1))) != null;)
@@ -85,25 +101,33 @@ namespace Host
         }
 
         /// <summary>A tenant's wares: the seller's name, the list, the description, Buy and Close.</summary>
-        static NpcShopWindow NpcShopWindow()
+        static NpcShopWindow NpcShopWindow(GameObject itemView)
         {
             var shop = Build.Image(s_Gui.transform, "NpcShopWindow").gameObject.AddComponent<NpcShopWindow>();
             shop.gameObject.AddComponent<CloseableWindow>();
             shop.gameObject.AddComponent<ToggleGroup>();
             shop.m_Caption = Build.Label(shop.transform, "Caption");
             shop.m_List = Build.Add<ListView>("List", shop.transform);
-            shop.m_List.m_ItemPrefab = Build.Template("Item", go =>
-            {
-                var view = go.AddComponent<InventoryItemView>();
-                view.m_SelectButton = go.AddComponent<Toggle>();
-                view.m_Image = Build.Image(go.transform, "Icon");
-                view.m_Count = Build.Label(go.transform, "Count");
-            });
+            shop.m_List.m_ItemPrefab = itemView;
             shop.m_Description = Build.Label(shop.transform, "Description");
             shop.m_BuyButton = Build.Button(shop.transform, "Buy", null, "$9605");
             shop.m_CloseButton = Build.Button(shop.transform, "Close", null, "$9602");
             shop.gameObject.SetActive(false);
             return shop;
+        }
+
+        /// <summary>The player's things: a toggle opening the panel with the list and the description.</summary>
+        static void InventoryWindow(GameObject itemView)
+        {
+            var window = Build.Ui("InventoryWindow", s_Gui.transform).AddComponent<InventoryWindow>();
+            window.gameObject.AddComponent<ToggleGroup>();
+            window.InventoryToggle = Build.Toggle(window.transform, "InventoryToggle");
+            window.m_Panel = Build.Ui("Panel", window.transform);
+            window.m_Panel.AddComponent<CloseableWindow>();
+            window.m_List = Build.Add<ListView>("List", window.m_Panel.transform);
+            window.m_List.m_ItemPrefab = itemView;
+            window.m_Description = Build.Label(window.m_Panel.transform, "Description");
+            window.m_Panel.SetActive(false);
         }
     }
 }

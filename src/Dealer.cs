@@ -6,9 +6,12 @@ public class Dealer : MonoBehaviour {
 	public float BadMoodEffect = 50;
 	// Use this for initialization
 	void Start () {
-		// The handler is added on Start and never removed.
 		Yarn.Unity.Example.ExampleDialogueUI.CommandEvent += OnMessageEventHandler;
 		m_Npc = GetComponent<Npc>();
+	}
+
+	void OnDestroy () {
+		Yarn.Unity.Example.ExampleDialogueUI.CommandEvent -= OnMessageEventHandler;
 	}
 
 	private void OnMessageEventHandler(string command,string[] args)

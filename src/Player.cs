@@ -597,6 +597,11 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		};
 	}
 
+	void OnDestroy()
+	{
+		ExampleDialogueUI.CommandEvent -= OnDialogCommand;
+	}
+
 	public Inventory<InventoryItemBase> inventory { get; private set; }
 
 	public Npc Interlocutor { get; private set; }

@@ -66,6 +66,11 @@ public class Police : BehaviourSingleton<Police>, SaveLoadHandler
         ExampleDialogueUI.CommandEvent += OnDialogCommand;
     }
 
+    void OnDestroy()
+    {
+        ExampleDialogueUI.CommandEvent -= OnDialogCommand;
+    }
+
     public PoliceSearch StartSearch(Apartment apartments, InventoryItemBase[] items)
     {
         var search = new PoliceSearch(apartments, items);

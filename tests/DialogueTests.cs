@@ -1,13 +1,106 @@
+using Host;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Talking to tenants and the dealer (J18), telegrams, game over and endings (J19).</summary>
 public class DialogueTests
 {
+    static Game Start()
+    {
+        Random.InitState(7);
+        var game = new Game("main_screen");
+        game.Do("wait 0.5");
+        return game;
+    }
+
+    /// <summary>Runs to the next day's telegram.</summary>
+    static string NextDay(Game game)
+    {
+        int day = TimeManager.instance.day;
+        for (int i = 0; i < 40 && TimeManager.instance.day == day; i++)
+            game.Do("wait 0.5");
+        return game.Do("show Telegram");
+    }
+
+    [Fact]
+    public void TalkingBuysFromTheDealerGetsPapersAndTheirHandingOverWins()
+    {
+        var game = Start();
+        game.Do("click Telegram/Send", "click apartment_01/Door", "click Knock", "wait 8", "click Tenant1", "wait 3", "click RightChoice");
+        Assert.Contains("RightChoice2", game.Do("show Dialogue"));
+        game.Do("click RightChoice", "click RightChoice", "wait 0.1");
+        Assert.Equal(800, Funds.instance.money);
+        Assert.NotNull(Player.instance.inventory.Find("ExitPapers"));
+
+        game.Do("click Tenant1", "wait 3", "click RightChoice", "click RightChoice1", "click RightChoice", "wait 0.1");
+        Assert.Contains("Caption \"Ivan Petrov\"", game.Do("show NpcShopWindow"));
+        game.Do("click NpcShopWindow/List/Item(Clone)", "click NpcShopWindow/Buy", "click NpcShopWindow/Close");
+        Assert.Equal(650, Funds.instance.money);
+        Assert.Equal(1, CommandRunner.Resolve("Tenant1").GetComponent<Npc>().SaleItems.Find("Medicine").count);
+
+        game.Do("click SpeedUp");
+        Assert.Contains("Label \"Medicine\"", NextDay(game));
+        game.Do("click Telegram/Requests/Item(Clone)", "click Telegram/Send");
+        Assert.Contains("Label \"Exit papers\"", NextDay(game));
+        Assert.Null(Player.instance.inventory.Find("Medicine"));
+        game.Do("click Telegram/Requests/Item(Clone)", "click Telegram/Send");
+        Assert.Null(Player.instance.inventory.Find("ExitPapers"));
+        Assert.Contains("They have crossed the border", game.Do("show GameOver"));
+        game.Do("click GameOver/Restart", "wait 0.5");
+        Assert.Equal(1000, Funds.instance.money);
+        Assert.Contains("SEND MONEY FOR COAL", game.Do("show Telegram"));
+        Assert.Equal("", game.Runner.Log);
+    }
+
+    [Fact]
+    public void TelegramsChargeWhatIsPaidCarryTheDebtAndTheLastDayEndsTheGame()
+    {
+        var game = Start();
+        Assert.Contains("Label \"300$\"", game.Do("show Telegram"));
+        game.Do("click Telegram/Requests/Money", "click Telegram/Send", "click SpeedUp");
+        Assert.Equal(700, Funds.instance.money);
+        string day2 = NextDay(game);
+        Assert.Contains("YOUR MONEY CAME", day2);
+        // The medicine asked for is not held: its toggle is locked and marked.
+        game.Do("click Telegram/Requests/Item(Clone)");
+        Assert.Contains("Item(Clone) [ ]", game.Do("show Telegram"));
+        Assert.Contains("enable", game.Do("show Telegram/Requests/Item(Clone)"));
+        game.Do("click Telegram/Send");
+        string day3 = NextDay(game);
+        Assert.Contains("NO MONEY CAME", day3);
+        Assert.Contains("Label \"900$\"", day3);
+        // 900 owed, 700 held: the money cannot be ticked, so nothing is paid.
+        game.Do("click Telegram/Requests/Money");
+        Assert.Contains("Money [ ]", game.Do("show Telegram"));
+        game.Do("click Telegram/Send");
+        Assert.Equal(700, Funds.instance.money);
+        NextDay(game);
+        game.Do("click Telegram/Send");
+        Assert.Contains("Your family is gone", game.Do("show GameOver"));
+        Assert.True(TimeManager.instance.paused);
+        game.Do("click GameOver/Exit", "wait 0.5");
+        Assert.Equal("main_menu", game.Scene);
+    }
+
+    [Fact]
+    public void ThreateningTheTenantEndsInDeath()
+    {
+        var game = Start();
+        game.Do("click Telegram/Send", "click apartment_01/Door", "click Knock", "wait 8", "click Tenant1", "wait 3");
+        game.Do("click RightChoice", "click RightChoice2", "click RightChoice", "wait 4");
+        Assert.Contains("You have been killed.", game.Do("show MessageBox"));
+        game.Do("click MessageBox/Window/Ok", "wait 3");
+        Assert.Contains("You are dead.", game.Do("show FinalScreen"));
+        game.Do("wait 2", "key Return", "wait 2.5", "key Return", "wait 2");
+        Assert.Equal("main_menu", game.Scene);
+    }
+
     [Fact]
     public void SuccessEndingIsKeptInTheSettingsAndLeadsToTheMenu()
     {
-        var game = new Game("main_screen");
-        game.Do("wait 1", "click Telegram/Send");
+        var game = Start();
+        game.Do("click Telegram/Send");
         FinalScreen.instance.FinalSuccess();
         game.Do("wait 3");
         Assert.Contains("The house prospers", game.Do("show FinalScreen"));
