@@ -7,7 +7,7 @@ namespace Host
 {
     /// <summary>
     /// Talking and the family's mail: the dialogue bubbles (DialogueController), the dialogue
-    /// runner with its UI and the tenants' scripts, a tenant's shop, the day's telegram and the
+    /// runner with its UI and the tenants' scripts, the tenants' shop, the day's telegram and the
     /// game over window.
     /// </summary>
     public static partial class Scenes
@@ -22,22 +22,18 @@ namespace Host
         }
 
         /// <summary>
-        /// The first tenant deals on the side; unless other parts built them, the tenant's shop and
-        /// the player's inventory (get_item shows what a dialogue gave) are built here.
+        /// The tenants' shop, its items shown like the inventory's; the first tenant deals on the
+        /// side.
         /// </summary>
         static partial void WireDialogues()
         {
-            var itemView = Build.Template("Item", go =>
-            {
-                var view = go.AddComponent<InventoryItemView>();
-                view.m_SelectButton = go.AddComponent<Toggle>();
-                view.m_Image = Build.Image(go.transform, "Icon");
-                view.m_Count = Build.Label(go.transform, "Count");
-            });
-            if (s_SceneGui.m_NpcShopWindow == null)
-                s_SceneGui.m_NpcShopWindow = NpcShopWindow(itemView);
-            if (Part<InventoryWindow>() == null)
-                InventoryWindow(itemView);
+            var shop = Window<NpcShopWindow>("NpcShopWindow");
+            shop.m_Caption = Build.Label(shop.transform, "Caption");
+            shop.m_List = List("List", shop.transform, Part<InventoryWindow>().m_List.m_ItemPrefab);
+            shop.m_Description = Build.Label(shop.transform, "Description");
+            shop.m_BuyButton = Build.Button(shop.transform, "Buy", null, "$9605");
+            shop.m_CloseButton = Build.Button(shop.transform, "Close", null, "$9602");
+            s_SceneGui.m_NpcShopWindow = shop;
             var dealer = GameObject.Find("Tenant1").GetComponent<Npc>();
             dealer.gameObject.AddComponent<Dealer>();
             dealer.SaleItems.Add(Build.Asset<InventoryItemBase>("Medicine"), 2);
@@ -98,36 +94,6 @@ namespace Host
             over.gameObject.SetActive(false);
             telegram.GameOver = over;
             s_SceneGui.m_Telegram = telegram;
-        }
-
-        /// <summary>A tenant's wares: the seller's name, the list, the description, Buy and Close.</summary>
-        static NpcShopWindow NpcShopWindow(GameObject itemView)
-        {
-            var shop = Build.Image(s_Gui.transform, "NpcShopWindow").gameObject.AddComponent<NpcShopWindow>();
-            shop.gameObject.AddComponent<CloseableWindow>();
-            shop.gameObject.AddComponent<ToggleGroup>();
-            shop.m_Caption = Build.Label(shop.transform, "Caption");
-            shop.m_List = Build.Add<ListView>("List", shop.transform);
-            shop.m_List.m_ItemPrefab = itemView;
-            shop.m_Description = Build.Label(shop.transform, "Description");
-            shop.m_BuyButton = Build.Button(shop.transform, "Buy", null, "$9605");
-            shop.m_CloseButton = Build.Button(shop.transform, "Close", null, "$9602");
-            shop.gameObject.SetActive(false);
-            return shop;
-        }
-
-        /// <summary>The player's things: a toggle opening the panel with the list and the description.</summary>
-        static void InventoryWindow(GameObject itemView)
-        {
-            var window = Build.Ui("InventoryWindow", s_Gui.transform).AddComponent<InventoryWindow>();
-            window.gameObject.AddComponent<ToggleGroup>();
-            window.InventoryToggle = Build.Toggle(window.transform, "InventoryToggle");
-            window.m_Panel = Build.Ui("Panel", window.transform);
-            window.m_Panel.AddComponent<CloseableWindow>();
-            window.m_List = Build.Add<ListView>("List", window.m_Panel.transform);
-            window.m_List.m_ItemPrefab = itemView;
-            window.m_Description = Build.Label(window.m_Panel.transform, "Description");
-            window.m_Panel.SetActive(false);
         }
     }
 }

@@ -35,7 +35,7 @@ public class DialogueTests
 
         game.Do("click Tenant1", "wait 3", "click RightChoice", "click RightChoice1", "click RightChoice", "wait 0.1");
         Assert.Contains("Caption \"Ivan Petrov\"", game.Do("show NpcShopWindow"));
-        game.Do("click NpcShopWindow/List/Item(Clone)", "click NpcShopWindow/Buy", "click NpcShopWindow/Close");
+        game.Do("click NpcShopWindow/List/Medicine/Select", "click NpcShopWindow/Buy", "click NpcShopWindow/Close");
         Assert.Equal(650, Funds.instance.money);
         Assert.Equal(1, CommandRunner.Resolve("Tenant1").GetComponent<Npc>().SaleItems.Find("Medicine").count);
 
