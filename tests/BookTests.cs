@@ -13,7 +13,7 @@ public class BookTests
     public void DirectivesPublishDayByDayForbidAndCancel()
     {
         var game = new Game("main_screen");
-        game.Do("wait 1", "click BookToggle", "click Book/Directives/Tab");
+        game.Do("wait 1", "click Telegram/Send", "click BookToggle", "click Book/Directives/Tab");
         Assert.Contains("Directive No. 1\"\n      Date \"01.03.84\"", game.Do("show Book/Directives/Content"));
         var directives = Directives.instance;
         var tv = Resources.Load<NPCAction>("watch_tv");
@@ -37,7 +37,7 @@ public class BookTests
         Assert.Contains("New \"New\"\n      Number \"Directive No. 2\"", page);
         Assert.DoesNotContain("No. 3", page);
 
-        game.Do("wait 18");
+        game.Do("click Telegram/Send", "wait 18.5");
         Assert.Equal(3, TimeManager.instance.day);
         page = game.Do("show Book/Directives/Content");
         Assert.Contains("Number \"Directive No. 3\"\n      Date \"03.03.84\"", page);
@@ -69,7 +69,7 @@ public class BookTests
         var game = new Game("main_screen");
         var tenant = Host.CommandRunner.Resolve("Tenant1").GetComponent<Npc>();
         var flat = Host.CommandRunner.Resolve("apartment_01").GetComponent<Apartment>();
-        Assert.Contains("Text \"Inspection\"\n      Time \"12 h left\"", game.Do("wait 0.1", "show QuestLog"));
+        Assert.Contains("Text \"Inspection\"\n      Time \"12 h left\"", game.Do("wait 0.1", "click Telegram/Send", "show QuestLog"));
         Assert.True(Until(game, () => tenant.CurrentAction != null && tenant.CurrentAction.name == "go_to_work" && tenant.transform.position.x > 2, 30));
         game.Do("click apartment_01/Door", "click Unlock the door", "wait 3", "click apartment_01/Props/Wardrobe", "click Search");
         Assert.True(Until(game, () => Funds.instance.Money != 1000, 15));
@@ -87,7 +87,7 @@ public class BookTests
     public void DayStartsCompleteQuestsAMissedDeadlineFinesAndTheGiverIsMarked()
     {
         var game = new Game("main_screen");
-        game.Do("wait 1", "click SpeedUp", "wait 10");
+        game.Do("wait 1", "click Telegram/Send", "click SpeedUp", "wait 10");
         Assert.Equal(950, Funds.instance.Money);
         Assert.Contains("Text \"First day\"", game.Do("show QuestLog"));
         Assert.DoesNotContain("QuestGiverIcon", game.Do("show IconsLayer"));
@@ -111,7 +111,7 @@ public class BookTests
         UnityEngine.Random.InitState(7);
         var game = new Game("main_screen");
         var tenant = Host.CommandRunner.Resolve("Tenant1").GetComponent<Npc>();
-        game.Do("click BookToggle", "click Book/Dossier/Tab", "click DossierNpcInfo(Clone)");
+        game.Do("click Telegram/Send", "click BookToggle", "click Book/Dossier/Tab", "click DossierNpcInfo(Clone)");
         Assert.Contains("Name \"Ivan Petrov\"\n  Age \"Age: 45\"", game.Do("show npc_dossier"));
 
         // The camera shows him watching television, which directive No. 1 forbids: his bubble is evidence.

@@ -70,11 +70,12 @@ public class DialogueTests
         string day3 = NextDay(game);
         Assert.Contains("NO MONEY CAME", day3);
         Assert.Contains("Label \"900$\"", day3);
-        // 900 owed, 700 held: the money cannot be ticked, so nothing is paid.
+        // 900 owed is more than is held: the money cannot be ticked, so nothing is paid.
+        int held = Funds.instance.money;
         game.Do("click Telegram/Requests/Money");
         Assert.Contains("Money [ ]", game.Do("show Telegram"));
         game.Do("click Telegram/Send");
-        Assert.Equal(700, Funds.instance.money);
+        Assert.Equal(held, Funds.instance.money);
         NextDay(game);
         game.Do("click Telegram/Send");
         Assert.Contains("Your family is gone", game.Do("show GameOver"));

@@ -48,7 +48,7 @@ public class MenuTests
     {
         var game = new Game("main_screen");
         RemoveSaves();
-        game.Do("click SpeedUp", "wait 18", "click SpeedUp");
+        game.Do("click Telegram/Send", "click SpeedUp", "wait 18", "click Telegram/Send", "click SpeedUp");
         Assert.Equal(2, TimeManager.instance.day);
         Assert.Equal("$9440", QuestManager.LastCompleteQuest);
         Assert.Equal(new[] { "Autosave" }, SaveLoadManager.GetSaves().Select(Path.GetFileNameWithoutExtension));
@@ -164,7 +164,7 @@ public class MenuTests
     public void EscapeClosesTheTopWindowElseOpensTheMenu()
     {
         var game = new Game("main_screen");
-        game.Do("wait 0.1", "key Escape");
+        game.Do("wait 0.1", "click Telegram/Send", "key Escape");
         Assert.True(TimeManager.instance.paused);
         Assert.Contains("Continue", game.Do("show InGameMenu"));
         Assert.DoesNotContain("NewGame", game.Do("show InGameMenu"));

@@ -15,7 +15,7 @@ public class ShopTests
     {
         Random.InitState(7);
         var game = new Game("main_screen");
-        game.Do("wait 0.5");
+        game.Do("wait 0.5", "click Telegram/Send");
         return game;
     }
 

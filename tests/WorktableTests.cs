@@ -21,7 +21,7 @@ public class WorktableTests
     {
         Random.InitState(7);
         var game = new Game("main_screen");
-        game.Do("wait 0.5", "click Lodge/Props/Worktable", "click Sit at the desk", "wait 5", "click DossierNpcInfo(Clone)", "click worktable/" + form);
+        game.Do("wait 0.5", "click Telegram/Send", "click Lodge/Props/Worktable", "click Sit at the desk", "wait 5", "click DossierNpcInfo(Clone)", "click worktable/" + form);
         return game;
     }
 
@@ -128,7 +128,7 @@ public class WorktableTests
         var wardrobe = CommandRunner.Resolve("apartment_01/Props/Wardrobe").GetComponent<SearchableProps>();
         wardrobe.Inventory.Add(Resources.Load<InventoryItemBase>("Items/jeans"));
         var seen = new System.Collections.Generic.HashSet<string>();
-        game.Do("wait 0.5", "click Cheats/PoliceSearch");
+        game.Do("wait 0.5", "click Telegram/Send", "click Cheats/PoliceSearch");
         Until(game, () =>
         {
             if (Tenant.CurrentAction != null)
@@ -150,7 +150,7 @@ public class WorktableTests
     public void ReportChecksEachPointAndFinesAWrongOneAtOnce()
     {
         var game = new Game("main_screen");
-        game.Do("wait 0.5");
+        game.Do("wait 0.5", "click Telegram/Send");
         var tenant = Tenant;
         var tv = new DossierItem(Resources.Load<NPCAction>("watch_tv"), tenant);
         var militia = LC.T(577);
