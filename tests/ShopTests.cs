@@ -191,5 +191,10 @@ public class ShopTests
         Assert.False(CommandRunner.Resolve("PropsInventoryWindow").activeSelf);
         Assert.False(flat.Access);
         Assert.Empty(flat.SomethingLost);
+
+        // The police come to scold the thief, then drive off.
+        Assert.True(Until(game, () => CommandRunner.Resolve("PoliceCar/Model").activeSelf, 20));
+        Assert.True(Until(game, () => !CommandRunner.Resolve("PoliceCar/Model").activeSelf, 60));
+        Assert.Equal("", game.Runner.Log);
     }
 }
