@@ -54,14 +54,6 @@ public class BookTests
         Assert.DoesNotContain("Exception", game.Runner.Log);
     }
 
-    /// <summary>Runs frames until done, at most the seconds given.</summary>
-    static bool Until(Game game, System.Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.1f)
-            game.Do("wait 0.1");
-        return done();
-    }
-
     [Fact]
     public void SearchingTheFlatCompletesTheQuestAndTheNextStarts()
     {
@@ -70,9 +62,9 @@ public class BookTests
         var tenant = Host.CommandRunner.Resolve("Tenant1").GetComponent<Npc>();
         var flat = Host.CommandRunner.Resolve("apartment_01").GetComponent<Apartment>();
         Assert.Contains("Text \"Inspection\"\n      Time \"12 h left\"", game.Do("wait 0.1", "click Telegram/Send", "show QuestLog"));
-        Assert.True(Until(game, () => tenant.CurrentAction != null && tenant.CurrentAction.name == "go_to_work" && tenant.transform.position.x > 2, 30));
+        Assert.True(game.Until(() => tenant.CurrentAction != null && tenant.CurrentAction.name == "go_to_work" && tenant.transform.position.x > 2, 30));
         game.Do("click apartment_01/Door", "click Unlock the door", "wait 3", "click apartment_01/Props/Wardrobe", "click Search");
-        Assert.True(Until(game, () => Funds.instance.Money != 1000, 15));
+        Assert.True(game.Until(() => Funds.instance.Money != 1000, 15));
         Assert.Equal(1150, Funds.instance.Money);
         Assert.Equal(310, Funds.instance.StatePoints);
         Assert.Contains("Text \"First day\"", game.Do("show QuestLog"));

@@ -49,4 +49,31 @@ public class Game
     {
         return UnityEngine.Object.FindObjectOfType<T>();
     }
+
+    /// <summary>The main screen with a repeatable chance, past the first morning's telegram.</summary>
+    public static Game MainScreen(int seed = 7)
+    {
+        UnityEngine.Random.InitState(seed);
+        var game = new Game("main_screen");
+        game.Do("wait 0.5", "click Telegram/Send");
+        return game;
+    }
+
+    /// <summary>Runs frames until done (asked every 0.1 s), at most the seconds given.</summary>
+    public bool Until(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.1f)
+            Do("wait 0.1");
+        return done();
+    }
+
+    public static T Get<T>(string path) where T : Component
+    {
+        return CommandRunner.Resolve(path).GetComponent<T>();
+    }
+
+    public static string Text(string path)
+    {
+        return Get<UnityEngine.UI.Text>(path).text;
+    }
 }

@@ -6,45 +6,21 @@ using Xunit;
 /// <summary>The house: the player's actions (J4), the tenants' day (J5), repairs (J7), spy devices (J10).</summary>
 public class HouseTests
 {
-    static T Get<T>(string path) where T : Component
-    {
-        return CommandRunner.Resolve(path).GetComponent<T>();
-    }
-
     static Npc Tenant
     {
-        get { return Get<Npc>("Tenant1"); }
-    }
-
-    static Game Start(int seed = 7)
-    {
-        Random.InitState(seed);
-        var game = new Game("main_screen");
-        game.Do("wait 0.5", "click Telegram/Send");
-        return game;
+        get { return Game.Get<Npc>("Tenant1"); }
     }
 
     /// <summary>Runs until the tenant takes up the action (polled each 0.1 s), at most the seconds given.</summary>
     static bool Until(Game game, string action, float seconds)
     {
-        return Until(game, () => Tenant.CurrentAction != null && Tenant.CurrentAction.name == action, seconds);
-    }
-
-    static bool Until(Game game, System.Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds; t += 0.1f)
-        {
-            if (done())
-                return true;
-            game.Do("wait 0.1");
-        }
-        return false;
+        return game.Until(() => Tenant.CurrentAction != null && Tenant.CurrentAction.name == action, seconds);
     }
 
     [Fact]
     public void ClickingADoorOffersItsActionsAndAKnockBringsTheTenant()
     {
-        var game = Start();
+        var game = Game.MainScreen();
         game.Do("click apartment_02/Door");
         Assert.Contains("Text \"Knock\"", game.Do("show PlayerActionsUI"));
         // Nobody lives in apartment_02: knocking is offered but not available.
@@ -57,25 +33,25 @@ public class HouseTests
         game.Do("click apartment_01/Door", "click Knock");
         Assert.True(Until(game, "open_door", 6));
         game.Do("wait 5");
-        var flat = Get<Apartment>("apartment_01");
+        var flat = Game.Get<Apartment>("apartment_01");
         Assert.True(flat.FullAccess);
-        Assert.True(Get<Door>("apartment_01/Door").FullPermission);
+        Assert.True(Game.Get<Door>("apartment_01/Door").FullPermission);
     }
 
     [Fact]
     public void UnlockingTheDoorWithTheTenantHomeIsTrespass()
     {
-        var game = Start();
+        var game = Game.MainScreen();
         game.Do("click apartment_01/Door", "click Unlock the door");
         Assert.True(Until(game, "offence", 3));
-        Assert.False(Get<Apartment>("apartment_01").Access);
-        Assert.False(Get<Door>("apartment_01/Door").FullPermission);
+        Assert.False(Game.Get<Apartment>("apartment_01").Access);
+        Assert.False(Game.Get<Door>("apartment_01/Door").FullPermission);
     }
 
     [Fact]
     public void MailboxPosterBoxAndTap()
     {
-        var game = Start();
+        var game = Game.MainScreen();
         Player.instance.inventory.Add(InventoryItemBase.FindItem("tap"));
         game.Do("click Mailbox", "click Open the mailbox", "wait 2", "click MailboxWindow/Turn");
         Assert.Contains("Signed: the Ministry of Housing.", game.Do("show MailboxWindow"));
@@ -83,7 +59,7 @@ public class HouseTests
         game.Do("click MailboxWindow/Close");
 
         game.Do("click PosterWall", "click Take the poster down", "wait 4");
-        Assert.True(Get<PosterController>("PosterWall").IsEmpty());
+        Assert.True(Game.Get<PosterController>("PosterWall").IsEmpty());
         game.Do("click Lodge/Box", "click Clear the box away", "wait 7");
         Assert.False(CommandRunner.Resolve("Lodge/Box").activeSelf);
         Assert.NotNull(Player.instance.inventory.Find("poster"));
@@ -96,7 +72,7 @@ public class HouseTests
     [Fact]
     public void TenantLivesItsDayByTimeAndStats()
     {
-        var game = Start();
+        var game = Game.MainScreen();
         var seen = new System.Collections.Generic.HashSet<string>();
         float mood = 0;
         for (int i = 0; i < 150 && !seen.Contains("go_to_work"); i++)
@@ -116,14 +92,14 @@ public class HouseTests
     [Fact]
     public void RepairingAFlatAsksPaysAndCountsDown()
     {
-        var game = Start();
+        var game = Game.MainScreen();
         game.Do("click apartment_03");
         Assert.Contains("The repair costs $400.", game.Do("show MessageBox"));
         game.Do("click MessageBox/Window/Ok", "wait 1");
         Assert.Equal(600, Funds.instance.money);
-        var flat = Get<Apartment>("apartment_03");
+        var flat = Game.Get<Apartment>("apartment_03");
         Assert.True(flat.repairing);
-        Assert.Matches(@"^\d\d:\d\d$", Get<UnityEngine.UI.Text>("apartment_03/Info/Timer/Text").text);
+        Assert.Matches(@"^\d\d:\d\d$", Game.Get<UnityEngine.UI.Text>("apartment_03/Info/Timer/Text").text);
         game.Do("wait 20");
         Assert.True(flat.repaired);
         Assert.True(flat.m_Props.activeSelf);
@@ -133,9 +109,9 @@ public class HouseTests
     [Fact]
     public void ACameraShowsTheTenantsBubblesAndAClickRecordsTheFact()
     {
-        var game = Start(3);
+        var game = Game.MainScreen(3);
         var reading = Resources.FindObjectsOfTypeAll<NPCAction>().First(a => a.name == "read_samizdat");
-        Assert.True(Until(game, () => Tenant.CurrentAction == reading && CommandRunner.Resolve("action/frame").activeInHierarchy, 10));
+        Assert.True(game.Until(() => Tenant.CurrentAction == reading && CommandRunner.Resolve("action/frame").activeInHierarchy, 10));
         Assert.Contains("icon <samizdat>", game.Do("show IconsLayer"));
         game.Do("click action/frame");
         Assert.True(Dossier.instance.GetDossier(Tenant).HasAction(reading));
@@ -146,25 +122,25 @@ public class HouseTests
         game.Do("click apartment_01/CameraSlot", "click Take the camera out", "wait 6");
         Assert.NotNull(Player.instance.inventory.Find("camera"));
         Assert.False(CommandRunner.Resolve("apartment_01/CameraSlot/Level0").activeSelf);
-        Assert.Equal(-1, Get<CameraDeviceController>("apartment_01/CameraSlot").CurrentLevel());
+        Assert.Equal(-1, Game.Get<CameraDeviceController>("apartment_01/CameraSlot").CurrentLevel());
         game.Do("click apartment_02/CameraSlot", "click camera", "wait 12");
-        Assert.Equal(0, Get<CameraDeviceController>("apartment_02/CameraSlot").CurrentLevel());
+        Assert.Equal(0, Game.Get<CameraDeviceController>("apartment_02/CameraSlot").CurrentLevel());
         Assert.Null(Player.instance.inventory.Find("camera"));
     }
 
     [Fact]
     public void BrokenPropIsMendedAndATapIsNotPlantedUnderTheTenantsEyes()
     {
-        var game = Start();
+        var game = Game.MainScreen();
         foreach (var item in new[] { "tap", "toolkit" })
             Player.instance.inventory.Add(InventoryItemBase.FindItem(item));
-        var table = Get<SearchableProps>("apartment_01/Props/Table");
-        new BokeProps { apartment = Get<Apartment>("apartment_01").m_Settings, props = table.m_Settings }.Run();
+        var table = Game.Get<SearchableProps>("apartment_01/Props/Table");
+        new BokeProps { apartment = Game.Get<Apartment>("apartment_01").m_Settings, props = table.m_Settings }.Run();
         Assert.True(table.Broke);
 
-        var flat = Get<Apartment>("apartment_01");
+        var flat = Game.Get<Apartment>("apartment_01");
         game.Do("click apartment_01/Door", "click Knock");
-        Assert.True(Until(game, () => flat.FullAccess, 10));
+        Assert.True(game.Until(() => flat.FullAccess, 10));
         game.Do("click apartment_01/Props/Table", "click toolkit");
         Assert.True(Until(game, "look_repaired", 6));
         Assert.False(table.Broke);

@@ -5,17 +5,12 @@ using Xunit;
 /// <summary>The main screen's clock (J2), money (J3), camera and music (J23).</summary>
 public class MainScreenTests
 {
-    static string Text(string path)
-    {
-        return Host.CommandRunner.Resolve(path).GetComponent<Text>().text;
-    }
-
     [Fact]
     public void ClockRunsPausesSpeedsUpAndStartsNewDays()
     {
         var game = new Game("main_screen");
         game.Do("wait 1", "click Telegram/Send");
-        Assert.Equal("1 March", Text("Hud/Date"));
+        Assert.Equal("1 March", Game.Text("Hud/Date"));
         Assert.Equal(1, TimeManager.instance.day);
 
         var before = TimeManager.instance.DateTime;
@@ -37,7 +32,7 @@ public class MainScreenTests
 
         game.Do("wait 18");
         Assert.Equal(2, TimeManager.instance.day);
-        Assert.Equal("2 March", Text("Hud/Date"));
+        Assert.Equal("2 March", Game.Text("Hud/Date"));
     }
 
     [Fact]
@@ -45,18 +40,18 @@ public class MainScreenTests
     {
         var game = new Game("main_screen");
         game.Do("wait 1");
-        Assert.Equal("1000", Text("Hud/Money"));
-        Assert.Equal("300", Text("Hud/StatePoints"));
+        Assert.Equal("1000", Game.Text("Hud/Money"));
+        Assert.Equal("300", Game.Text("Hud/StatePoints"));
 
         Funds.instance.AddQuestMoney(250);
         Funds.instance.AddDossierSP(15);
         game.Do("wait 3");
-        Assert.Equal("1250", Text("Hud/Money"));
-        Assert.Equal("315", Text("Hud/StatePoints"));
+        Assert.Equal("1250", Game.Text("Hud/Money"));
+        Assert.Equal("315", Game.Text("Hud/StatePoints"));
 
         Funds.instance.FightPenalty(1300);
         game.Do("wait 3");
-        Assert.Equal("-50", Text("Hud/Money"));
+        Assert.Equal("-50", Game.Text("Hud/Money"));
         Assert.Contains("credit of no more than $500", game.Do("show MessageBox"));
         game.Do("click MessageBox/Window/Ok");
 

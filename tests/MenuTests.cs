@@ -9,11 +9,6 @@ using Xunit;
 /// <summary>Save and load (J20), settings and language (J21), the in-game menu (J22).</summary>
 public class MenuTests
 {
-    static string Text(string path)
-    {
-        return Host.CommandRunner.Resolve(path).GetComponent<Text>().text;
-    }
-
     static void RemoveSaves()
     {
         foreach (var save in SaveLoadManager.GetSaves())
@@ -102,11 +97,11 @@ public class MenuTests
         {
             var game = new Game("main_menu");
             game.Do("wait 0.1", "click Settings", "set Music 50", "set Language Deutsch", "click SettingsWindow/Apply");
-            Assert.Equal("Neues Spiel", Text("NewGame/Text"));
+            Assert.Equal("Neues Spiel", Game.Text("NewGame/Text"));
             game.Do("click Settings", "set Sound 20", "set Language English");
-            Assert.Equal("New game", Text("NewGame/Text"));
+            Assert.Equal("New game", Game.Text("NewGame/Text"));
             game.Do("click SettingsWindow/Close");
-            Assert.Equal("Neues Spiel", Text("NewGame/Text"));
+            Assert.Equal("Neues Spiel", Game.Text("NewGame/Text"));
             float volume;
             Host.Scenes.SoundMixer.GetFloat("Volume", out volume);
             Assert.Equal(0, volume);
@@ -115,7 +110,7 @@ public class MenuTests
             game.Do("wait 0.1");
             Host.Scenes.MusicMixer.GetFloat("Volume", out volume);
             Assert.Equal(-30, volume);
-            Assert.Equal("Neues Spiel", Text("NewGame/Text"));
+            Assert.Equal("Neues Spiel", Game.Text("NewGame/Text"));
             game.Do("click Settings");
             Assert.Contains("Music [50]", game.Do("show SettingsWindow"));
             Assert.Contains("Caption \"Deutsch\"", game.Do("show SettingsWindow"));
@@ -143,7 +138,7 @@ public class MenuTests
             Assert.True(camera.GetComponent<Antialiasing>().enabled);
 
             game.Do("key Escape", "click InGameMenu/Settings");
-            Assert.Equal("Medium", Text("Quality/Value1"));
+            Assert.Equal("Medium", Game.Text("Quality/Value1"));
             game.Do("click Quality/Next", "click Quality/Next", "click Quality/Next");
             Assert.False(Host.CommandRunner.Resolve("Quality/Next").GetComponent<Button>().interactable);
             game.Do("click Fullscreen/Previous", "click Resolution/Previous", "click SettingsWindow/Apply");

@@ -6,30 +6,6 @@ using Xunit;
 /// <summary>Renting and moving (J6), the shop and furniture (J8), the inventory and searching props (J9).</summary>
 public class ShopTests
 {
-    static T Get<T>(string path) where T : Component
-    {
-        return CommandRunner.Resolve(path).GetComponent<T>();
-    }
-
-    static Game Start()
-    {
-        Random.InitState(7);
-        var game = new Game("main_screen");
-        game.Do("wait 0.5", "click Telegram/Send");
-        return game;
-    }
-
-    static bool Until(Game game, System.Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds; t += 0.2f)
-        {
-            if (done())
-                return true;
-            game.Do("wait 0.2");
-        }
-        return done();
-    }
-
     static int Held(string item)
     {
         var held = Player.instance.inventory.Find(item);
@@ -39,7 +15,7 @@ public class ShopTests
     [Fact]
     public void ARepairedFreeFlatListsTheCandidateAndTheBusBringsHerHome()
     {
-        var game = Start();
+        var game = Game.MainScreen();
         game.Do("click apartment_02", "click MessageBox/Window/Ok", "wait 6", "click apartment_02");
         var window = game.Do("show RentWindow");
         Assert.Contains("Cost \"Rent: $100\"", window);
@@ -47,43 +23,43 @@ public class ShopTests
         Assert.Contains("Job \"Factory worker\"", window);
 
         game.Do("click RentWindow/Ads/Ad(Clone)/Rent");
-        var anna = Get<Npc>("Tenant2");
-        Assert.Equal(new[] { anna }, Get<Apartment>("apartment_02").roomers);
+        var anna = Game.Get<Npc>("Tenant2");
+        Assert.Equal(new[] { anna }, Game.Get<Apartment>("apartment_02").roomers);
         Assert.Empty(NPCRespawnController.instance.ads);
         Assert.False(CommandRunner.Resolve("RentWindow").activeSelf);
         Assert.True(anna.IsPaused());
         // Letting the flat completes the side quest: $100 for the repair, $50 reward.
-        Assert.True(Get<Quest>("RentFlat").complete);
+        Assert.True(Game.Get<Quest>("RentFlat").complete);
         Assert.Equal(950, Funds.instance.money);
         // A rented flat opens nothing.
         game.Do("click apartment_02");
         Assert.False(CommandRunner.Resolve("RentWindow").activeSelf);
         // She waits for the bus, which lets her out at its stop; she walks in at her door.
-        Assert.True(Until(game, () => !anna.IsPaused(), 13));
+        Assert.True(game.Until(() => !anna.IsPaused(), 13));
         Assert.InRange(anna.transform.position.x, -4.5f, -3.5f);
-        Assert.True(Until(game, () => anna.transform.position.x > 3.5f, 10));
+        Assert.True(game.Until(() => anna.transform.position.x > 3.5f, 10));
         Assert.Equal("", game.Runner.Log);
     }
 
     [Fact]
     public void QuestActionsMoveATenantInAndTheOtherOutOnTheBus()
     {
-        var game = Start();
-        var ivan = Get<Npc>("Tenant1");
-        var anna = Get<Npc>("Tenant2");
-        var flat = Get<Apartment>("apartment_01");
-        new MoveinNpc { Candidate = anna.Data, ApartmentU = Get<Apartment>("apartment_02").m_Settings }.Run();
+        var game = Game.MainScreen();
+        var ivan = Game.Get<Npc>("Tenant1");
+        var anna = Game.Get<Npc>("Tenant2");
+        var flat = Game.Get<Apartment>("apartment_01");
+        new MoveinNpc { Candidate = anna.Data, ApartmentU = Game.Get<Apartment>("apartment_02").m_Settings }.Run();
         new MoveoutApartment { apartment = flat.m_Settings }.Run();
-        Assert.Equal(anna.apartment, Get<Apartment>("apartment_02"));
+        Assert.Equal(anna.apartment, Game.Get<Apartment>("apartment_02"));
 
         // Ivan walks to the stop, moves out there and leaves with the bus.
-        Assert.True(Until(game, () => flat.IsEmpty(), 5));
+        Assert.True(game.Until(() => flat.IsEmpty(), 5));
         Assert.Equal("RecentNpcs/Tenant1", CommandRunner.PathOf(ivan.gameObject));
-        Assert.True(Until(game, () => !ivan.IsVisible(), 12));
-        Assert.True(Until(game, () => !ivan.gameObject.activeSelf, 8));
+        Assert.True(game.Until(() => !ivan.IsVisible(), 12));
+        Assert.True(game.Until(() => !ivan.gameObject.activeSelf, 8));
         Assert.False(ivan.Settler);
         // His flat is cleared out: what the furniture held is in the box, the flat needs repair.
-        Assert.True(Until(game, () => !flat.repaired, 5));
+        Assert.True(game.Until(() => !flat.repaired, 5));
         Assert.Contains(flat.m_OutBox.Inventory, i => i.name == "letter");
         Assert.True(flat.m_OutBox.gameObject.activeSelf);
         Assert.Equal("", game.Runner.Log);
@@ -92,7 +68,7 @@ public class ShopTests
     [Fact]
     public void TheShopSellsForMoneyOrStatePointsIntoTheInventory()
     {
-        var game = Start();
+        var game = Game.MainScreen();
         game.Do("click Hud/Shop");
         Assert.Contains("Money\n    Text \"10\"\n    Sign <money>", game.Do("show ShopWindow/Furniture/poster"));
         Assert.Contains("StatePoints\n    Text \"100\"\n    Sign <statepoints>", game.Do("show ShopWindow/Furniture/picture"));
@@ -116,22 +92,22 @@ public class ShopTests
     [Fact]
     public void FurnitureGoesIntoTheChosenCellOrAFreeOneOfItsSize()
     {
-        var game = Start();
+        var game = Game.MainScreen();
         // A cell's shop button opens the shop for that cell; the piece bought stands in it.
         game.Do("click Hud/Furniture", "click Slot/Cell/Canvas/Shop", "click ShopWindow/Pieces/TV");
         Assert.Equal(0, Time.timeScale);
         game.Do("click Hud/Furniture", "wait 0.1");
-        Assert.Equal("TV(Clone)", Get<FurnitureCell>("Slot/Cell").Item.name);
+        Assert.Equal("TV(Clone)", Game.Get<FurnitureCell>("Slot/Cell").Item.name);
         Assert.Equal(920, Funds.instance.money);
         Assert.False(CommandRunner.Resolve("ShopWindow").activeSelf);
 
         // From the HUD's shop the piece follows the cursor: only a free cell of its size takes it.
         game.Do("click Hud/Shop", "click ShopWindow/Pieces/Wardrobe", "click Stand/Cell");
-        Assert.True(Get<FurnitureCell>("Stand/Cell").IsEmpy());
-        Assert.True(Get<Collider>("Corner/Cell").enabled);
-        Assert.False(Get<Collider>("Slot/Cell").enabled);
+        Assert.True(Game.Get<FurnitureCell>("Stand/Cell").IsEmpy());
+        Assert.True(Game.Get<Collider>("Corner/Cell").enabled);
+        Assert.False(Game.Get<Collider>("Slot/Cell").enabled);
         game.Do("click Corner/Cell");
-        Assert.Equal("Wardrobe(Clone)", Get<FurnitureCell>("Corner/Cell").Item.name);
+        Assert.Equal("Wardrobe(Clone)", Game.Get<FurnitureCell>("Corner/Cell").Item.name);
         Assert.Equal(870, Funds.instance.money);
         Assert.Equal("", game.Runner.Log);
     }
@@ -139,9 +115,9 @@ public class ShopTests
     [Fact]
     public void SearchingTheLodgeShelfListsItsItemsAndTakingIsNoTheft()
     {
-        var game = Start();
+        var game = Game.MainScreen();
         game.Do("click Lodge/Props/Shelf", "click Search");
-        Assert.True(Until(game, () => CommandRunner.Resolve("PropsInventoryWindow").activeSelf, 12));
+        Assert.True(game.Until(() => CommandRunner.Resolve("PropsInventoryWindow").activeSelf, 12));
         var props = game.Do("show PropsInventoryWindow");
         Assert.Contains("Caption \"Shelf\"", props);
         Assert.Contains("Icon <newspaper>", props);
@@ -166,11 +142,11 @@ public class ShopTests
     [Fact]
     public void TheFirstTheftWarnsAndTheftsPastTheLimitBringThePenalty()
     {
-        var game = Start();
-        var flat = Get<Apartment>("apartment_01");
-        Assert.True(Until(game, () => !Get<Npc>("Tenant1").IsVisible() && !flat.GetBoundedNpcs().Any(), 40));
+        var game = Game.MainScreen();
+        var flat = Game.Get<Apartment>("apartment_01");
+        Assert.True(game.Until(() => !Game.Get<Npc>("Tenant1").IsVisible() && !flat.GetBoundedNpcs().Any(), 40));
         game.Do("click apartment_01/Door", "click Unlock the door", "wait 6", "click apartment_01/Props/Wardrobe", "click Search");
-        Assert.True(Until(game, () => CommandRunner.Resolve("PropsInventoryWindow").activeSelf, 8));
+        Assert.True(game.Until(() => CommandRunner.Resolve("PropsInventoryWindow").activeSelf, 8));
 
         // The letter is worth nothing: no theft. The newspaper is: a warning, nothing taken.
         game.Do("click PropsInventoryWindow/List/letter/Select", "click PropsInventoryWindow/Take");
@@ -193,8 +169,8 @@ public class ShopTests
         Assert.Empty(flat.SomethingLost);
 
         // The police come to scold the thief, then drive off.
-        Assert.True(Until(game, () => CommandRunner.Resolve("PoliceCar/Model").activeSelf, 20));
-        Assert.True(Until(game, () => !CommandRunner.Resolve("PoliceCar/Model").activeSelf, 60));
+        Assert.True(game.Until(() => CommandRunner.Resolve("PoliceCar/Model").activeSelf, 20));
+        Assert.True(game.Until(() => !CommandRunner.Resolve("PoliceCar/Model").activeSelf, 60));
         Assert.Equal("", game.Runner.Log);
     }
 }

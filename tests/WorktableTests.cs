@@ -19,17 +19,9 @@ public class WorktableTests
     /// <summary>The player sits at the desk, the book shows Ivan Petrov's page, a form opens.</summary>
     static Game Open(string form)
     {
-        Random.InitState(7);
-        var game = new Game("main_screen");
-        game.Do("wait 0.5", "click Telegram/Send", "click Lodge/Props/Worktable", "click Sit at the desk", "wait 5", "click DossierNpcInfo(Clone)", "click worktable/" + form);
+        var game = Game.MainScreen();
+        game.Do("click Lodge/Props/Worktable", "click Sit at the desk", "wait 5", "click DossierNpcInfo(Clone)", "click worktable/" + form);
         return game;
-    }
-
-    static void Until(Game game, System.Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.2f)
-            game.Do("wait 0.2");
-        Assert.True(done());
     }
 
     static void Fill(Game game, string form, params string[] fields)
@@ -57,13 +49,13 @@ public class WorktableTests
         Assert.Contains("The report on Ivan Petrov is being checked.", game.Do("show Book/Results"));
         Assert.False(ReportChecker.instance.AvailableForRaport(tenant));
 
-        Until(game, () => Result.Complete, 40);
+        Assert.True(game.Until(() => Result.Complete, 40));
         Assert.Equal(ReportResult.NpcPunishment.Arrest, Result.Punishment);
         Assert.Equal(money + 100, Funds.instance.money);
         Assert.Empty(CommandRunner.Resolve("apartment_01").GetComponent<Apartment>().roomers);
         Assert.False(tenant.gameObject.activeSelf);
         Assert.Contains("Verdict \"Arrested\"\n          VerdictMark\n          Money \"Award: $100\"", game.Do("show Book/Results"));
-        Until(game, () => !CommandRunner.Resolve("PoliceCar/Model").activeSelf, 20);
+        Assert.True(game.Until(() => !CommandRunner.Resolve("PoliceCar/Model").activeSelf, 20));
         Assert.DoesNotContain("Cop", game.Do("show Managers/Police"));
         Assert.DoesNotContain("Exception", game.Runner.Log);
     }
@@ -102,7 +94,7 @@ public class WorktableTests
             game.Do("drag tv BlackmailWindow(Clone)", "click BlackmailWindow(Clone)/Send", "wait 0.1");
             Assert.True(flat.m_Blackmail.activeSelf);
             Assert.Contains("Ivan Petrov has found the letter.", game.Do("show Book/Results"));
-            Until(game, () => Result.Complete, 15);
+            Assert.True(game.Until(() => Result.Complete, 15));
             Assert.False(flat.m_Blackmail.activeSelf);
             Assert.Equal(apartment == "1", Result.Success);
             if (apartment == "2")
@@ -113,7 +105,7 @@ public class WorktableTests
             }
         }
         Assert.Contains("Ivan Petrov paid.", game.Do("show Book/Results"));
-        Until(game, () => table.Inventory.Find("money_100") != null, 10);
+        Assert.True(game.Until(() => table.Inventory.Find("money_100") != null, 10));
         int money = Funds.instance.money;
         Player.instance.TakeItem(table.Inventory.Find("money_100"));
         game.Do("wait 1");
@@ -129,20 +121,20 @@ public class WorktableTests
         wardrobe.Inventory.Add(Resources.Load<InventoryItemBase>("Items/jeans"));
         var seen = new System.Collections.Generic.HashSet<string>();
         game.Do("wait 0.5", "click Telegram/Send", "click Cheats/PoliceSearch");
-        Until(game, () =>
+        Assert.True(game.Until(() =>
         {
             if (Tenant.CurrentAction != null)
                 seen.Add(Tenant.CurrentAction.name);
             return seen.Contains("npc_penalty");
-        }, 40);
+        }, 40));
         Assert.Null(wardrobe.Inventory.Find("jeans"));
-        Until(game, () => !CommandRunner.Resolve("PoliceCar/Model").activeSelf, 30);
+        Assert.True(game.Until(() => !CommandRunner.Resolve("PoliceCar/Model").activeSelf, 30));
 
         int money = Funds.instance.money;
         Police.instance.StartBeatPlayer(null);
-        Until(game, () => Funds.instance.money == money - 300, 30);
+        Assert.True(game.Until(() => Funds.instance.money == money - 300, 30));
         Police.instance.StartArrestPlayer(null);
-        Until(game, () => CommandRunner.Resolve("FinalScreen/Arrest").activeSelf, 40);
+        Assert.True(game.Until(() => CommandRunner.Resolve("FinalScreen/Arrest").activeSelf, 40));
         Assert.DoesNotContain("Exception", game.Runner.Log);
     }
 
