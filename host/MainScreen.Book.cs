@@ -15,7 +15,7 @@ namespace Host
         static readonly string[] s_DirectiveStates = { "Directive1", "Directive2", "Directive3" };
 
         /// <summary>The story: each quest leads to the next, whichever way it ends.</summary>
-        static readonly string[] s_StoryQuests = { "SearchFlat", "FirstDay", "Evidence" };
+        static readonly string[] s_StoryQuests = { "SearchFlat", "FirstDay", "Evidence", "Promotion" };
 
         /// <summary>The calendar: a day's start (a hidden quest), then the directive published on it.</summary>
         static readonly string[] s_Calendar = { "Day2", "Directive2", "Day3", "Directive3" };
@@ -367,6 +367,10 @@ namespace Host
 
             var story = Build.Add<StateMachine>("Story", manager).transform;
             ChainStates(s_StoryQuests.Select(name => (StateBehaviour)QuestState(name, story)));
+            // The story's last quest ends the game well.
+            var last = story.GetComponentsInChildren<Quest>(true).Last().Completions[0].CompleteConditions[0];
+            last.Callback = last.Callback ?? new UnityEngine.Events.UnityEvent();
+            last.Callback.AddListener(Part<global::FinalScreen>().FinalSuccess);
         }
 
         static Quest QuestState(string name, Transform machine)

@@ -102,7 +102,11 @@ public class DialogueTests
     {
         var game = Start();
         game.Do("click Telegram/Send");
-        FinalScreen.instance.FinalSuccess();
+        // The story's last quest (as a loaded game would have it) completes on a report proved true.
+        var promotion = Game.Get<Quest>("Story/Promotion");
+        promotion.fsm.EnableState(promotion);
+        game.Do("wait 0.5");
+        QuestManager.instance.InvokeCondition<SendReportCondition>(Game.Get<Apartment>("apartment_01"), Game.Get<Npc>("Tenant1"));
         game.Do("wait 3");
         Assert.Contains("The house prospers", game.Do("show FinalScreen"));
         SaveLoadManager.GameSettings.Load();
