@@ -54,6 +54,22 @@ public class DialogueTests
     }
 
     [Fact]
+    public void ATenantsSecretGoesToTheDossierAndTheMilitiaBeatsTheInformer()
+    {
+        var game = Start();
+        var tenant = Game.Get<Npc>("Tenant1");
+        game.Do("click Telegram/Send", "click apartment_01/Door", "click Knock", "wait 8", "click Tenant1", "wait 3", "click RightChoice");
+        game.Do("click RightChoice3", "click RightChoice", "click RightChoice", "click RightChoice", "wait 0.1");
+        Assert.Contains(Dossier.instance.GetDossier(tenant).interests, i => i.action != null && i.action.name == "read_samizdat");
+        Assert.Equal(325, Funds.instance.statePoints);
+        Assert.True(Game.Get<Apartment>("apartment_01").FullAccess);
+
+        game.Do("click Tenant1", "wait 3", "click RightChoice", "click RightChoice3", "click RightChoice", "click RightChoice1", "click RightChoice", "wait 0.1");
+        Assert.True(game.Until(() => Funds.instance.money == 700, 40));
+        Assert.Equal("", game.Runner.Log);
+    }
+
+    [Fact]
     public void TelegramsChargeWhatIsPaidCarryTheDebtAndTheLastDayEndsTheGame()
     {
         var game = Start();

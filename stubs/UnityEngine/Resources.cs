@@ -67,6 +67,13 @@ namespace UnityEngine
                 if (asset != null)
                     s_Cache[path] = asset;
             }
+            if (asset != null && !type.IsInstanceOfType(asset))
+            {
+                // Another kind of asset at this path; art of the asked kind is missing here.
+                string key = path + "|" + type.Name;
+                if (!s_Cache.TryGetValue(key, out asset))
+                    s_Cache[key] = asset = Placeholder(Path.GetFileName(path), type);
+            }
             return type.IsInstanceOfType(asset) ? asset : null;
         }
 
