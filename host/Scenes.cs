@@ -31,7 +31,7 @@ namespace Host
         {
             Build.MainCamera(new Vector3(0, 0, -10));
             var logo = Build.Obj("LogoVideo");
-            logo.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Unlit/Texture")) { mainTexture = new MovieTexture { name = "logo" } };
+            logo.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Unlit/Texture")) { mainTexture = new MovieTexture { name = "logo", duration = 1.5f } };
             logo.AddComponent<AudioSource>();
             logo.AddComponent<LogoVideo>();
         }
