@@ -250,7 +250,7 @@ namespace Host
             return npc;
         }
 
-        /// <summary>The stairs: floors to walk on, the mailbox with its window, the phone, a poster on the wall.</summary>
+        /// <summary>The stairs: floors to walk on joined by flights, the mailbox with its window, the phone, a poster on the wall.</summary>
         static void Staircase(Transform house)
         {
             var stairs = Build.Obj("Staircase", house).transform;
@@ -258,6 +258,13 @@ namespace Host
             {
                 var walk = Build.Obj(floor == Street ? "Street" : floor == Floor1 ? "Floor1" : "Floor2", stairs, new Vector3(0, floor, 0));
                 Build.Box(walk, new Vector3(24, 1, 1)).center = new Vector3(0, 0, 1.5f);
+                // A flight of stairs in the middle joins each floor to the one above it.
+                if (floor != Floor2)
+                {
+                    var flight = Build.Obj("Flight", walk.transform).AddComponent<OffMeshLink>();
+                    flight.startTransform = walk.transform;
+                    flight.endTransform = Build.Obj("Up", flight.transform, new Vector3(0, floor == Street ? Floor1 : Floor2, 0)).transform;
+                }
             }
             var mailbox = Thing("Mailbox", stairs, new Vector3(1.8f, Floor1, 0), new Vector3(0.6f, 1.4f, 1.2f), "open_mailbox");
             Way("mailbox_wp", mailbox.transform, new Vector3(1.1f, Floor1, 0));

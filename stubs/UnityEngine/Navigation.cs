@@ -1,7 +1,8 @@
-// Stand-in for Unity's navigation: the whole world is walkable, so a NavMeshAgent walks in a
-// straight line to its destination at its speed (scaled time, in its own Update) and reports
-// arrival within stoppingDistance: no path, zero velocity, no remaining distance. There are no
-// off-mesh links; obstacles only keep their enabled flag.
+// Stand-in for Unity's navigation: each level (height) of the world is walkable, so a NavMeshAgent
+// walks in a straight line to its destination at its speed (scaled time, in its own Update) and
+// reports arrival within stoppingDistance: no path, zero velocity, no remaining distance. A
+// destination on another level is reached through the OffMeshLink joining the two: the agent walks
+// to the link's near end and crosses to its far end at once. Obstacles only keep their enabled flag.
 using System;
 
 namespace UnityEngine
@@ -15,6 +16,8 @@ namespace UnityEngine
         [NonSerialized] bool m_HasPath;
         [NonSerialized] bool m_IsStopped;
         [NonSerialized] Vector3 m_Velocity;
+        [NonSerialized] OffMeshLink m_Link;
+        [NonSerialized] bool m_LinkReversed;
 
         public Vector3 destination
         {
@@ -79,6 +82,7 @@ namespace UnityEngine
             }
             m_Destination = target;
             m_HasPath = true;
+            m_Link = OffMeshLink.Between(transform.position, target, out m_LinkReversed);
             return true;
         }
 
@@ -113,22 +117,77 @@ namespace UnityEngine
         {
             if (!m_HasPath || m_IsStopped)
                 return;
-            Vector3 offset = m_Destination - transform.position;
-            float distance = offset.magnitude;
-            if (distance > stoppingDistance)
+            if (m_Link != null)
             {
-                float step = Mathf.Min(speed * Time.deltaTime, distance - stoppingDistance);
+                Transform near = m_LinkReversed ? m_Link.endTransform : m_Link.startTransform;
+                Transform far = m_LinkReversed ? m_Link.startTransform : m_Link.endTransform;
+                if (Walk(near.position, 0))
+                {
+                    transform.position = far.position;
+                    m_Link = OffMeshLink.Between(transform.position, m_Destination, out m_LinkReversed);
+                }
+                return;
+            }
+            if (Walk(m_Destination, stoppingDistance))
+                ResetPath();
+        }
+
+        /// <summary>A step towards the point; true once there (within the stopping distance).</summary>
+        bool Walk(Vector3 point, float stop)
+        {
+            Vector3 offset = point - transform.position;
+            float distance = offset.magnitude;
+            if (distance > stop)
+            {
+                float step = Mathf.Min(speed * Time.deltaTime, distance - stop);
                 m_Velocity = offset / distance * speed;
                 transform.position += offset / distance * step;
                 distance -= step;
             }
-            if (distance <= stoppingDistance + 1e-4f)
-                ResetPath();
+            return distance <= stop + 1e-4f;
         }
 
         void OnDisable()
         {
             ResetPath();
+        }
+    }
+
+    public class OffMeshLink : Behaviour
+    {
+        /// <summary>Points whose heights differ by less than this stand on one level.</summary>
+        const float LevelHeight = 1.25f;
+
+        public Transform startTransform;
+        public Transform endTransform;
+        public bool biDirectional = true;
+
+        /// <summary>
+        /// The link to cross from the level of one point towards the level of another: of those
+        /// leaving the first level, the one landing nearest the second; null on one level.
+        /// </summary>
+        internal static OffMeshLink Between(Vector3 from, Vector3 to, out bool reversed)
+        {
+            OffMeshLink best = null;
+            float nearest = Mathf.Abs(from.y - to.y);
+            reversed = false;
+            if (nearest < LevelHeight)
+                return null;
+            foreach (var link in Object.FindObjectsOfType<OffMeshLink>())
+            {
+                float start = link.startTransform.position.y, end = link.endTransform.position.y;
+                for (int way = 0; way < (link.biDirectional ? 2 : 1); way++)
+                {
+                    float near = way == 0 ? start : end, far = way == 0 ? end : start;
+                    if (Mathf.Abs(near - from.y) < LevelHeight && Mathf.Abs(far - to.y) < nearest)
+                    {
+                        best = link;
+                        nearest = Mathf.Abs(far - to.y);
+                        reversed = way == 1;
+                    }
+                }
+            }
+            return best;
         }
     }
 
