@@ -160,11 +160,10 @@ namespace UnityEngine
 
         public Transform startTransform;
         public Transform endTransform;
-        public bool biDirectional = true;
 
         /// <summary>
         /// The link to cross from the level of one point towards the level of another: of those
-        /// leaving the first level, the one landing nearest the second; null on one level.
+        /// leaving the first level (either way), the one landing nearest the second; null on one level.
         /// </summary>
         internal static OffMeshLink Between(Vector3 from, Vector3 to, out bool reversed)
         {
@@ -176,7 +175,7 @@ namespace UnityEngine
             foreach (var link in Object.FindObjectsOfType<OffMeshLink>())
             {
                 float start = link.startTransform.position.y, end = link.endTransform.position.y;
-                for (int way = 0; way < (link.biDirectional ? 2 : 1); way++)
+                for (int way = 0; way < 2; way++)
                 {
                     float near = way == 0 ? start : end, far = way == 0 ? end : start;
                     if (Mathf.Abs(near - from.y) < LevelHeight && Mathf.Abs(far - to.y) < nearest)
