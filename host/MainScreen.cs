@@ -68,9 +68,9 @@ namespace Host
         static void Managers()
         {
             s_Managers = Build.Obj("Managers").transform;
-            Build.Add<Level>("Level", s_Managers).GameSettings = Build.Asset<GameSettings>("GameSettings");
             Handler<TimeManager>("TimeManager", s_Managers);
             Handler<Funds>("Funds", s_Managers);
+            Build.Add<Level>("Level", s_Managers).GameSettings = Build.Asset<GameSettings>("GameSettings");
             Build.Add<CloseableWindowsStack>("CloseableWindowsStack", s_Managers);
             Handler<QuestManager>("QuestManager", s_Managers);
             Handler<Directives>("Directives", s_Managers);
