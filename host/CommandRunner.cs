@@ -289,6 +289,10 @@ namespace Host
             var slider = t.GetComponent<Slider>();
             if (slider != null)
                 sb.Append(" [").Append(slider.value.ToString(CultureInfo.InvariantCulture)).Append(']');
+            if (Camera.main != null && t == Camera.main.transform)
+                sb.Append(" at ").Append(t.position);
+            foreach (var source in t.GetComponents<AudioSource>().Where(s => s.isPlaying))
+                sb.Append(" plays ").Append(source.clip.name);
             sb.AppendLine();
             foreach (Transform child in t)
                 Show(child, depth + 1, sb);
