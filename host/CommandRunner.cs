@@ -11,7 +11,7 @@ using UnityEngine.UI;
 namespace Host
 {
     /// <summary>
-    /// Plays the user's part: each command a line. click PATH, key KEYCODE[+KEYCODE], drag PATH PATH,
+    /// Plays the user's part: each command a line. click PATH, key KEYCODE[+KEYCODE] [SECONDS], drag PATH PATH,
     /// set PATH VALUE, scroll AMOUNT (the mouse wheel), wait SECONDS, show [PATH], quit. PATH is a hierarchy path such as
     /// SceneGui/ShopWindow/Buy, a unique object name, or what an object shows (its text, its image's sprite).
     /// Tests drive jobs through the same runner.
@@ -60,7 +60,9 @@ namespace Host
                     case "click":
                         return Click(Resolve(arg));
                     case "key":
-                        return Key(arg.Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray());
+                        var keyArgs = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        float held = keyArgs.Length > 1 ? float.Parse(keyArgs[1], CultureInfo.InvariantCulture) : 0;
+                        return Key(keyArgs[0].Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray(), held);
                     case "drag":
                         var ends = arg.Split(' ');
                         return Drag(Resolve(ends[0]), Resolve(ends[1]));
@@ -172,12 +174,15 @@ namespace Host
             return data;
         }
 
-        /// <summary>Holds the keys (e.g. LeftControl+Q) together for one frame.</summary>
-        string Key(KeyCode[] keys)
+        /// <summary>Holds the keys (e.g. LeftControl+Q) together for the seconds given, else for one frame.</summary>
+        string Key(KeyCode[] keys, float seconds)
         {
             foreach (var key in keys)
                 Input.Hold(key);
-            Engine.Frame();
+            if (seconds > 0)
+                Engine.Run(seconds);
+            else
+                Engine.Frame();
             foreach (var key in keys)
                 Input.Release(key);
             Engine.Frame();
