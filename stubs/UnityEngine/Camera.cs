@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Camera and Screen: a camera maps world points to screen pixels and back
-// (perspective by fieldOfView, or orthographic), on a fixed 1920x1080 screen. Nothing is rendered;
-// command buffers added to a camera are only kept.
+// (perspective by fieldOfView, or orthographic), on a 1920x1080 screen unless a resolution was set
+// (kept between starts like the engine's preferences). Nothing is rendered; command buffers added to
+// a camera are only kept.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -128,9 +129,9 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
-        public static bool fullScreen = true;
+        public static int width { get; private set; } = EnginePrefs.Get("Screenmanager Resolution Width", 1920);
+        public static int height { get; private set; } = EnginePrefs.Get("Screenmanager Resolution Height", 1080);
+        public static bool fullScreen = EnginePrefs.Get("Screenmanager Is Fullscreen mode", 1) == 1;
 
         public static Resolution currentResolution
         {
@@ -155,6 +156,9 @@ namespace UnityEngine
             Screen.width = width;
             Screen.height = height;
             fullScreen = fullscreen;
+            EnginePrefs.Set("Screenmanager Resolution Width", width);
+            EnginePrefs.Set("Screenmanager Resolution Height", height);
+            EnginePrefs.Set("Screenmanager Is Fullscreen mode", fullscreen ? 1 : 0);
         }
     }
 }

@@ -1,12 +1,40 @@
 // Stand-in for UnityEngine.QualitySettings (a current level among named levels, nothing else
-// changes) and UnityEngine.Assertions.Assert (a failed assertion is logged, as in a player build
-// with assertions raising no exception).
+// changes, kept between starts like the engine's preferences) and UnityEngine.Assertions.Assert (a
+// failed assertion is logged, as in a player build with assertions raising no exception).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
 namespace UnityEngine
 {
+    /// <summary>The engine's own preferences (quality, screen size, full screen), kept between starts in a file under the user's home, "name=value" a line.</summary>
+    static class EnginePrefs
+    {
+        static string FilePath
+        {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config", "unity3d", "prefs"); }
+        }
+
+        public static int Get(string name, int fallback)
+        {
+            var line = File.Exists(FilePath) ? File.ReadAllLines(FilePath).FirstOrDefault(l => l.StartsWith(name + "=")) : null;
+            return line != null ? int.Parse(line.Substring(name.Length + 1)) : fallback;
+        }
+
+        public static void Set(string name, int value)
+        {
+            var lines = File.Exists(FilePath) ? File.ReadAllLines(FilePath).Where(l => !l.StartsWith(name + "=")).ToList() : new List<string>();
+            lines.Add(name + "=" + value);
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+            File.WriteAllLines(FilePath, lines);
+        }
+    }
+
     public static class QualitySettings
     {
         public static string[] names = { "Low", "Medium", "High", "Ultra" };
-        static int s_Level = 3;
+        static int s_Level = EnginePrefs.Get("UnityGraphicsQuality", 3);
 
         public static int GetQualityLevel()
         {
@@ -16,6 +44,7 @@ namespace UnityEngine
         public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
         {
             s_Level = Mathf.Clamp(index, 0, names.Length - 1);
+            EnginePrefs.Set("UnityGraphicsQuality", s_Level);
         }
 
         public static void IncreaseLevel(bool applyExpensiveChanges = false)
