@@ -163,7 +163,6 @@ namespace Host
             go.AddComponent<NavMeshObstacle>();
             var door = go.AddComponent<Door>();
             door.CloseDelay = 1;
-            door.FullAccess = !locked;
             door.DoorMesh = Build.Obj("Mesh", go.transform, go.transform.position).transform;
             door.DarkZone = zone.AddComponent<DarkZoneGameplay>();
             Way("door_out", go.transform, new Vector3(doorX + side * 0.8f, floor, 0));
