@@ -44,10 +44,10 @@ namespace Host
             var book = Build.Ui("Book", s_Gui.transform).AddComponent<global::Book>();
             var t = book.transform;
             book.m_Animator = book.gameObject.AddComponent<Animator>();
-            var open = book.m_Animator.AddPlaceholderClip("visible", 0.5f, "OnShow");
-            open.startValue = "true";
-            open.behaviours.Add(ScriptableObject.CreateInstance<DeselectBookPages>());
-            book.m_Animator.AddPlaceholderClip("visible", 0.5f, "OnClose").startValue = "false";
+            book.m_Animator.AddPlaceholderClip("visible", 0.5f, "OnShow").startValue = "true";
+            var close = book.m_Animator.AddPlaceholderClip("visible", 0.5f, "OnClose");
+            close.startValue = "false";
+            close.behaviours.Add(ScriptableObject.CreateInstance<DeselectBookPages>());
             book.m_BookAudio = book.gameObject.AddComponent<AudioSource>();
             var window = book.gameObject.AddComponent<CloseableWindow>();
             book.gameObject.AddComponent<GroupedQuestViewsController>().ActiveQuests = true;
