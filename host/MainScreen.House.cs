@@ -240,6 +240,8 @@ namespace Host
             npc.tag = "NPC";
             npc.Data = Build.Asset<NPCData>("Npc/" + name);
             npc.ActionsList = Build.Asset<NPCActionsData>("Npc/TenantActions");
+            npc.SpriteMoodGood = Build.Asset<Sprite>("Icons/mood_good");
+            npc.SpriteMoodBad = Build.Asset<Sprite>("Icons/mood_bad");
             Body(npc.gameObject, new Vector3(0.8f, 1.8f, 1.6f), true);
             npc.gameObject.AddComponent<NavMeshAgent>().speed = 1.5f;
             npc.gameObject.AddComponent<OutlineSpriteEffect>();
