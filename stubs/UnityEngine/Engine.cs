@@ -16,7 +16,7 @@ namespace UnityEngine
         /// <summary>Real seconds one frame lasts.</summary>
         public static float FrameStep = 0.02f;
 
-        /// <summary>Called each frame after FixedUpdate (physics messages, navigation).</summary>
+        /// <summary>Called after each FixedUpdate (physics messages).</summary>
         public static event Action FixedStep;
 
         internal static readonly List<GameObject> s_GameObjects = new List<GameObject>();
@@ -26,6 +26,7 @@ namespace UnityEngine
         internal static bool s_CreatingAssets;
 
         static int s_Loading;
+        static float s_FixedTime;
         static readonly List<Component> s_PendingAwake = new List<Component>();
         static readonly List<Component> s_PendingStart = new List<Component>();
         static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
@@ -79,11 +80,16 @@ namespace UnityEngine
             SceneManager.ProcessPendingLoad();
 
             RunStarts();
-            if (Time.deltaTime > 0)
+            // As the engine does, fixed steps of fixedDeltaTime (deltaTime inside them) make up the
+            // frame's scaled time: ten of them a frame at timeScale 10.
+            float frameDelta = Time.deltaTime;
+            for (s_FixedTime += frameDelta; s_FixedTime > Time.fixedDeltaTime * 0.999f; s_FixedTime -= Time.fixedDeltaTime)
             {
+                Time.deltaTime = Time.fixedDeltaTime;
                 CallAll("FixedUpdate");
                 FixedStep?.Invoke();
             }
+            Time.deltaTime = frameDelta;
 
             RunStarts();
             CallAll("Update");
@@ -116,6 +122,7 @@ namespace UnityEngine
             SceneManager.Clear();
             Input.Clear();
             Time.timeScale = 1;
+            s_FixedTime = 0;
         }
 
         /// <summary>Runs frames for the given real seconds.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for Unity's navigation: each level (height) of the world is walkable, so a NavMeshAgent
-// walks in a straight line to its destination at its speed (scaled time, in its own Update) and
+// walks in a straight line to its destination at its speed (in fixed steps: its FixedUpdate) and
 // reports arrival within stoppingDistance: no path, zero velocity, no remaining distance. A
 // destination on another level is reached through the OffMeshLink joining the two: the agent walks
 // to the link's near end and crosses to its far end at once. Obstacles only keep their enabled flag.
@@ -113,7 +113,7 @@ namespace UnityEngine
         {
         }
 
-        void Update()
+        void FixedUpdate()
         {
             if (!m_HasPath || m_IsStopped)
                 return;

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Time: a fixed real step per frame; deltaTime is that step times
-// timeScale, unscaledDeltaTime the step itself.
+// timeScale (fixedDeltaTime inside FixedUpdate), unscaledDeltaTime the step itself.
 namespace UnityEngine
 {
     public static class Time
@@ -8,7 +8,7 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
         public static float maximumDeltaTime = 0.3333333f;
 
-        public static float deltaTime { get; private set; }
+        public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime
         {
