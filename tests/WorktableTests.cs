@@ -42,7 +42,7 @@ public class WorktableTests
         Assert.True(Dossier.instance.GetDossier(tenant).HasAction("watch_tv"));
         game.Do("wait 0.1", "click worktable/Report");
         Fill(game, "RaportWindow(Clone)", "Department", "Militia", "Tenant", "Ivan Petrov", "Apartment", "1", "Directive", "1", "Date", "01.03.84");
-        game.Do("drag tv RaportWindow(Clone)");
+        game.Do("drag npc_dossier/Forbidden/DossierForbiddenItemView(Clone) RaportWindow(Clone)");
         Assert.False(Dossier.instance.GetDossier(tenant).HasAction("watch_tv"));
         int money = Funds.instance.money;
         game.Do("click RaportWindow(Clone)/Send", "wait 0.5");
@@ -91,7 +91,7 @@ public class WorktableTests
         {
             Dossier.instance.AddAction(tenant, Resources.Load<NPCAction>("watch_tv"));
             Fill(game, "BlackmailWindow(Clone)", "Tenant", "Ivan Petrov", "Apartment", apartment, "Directive", "1", "Date", "01.03.84", "Demand", "$100");
-            game.Do("drag tv BlackmailWindow(Clone)", "click BlackmailWindow(Clone)/Send", "wait 0.1");
+            game.Do("drag npc_dossier/Forbidden/DossierForbiddenItemView(Clone) BlackmailWindow(Clone)", "click BlackmailWindow(Clone)/Send", "wait 0.1");
             Assert.True(flat.m_Blackmail.activeSelf);
             Assert.Contains("Ivan Petrov has found the letter.", game.Do("show Book/Results"));
             Assert.True(game.Until(() => Result.Complete, 15));
