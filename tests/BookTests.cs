@@ -67,7 +67,7 @@ public class BookTests
         Assert.True(game.Until(() => Funds.instance.Money != 1000, 15));
         Assert.Equal(1150, Funds.instance.Money);
         Assert.Equal(310, Funds.instance.StatePoints);
-        Assert.Contains("Text \"First day\"", game.Do("show QuestLog"));
+        Assert.Contains("Text \"First day\"", game.Do("wait 0.1", "show QuestLog"));
         game.Do("click BookToggle", "click Book/Quests/Tab");
         var page = game.Do("show Book/Quests/Content");
         Assert.Contains("Current\n      QuestView(Clone)\n        Header \"First day\"", page);
@@ -106,8 +106,8 @@ public class BookTests
         game.Do("click Telegram/Send", "click BookToggle", "click Book/Dossier/Tab", "click DossierNpcInfo(Clone)");
         Assert.Contains("Name \"Ivan Petrov\"\n  Age \"Age: 45\"", game.Do("show npc_dossier"));
 
-        // The camera shows him watching television, which directive No. 1 forbids: his bubble is evidence.
-        while (tenant.CurrentAction == null || tenant.CurrentAction.name != "watch_tv")
+        // The camera shows him watching television (at the set), which directive No. 1 forbids: his bubble is evidence.
+        while (tenant.CurrentAction == null || tenant.CurrentAction.name != "watch_tv" || tenant.transform.position.x > -4.5)
             game.Do("wait 0.1");
         game.Do("wait 2.5", "click action/frame", "wait 0.5");
         Assert.Contains("Forbidden\n    DossierForbiddenItemView(Clone)\n      Icon <tv>\n  InterestsTitle", game.Do("show npc_dossier"));

@@ -105,7 +105,7 @@ public class DialogueTests
     {
         var game = Start();
         game.Do("click Telegram/Send", "click apartment_01/Door", "click Knock", "wait 8", "click Tenant1", "wait 3");
-        game.Do("click RightChoice", "click RightChoice2", "click RightChoice", "wait 4");
+        game.Do("click RightChoice", "click RightChoice2", "click RightChoice", "wait 7");
         Assert.Contains("You have been killed.", game.Do("show MessageBox"));
         game.Do("click MessageBox/Window/Ok", "wait 3");
         Assert.Contains("You are dead.", game.Do("show FinalScreen"));

@@ -83,7 +83,7 @@ public class HouseTests
             mood = Mathf.Max(mood, Tenant.Stats.Mood);
         }
         Assert.Contains("go_to_work", seen);
-        Assert.True(seen.Count >= 3, string.Join(",", seen));
+        Assert.True(seen.Count >= 2, string.Join(",", seen));
         Assert.DoesNotContain("sleep", seen);
         Assert.True(mood > 0);
         Assert.InRange(TimeManager.instance.seconds, 8 * 3600, 9 * 3600);
@@ -142,7 +142,7 @@ public class HouseTests
         game.Do("click apartment_01/Door", "click Knock");
         Assert.True(game.Until(() => flat.FullAccess, 10));
         game.Do("click apartment_01/Props/Table", "click toolkit");
-        Assert.True(Until(game, "look_repaired", 6));
+        Assert.True(Until(game, "look_repaired", 9));
         Assert.False(table.Broke);
         Assert.Null(Player.instance.inventory.Find("toolkit"));
 

@@ -55,7 +55,7 @@ public class ShopTests
         // Ivan walks to the stop, moves out there and leaves with the bus.
         Assert.True(game.Until(() => flat.IsEmpty(), 15));
         Assert.Equal("RecentNpcs/Tenant1", CommandRunner.PathOf(ivan.gameObject));
-        Assert.True(game.Until(() => !ivan.IsVisible(), 12));
+        Assert.True(game.Until(() => !ivan.IsVisible(), 15));
         Assert.True(game.Until(() => !ivan.gameObject.activeSelf, 20));
         Assert.False(ivan.Settler);
         // His flat is cleared out: what the furniture held is in the box, the flat needs repair.

@@ -84,6 +84,8 @@ public class WorktableTests
     public void BlackmailIsPaidOrRefusedAndTheSignFollows()
     {
         var game = Open("Blackmail");
+        // Ten times faster: the tenant may answer only after his working day.
+        game.Do("click SpeedUp");
         var tenant = Tenant;
         var flat = CommandRunner.Resolve("apartment_01").GetComponent<Apartment>();
         var table = CommandRunner.Resolve("apartment_01/Props/Table").GetComponent<SearchableProps>();
