@@ -87,6 +87,8 @@ public class BookTests
         game.Do("wait 9");
         Assert.Equal(2, TimeManager.instance.day);
         Assert.Equal(1050, Funds.instance.Money);
+        // The day's quest reward counts in that day's figures.
+        Assert.Equal(100, Funds.instance.dailyProfitMoney);
         Assert.Contains("Text \"Evidence\"", game.Do("show QuestLog"));
         Assert.Contains("QuestGiverIcon(Clone)", game.Do("show IconsLayer"));
         Assert.DoesNotContain("Exception", game.Runner.Log);
@@ -121,6 +123,10 @@ public class BookTests
         var page = game.Do("wait 1", "show npc_dossier");
         Assert.Matches("Icon <tv>(.|\n)*Icon <jeans>(.|\n)*Interests\n(.|\n)*Icon <samizdat>(.|\n)*DossierInterestView(.|\n)*Icon <samizdat>", page);
         Assert.DoesNotContain("vodka", page);
+
+        // Closing the book sends the page back to the index, which lists the flats, not the lodge.
+        page = game.Do("click BookToggle", "wait 1", "click BookToggle", "click Book/Dossier/Tab", "wait 1", "show Book/Dossier");
+        Assert.Contains("index\n      Apartments\n        DossierApartmentInfo(Clone)\n          Name \"1\"", page);
     }
 
     [Fact]

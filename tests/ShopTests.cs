@@ -38,6 +38,8 @@ public class ShopTests
         Assert.True(game.Until(() => !anna.IsPaused(), 13));
         Assert.InRange(anna.transform.position.x, -4.5f, -3.5f);
         Assert.True(game.Until(() => anna.transform.position.x > 3.5f, 10));
+        // Her door is locked behind her.
+        Assert.False(Game.Get<Door>("apartment_02/Door").FullPermission);
         Assert.Equal("", game.Runner.Log);
     }
 
