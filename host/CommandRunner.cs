@@ -21,6 +21,7 @@ namespace Host
         public const string FirstScene = "logo";
 
         readonly StringBuilder m_Log = new StringBuilder();
+        readonly StringBuilder m_Opened = new StringBuilder();
 
         public bool Finished { get; private set; }
 
@@ -40,6 +41,7 @@ namespace Host
                 m_Log.AppendLine(type + ": " + message);
                 Console.Error.WriteLine(type + ": " + message);
             };
+            Application.URLSink = url => m_Opened.AppendLine("url " + url);
             Engine.Reset();
             Application.Quitting += () => Finished = true;
             Scenes.Register();
@@ -47,7 +49,15 @@ namespace Host
             Engine.Frame();
         }
 
+        /// <summary>Runs one command; returns what it printed, the addresses it opened first.</summary>
         public string Execute(string line)
+        {
+            m_Opened.Clear();
+            string output = Run(line);
+            return (m_Opened.ToString() + output).TrimEnd();
+        }
+
+        string Run(string line)
         {
             var parts = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0)

@@ -48,6 +48,8 @@ namespace Host
             Build.Button(canvas.transform, "Saves", SavesWindow(canvas.transform).Show, "$9900");
             Build.Button(canvas.transform, "Settings", SettingsWindow(canvas.transform).Show, "$9901");
             Build.Button(canvas.transform, "Exit", Application.Quit, "$9002");
+            var feedback = Build.Button(canvas.transform, "Feedback", null, "$9005");
+            feedback.onClick.AddListener(feedback.gameObject.AddComponent<FormLink>().OnClick);
             Build.Add<CloseableWindowsStack>("CloseableWindowsStack");
         }
 

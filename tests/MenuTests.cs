@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
-/// <summary>Save and load (J20), settings and language (J21), the in-game menu (J22).</summary>
+/// <summary>Save and load (J20), settings and language (J21), the in-game menu (J22), the feedback link (J25).</summary>
 public class MenuTests
 {
     static void RemoveSaves()
@@ -122,6 +122,16 @@ public class MenuTests
             File.WriteAllText(Directory.GetFiles(home, "GameSettings", SearchOption.AllDirectories).Single(), "{}");
             SaveLoadManager.GameSettings.Load();
         }
+    }
+
+    [Fact]
+    public void TheFeedbackLinkOpensTheEnglishFormForALanguageWithoutOne()
+    {
+        var game = new Game("main_menu");
+        Assert.Equal("url https://feedback.example/to/english-form", game.Do("wait 0.1", "click Feedback"));
+        game.Do("click Settings", "set Language Deutsch");
+        Assert.Equal("Rückmeldung", Game.Text("Feedback/Text"));
+        Assert.Equal("url https://feedback.example/to/english-form", game.Do("click Feedback"));
     }
 
     [Fact]
