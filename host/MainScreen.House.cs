@@ -149,6 +149,8 @@ namespace Host
             flat.m_Timer = Build.Image(info.transform, "Timer");
             flat.m_TimerText = Build.Label(flat.m_Timer.transform, "Text");
             flat.m_Blackmail = Build.Ui("Blackmail", info.transform);
+            flat.m_Blackmail.AddComponent<UniqueId>().UID = flat.name + "/Blackmail";
+            flat.m_Blackmail.AddComponent<SaveLoadGameObject>();
             flat.m_Blackmail.SetActive(false);
 
             var zone = Build.Obj("DarkZone", flat.transform, flat.transform.position);
