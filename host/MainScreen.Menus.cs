@@ -77,8 +77,10 @@ namespace Host
             Build.Label(t, "Title", "$9901");
             window.MusicVolume = Build.Slider(t, "Music", 0, 80);
             Build.Label(window.MusicVolume.transform, "Text", "$9904");
+            Build.Label(window.MusicVolume.transform, "Value").gameObject.AddComponent<SliderValueLabel>().Slider = window.MusicVolume;
             window.SoundVolume = Build.Slider(t, "Sound", 0, 80);
             Build.Label(window.SoundVolume.transform, "Text", "$9905");
+            Build.Label(window.SoundVolume.transform, "Value").gameObject.AddComponent<SliderValueLabel>().Slider = window.SoundVolume;
             window.Quality = Values(t, "Quality", "$9906", "$9910", "$9911", "$9912", "$9913");
             window.Fullscreen = Values(t, "Fullscreen", "$9907", "$9914", "$9915");
             window.Resolution = Values(t, "Resolution", "$9908");

@@ -113,6 +113,7 @@ public class MenuTests
             Assert.Equal("Neues Spiel", Game.Text("NewGame/Text"));
             game.Do("click Settings");
             Assert.Contains("Music [50]", game.Do("show SettingsWindow"));
+            Assert.Equal("50", Game.Text("Music/Value"));
             Assert.Contains("Caption \"Deutsch\"", game.Do("show SettingsWindow"));
             Assert.DoesNotContain("Exception", game.Runner.Log);
         }
