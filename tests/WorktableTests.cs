@@ -139,6 +139,32 @@ public class WorktableTests
     }
 
     [Fact]
+    public void AKilledTenantsBodyIsRemovedAndTheKillerArrested()
+    {
+        var game = Game.MainScreen();
+        var anna = Game.Get<Npc>("Tenant2");
+        game.Do("click apartment_02", "click MessageBox/Window/Ok", "wait 6", "click apartment_02", "click RentWindow/Ads/Ad(Clone)/Rent");
+        Assert.True(game.Until(() => anna.CurrentApatment == anna.apartment, 40));
+        // Told of Ivan's report, Anna kills him: the police take his body away and her to the car.
+        game.Do("wait 5", "click apartment_02/Door", "click Knock", "wait 8", "click Tenant2", "wait 3", "click LeftChoice", "click LeftChoice", "click LeftChoice");
+        var seen = new System.Collections.Generic.HashSet<string>();
+        Assert.True(game.Until(() =>
+        {
+            foreach (var npc in Police.instance.Cops.Append(anna).Where(n => n.CurrentAction != null))
+                seen.Add(npc.name + " " + npc.CurrentAction.name);
+            return !Tenant.gameObject.activeSelf && !anna.gameObject.activeSelf;
+        }, 80));
+        Assert.True(Tenant.Dead);
+        Assert.Contains("Tenant2 kill_neighbour", seen);
+        Assert.Contains(seen, s => s.EndsWith("cop_remove_body"));
+        Assert.Contains("Tenant2 npc_beaten", seen);
+        Assert.Empty(Game.Get<Apartment>("apartment_01").roomers);
+        Assert.Empty(Game.Get<Apartment>("apartment_02").roomers);
+        Assert.True(game.Until(() => !CommandRunner.Resolve("PoliceCar/Model").activeSelf, 30));
+        Assert.Equal("", game.Runner.Log);
+    }
+
+    [Fact]
     public void ReportChecksEachPointAndFinesAWrongOneAtOnce()
     {
         var game = new Game("main_screen");
