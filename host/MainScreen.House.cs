@@ -98,7 +98,7 @@ namespace Host
         /// <summary>The prefabs actions name as their waypoints: each holds waypoints of the names the house uses.</summary>
         static int Prefabs()
         {
-            var waypoints = new[] { "TV", "tv_wp", "Bed", "bed_wp", "Table", "table_wp", "Door", "door_in", "Player", "player_wp", "Work", "work_wp", "BusStop", "bus_stop" };
+            var waypoints = new[] { "TV", "tv_wp", "Bed", "bed_wp", "Table", "table_wp", "Door", "door_in", "Player", "player_wp", "Work", "work_wp", "BusStop", "bus_stop", "PosterSpot", "poster_wp" };
             for (int i = 0; i < waypoints.Length; i += 2)
                 Way(waypoints[i + 1], Build.Asset<GameObject>("Prefabs/" + waypoints[i]).transform, Vector3.zero);
             return 0;
@@ -337,6 +337,9 @@ namespace Host
                     var part = Build.Ui(kind, go.transform).transform;
                     foreach (var piece in new[] { "frame", "middle", "hard", "icon", "negative" })
                         Build.Image(part, piece);
+                    var negative = part.Find("negative").GetComponent<Image>();
+                    negative.sprite = Build.Asset<Sprite>("Icons/negative");
+                    negative.enabled = false;
                     Build.Ui("effect", part.Find("middle"));
                     Build.Ui("effect", part.Find("hard"));
                     Build.Ui("interactive_effect", part);

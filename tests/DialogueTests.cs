@@ -70,6 +70,31 @@ public class DialogueTests
     }
 
     [Fact]
+    public void IvanHangsTheGivenPosterShowsAndHidesHisBoxAndConfrontsTheManager()
+    {
+        var game = Game.MainScreen();
+        var spot = Game.Get<PosterController>("apartment_01/PosterSpot");
+        game.Do("click PosterWall", "click Take the poster down", "wait 4", "click apartment_01/Door", "click Knock", "wait 8");
+        game.Do("click Tenant1", "wait 3", "click RightChoice", "click RightChoice4", "click RightChoice", "wait 0.1");
+        Assert.Null(Player.instance.inventory.Find("poster"));
+        // He takes it to his table, then puts it up on his wall.
+        Assert.True(game.Until(() => !spot.IsEmpty(), 20));
+        Assert.Null(Game.Get<SearchableProps>("apartment_01/Props/Table").Inventory.Find("poster"));
+
+        var box = CommandRunner.Resolve("apartment_01/Box");
+        game.Do("click Tenant1", "wait 3", "click RightChoice", "click RightChoice5");
+        Assert.True(box.activeSelf);
+        game.Do("click RightChoice", "click RightChoice", "wait 0.5");
+        Assert.False(box.activeSelf);
+        Assert.Contains("icon <cops>\n      negative <negative>", game.Do("show IconsLayer"));
+
+        game.Do("click RightChoice", "click Tenant1", "wait 3", "click RightChoice", "click RightChoice5", "click RightChoice", "click RightChoice1", "click RightChoice");
+        Assert.True(game.Until(() => game.Do("show Dialogue").Contains("Keep your nose out of my things!"), 10));
+        game.Do("click RightChoice");
+        Assert.Equal("", game.Runner.Log);
+    }
+
+    [Fact]
     public void TelegramsChargeWhatIsPaidCarryTheDebtAndTheLastDayEndsTheGame()
     {
         var game = Start();
