@@ -172,5 +172,9 @@ public class ShopTests
         Assert.True(game.Until(() => CommandRunner.Resolve("PoliceCar/Model").activeSelf, 20));
         Assert.True(game.Until(() => !CommandRunner.Resolve("PoliceCar/Model").activeSelf, 60));
         Assert.Equal("", game.Runner.Log);
+
+        // The Ministry on the phone forgives it.
+        game.Do("click Phone", "click Answer the phone", "wait 8", "click RightChoice", "click RightChoice", "click RightChoice");
+        Assert.Equal(0, Player.instance.Penalties);
     }
 }
