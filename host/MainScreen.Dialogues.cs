@@ -23,7 +23,7 @@ namespace Host
 
         /// <summary>
         /// The tenants' shop, its items shown like the inventory's; the first tenant deals on the
-        /// side.
+        /// side, in what his job gives him.
         /// </summary>
         static partial void WireDialogues()
         {
@@ -34,9 +34,7 @@ namespace Host
             shop.m_BuyButton = Build.Button(shop.transform, "Buy", null, "$9605");
             shop.m_CloseButton = Build.Button(shop.transform, "Close", null, "$9602");
             s_SceneGui.m_NpcShopWindow = shop;
-            var dealer = GameObject.Find("Tenant1").GetComponent<Npc>();
-            dealer.gameObject.AddComponent<Dealer>();
-            dealer.SaleItems.Add(Build.Asset<InventoryItemBase>("Medicine"), 2);
+            GameObject.Find("Tenant1").AddComponent<Dealer>();
         }
 
         /// <summary>

@@ -36,7 +36,7 @@ public class CheatsTests
         game.Do("click Tenant1", "wait 0.1");
         var selection = game.Do("show Debug/Selection");
         Assert.Contains("Name \"Ivan Petrov\"", selection);
-        Assert.Contains("Job \"Factory worker\"", selection);
+        Assert.Contains("Job \"Hospital orderly\"", selection);
 
         var zones = Object.FindObjectsOfType<DarkZoneGameplay>();
         game.Do("click FogWar");

@@ -66,12 +66,12 @@ public class WorktableTests
         var game = Open("Characteristic");
         Dossier.instance.AddItem(Tenant, Resources.Load<InventoryItemBase>("samizdat"));
         int money = Funds.instance.money;
-        foreach (var job in new[] { "Factory worker", "Unemployed" })
+        foreach (var job in new[] { "Hospital orderly", "Unemployed" })
         {
             Fill(game, "CharacteristicsWindow(Clone)", "Tenant", "Ivan Petrov", "Apartment", "1", "Family", "Single", "Job", job);
             game.Do("drag npc_dossier/Interests/DossierInterestView(Clone) CharacteristicsWindow(Clone)", "click CharacteristicsWindow(Clone)/Send", "wait 0.5");
             Assert.True(Result.Complete);
-            if (job == "Factory worker")
+            if (job == "Hospital orderly")
                 game.Do("click worktable/Characteristic", "click Book/Dossier/Tab");
         }
         var page = game.Do("show Book/Results");

@@ -1,10 +1,11 @@
 // Stand-in for UnityEngine.Resources: Load reads <repo>/Resources/<path>.* from disk. Text files
 // (xml, txt, yarn) come back as TextAsset; a .json file becomes the ScriptableObject its "$type"
 // names, fields filled by name (readonly ones too), a nested object of a derived class by its own
-// "$type", another asset referenced by its path; missing art (sprite, texture, audio clip) is a
-// blank placeholder, a missing prefab (a GameObject or a component on one) a blank template that
-// the host's scene builder completes. FindObjectsOfTypeAll sees every object:
-// inactive ones, prefab templates and loaded assets.
+// "$type", another asset referenced by its path (a dictionary keyed by assets as an object whose
+// keys are their paths); missing art (sprite, texture, audio clip) is a blank placeholder, a
+// missing prefab (a GameObject or a component on one) a blank template that the host's scene
+// builder completes. FindObjectsOfTypeAll sees every object: inactive ones, prefab templates and
+// loaded assets.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -179,6 +180,7 @@ namespace UnityEngine
                         SerializationBinder = new TypeBinder()
                     });
                     s_Serializer.Converters.Add(new AssetReferenceConverter());
+                    s_Serializer.Converters.Add(new AssetKeyedDictionaryConverter());
                     s_Serializer.Converters.Add(new Newtonsoft.Json.Converters.StringEnumConverter());
                 }
                 return s_Serializer;
@@ -242,6 +244,30 @@ namespace UnityEngine
             {
                 writer.WriteValue(((Object)value).name);
             }
+        }
+    }
+
+    /// <summary>A Dictionary whose keys are assets: a JSON object keyed by the assets' paths.</summary>
+    class AssetKeyedDictionaryConverter : JsonConverter
+    {
+        public override bool CanConvert(Type objectType)
+        {
+            return objectType.IsGenericType && objectType.GetGenericTypeDefinition() == typeof(Dictionary<,>)
+                && typeof(Object).IsAssignableFrom(objectType.GetGenericArguments()[0]);
+        }
+
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+        {
+            var types = objectType.GetGenericArguments();
+            var dictionary = (System.Collections.IDictionary)Activator.CreateInstance(objectType);
+            foreach (var pair in JObject.Load(reader).Properties())
+                dictionary.Add(Resources.Load(pair.Name, types[0]), pair.Value.ToObject(types[1], serializer));
+            return dictionary;
+        }
+
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+        {
+            throw new NotSupportedException();
         }
     }
 
