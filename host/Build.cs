@@ -144,8 +144,9 @@ namespace Host
 
         /// <summary>
         /// Fills an object's serialized fields (readonly ones too) from Resources/PATH.json, as a
-        /// scene file holds a component's values: another asset by its path, an enum by its name,
-        /// an object of a derived class with its class first as "$type".
+        /// scene file holds a component's values: another asset by its path, an object or component
+        /// of the scene by its path there, an enum by its name, an object of a derived class with
+        /// its class first as "$type".
         /// </summary>
         public static T Fill<T>(T target, string path)
         {
@@ -159,7 +160,7 @@ namespace Host
             TypeNameHandling = TypeNameHandling.Auto,
             SerializationBinder = new TypeByName(),
             ObjectCreationHandling = ObjectCreationHandling.Replace,
-            Converters = { new AssetByPath(), new StringEnumConverter() }
+            Converters = { new ReferenceByPath(), new StringEnumConverter() }
         };
 
         class FieldResolver : DefaultContractResolver
@@ -191,7 +192,7 @@ namespace Host
             }
         }
 
-        class AssetByPath : JsonConverter
+        class ReferenceByPath : JsonConverter
         {
             public override bool CanConvert(Type type)
             {
@@ -202,6 +203,10 @@ namespace Host
             {
                 if (reader.Value == null)
                     return null;
+                if (type == typeof(GameObject))
+                    return CommandRunner.Resolve((string)reader.Value);
+                if (typeof(Component).IsAssignableFrom(type))
+                    return CommandRunner.Resolve((string)reader.Value).GetComponent(type);
                 var asset = Resources.Load((string)reader.Value, type);
                 if (asset == null)
                     throw new InvalidOperationException("missing asset Resources/" + reader.Value);

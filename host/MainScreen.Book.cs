@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using BehaviourMachine;
 using UnityEngine;
@@ -20,8 +21,25 @@ namespace Host
         /// <summary>The calendar: a day's start (a hidden quest), then the directive published on it.</summary>
         static readonly string[] s_Calendar = { "Day2", "Directive2", "Day3", "Directive3" };
 
+        /// <summary>The side quests: a machine each (its name first), running its quests in turn.</summary>
+        static readonly string[][] s_SideQuests =
+        {
+            new[] { "Settling", "Furnishing" },
+            new[] { "Tenants", "RentFlat", "Newcomer", "Characteristic" },
+            new[] { "Resettling", "Flat3" },
+            new[] { "Ministry", "Call", "Watch", "Raid" },
+            new[] { "Post", "Mail" },
+            new[] { "Chores", "Tools", "Repair", "Decor" },
+            new[] { "Dealing", "Jeans", "Dealer" },
+        };
+
+        /// <summary>Where a side quest's other ways out (its deadline passed) lead instead: a state of its machine, or nowhere.</summary>
+        static readonly Dictionary<string, string> s_Failures = new Dictionary<string, string> { { "RentFlat", null }, { "Watch", "Arrest" } };
+
+        /// <summary>The quests come last: their actions and conditions name objects of the scene.</summary>
         static partial void WireBook()
         {
+            QuestStates();
             Part<global::IconsLayer>().QuestGiverIcon = Build.Template("QuestGiverIcon", go =>
             {
                 go.AddComponent<RectTransform>();
@@ -36,7 +54,6 @@ namespace Host
             BookWindow(condition);
             QuestLog(condition);
             DirectiveStates();
-            QuestStates();
         }
 
         static void BookWindow(GameObject condition)
@@ -340,9 +357,10 @@ namespace Host
         }
 
         /// <summary>
-        /// The quests: two machines under Managers/QuestManager, the story and the calendar, on a
-        /// blackboard holding the FINISHEDn events. Each quest's OnValidate adds a FINISHEDn way out
-        /// for its n-th completion, as in the editor; every way out leads to the next state.
+        /// The quests: machines under Managers/QuestManager, the calendar, the story and the side
+        /// quests, on a blackboard holding the FINISHEDn events. Each quest's OnValidate adds a
+        /// FINISHEDn way out for its n-th completion, as in the editor; every way out leads to the
+        /// next state, but a side quest's failures lead where s_Failures says.
         /// </summary>
         static void QuestStates()
         {
@@ -371,6 +389,19 @@ namespace Host
             var last = story.GetComponentsInChildren<Quest>(true).Last().Completions[0].CompleteConditions[0];
             last.Callback = last.Callback ?? new UnityEngine.Events.UnityEvent();
             last.Callback.AddListener(Part<global::FinalScreen>().FinalSuccess);
+
+            foreach (var quests in s_SideQuests)
+            {
+                var machine = Build.Add<StateMachine>(quests[0], manager).transform;
+                var states = quests.Skip(1).Select(name => QuestState(name, machine)).ToList();
+                ChainStates(states.Cast<StateBehaviour>());
+                foreach (var quest in states.Where(q => s_Failures.ContainsKey(q.name)))
+                {
+                    var failure = s_Failures[quest.name] == null ? null : QuestState(s_Failures[quest.name], machine);
+                    foreach (var transition in quest.transitions.Skip(1))
+                        transition.destination = failure;
+                }
+            }
         }
 
         static Quest QuestState(string name, Transform machine)

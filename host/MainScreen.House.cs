@@ -7,9 +7,10 @@ namespace Host
 {
     /// <summary>
     /// The house, seen from the front (z = 0): two floors with a staircase between the flats.
-    /// Section1/apartment_01 (Ivan Petrov lives there), Section2/apartment_02 (free: Anna Sidorova
-    /// waits in the ads, a cheap repair first), Section3/apartment_03 (free, a dear repair),
-    /// Section0/Lodge (the manager's own room: worktable, shelf, a box of junk). The player stands
+    /// Section1/apartment_01 (Ivan Petrov lives there), Section2/apartment_02 (free, a cheap repair
+    /// first), Section3/apartment_03 (free, a dear repair), Section0/Lodge (the manager's own room:
+    /// worktable, shelf, a box); Anna Sidorova and Pyotr Sokolov wait on the street (RecentNpcs)
+    /// for a flat. What the props hold comes from the quests' data. The player stands
     /// on the stairs, with the mailbox, the phone and a poster; the street below holds the bus line
     /// and the way to work (GlobalWaypoints). Apartment objects are named as their settings, the
     /// name Npc loads and ApartmentLabel looks for. A tenant finds an action's waypoints by the
@@ -33,10 +34,10 @@ namespace Host
             ActionsUi();
             var house = Build.Obj("House").transform;
             Staircase(house);
-            var respawn = Build.Add<NPCRespawnController>("NPCRespawnController", s_Managers);
+            Build.Add<NPCRespawnController>("NPCRespawnController", s_Managers);
 
             var flat = Flat(house, "Section1", "apartment_01", -7.5f, Floor1, 1, true);
-            Prop(flat, "Wardrobe", -11, "search", "repair", "install_tap").Inventory.Add(Build.Asset<InventoryItemBase>("letter"));
+            Prop(flat, "Wardrobe", -11, "search", "repair", "install_tap");
             Prop(flat, "Bed", -9.5f, "search", "repair", "install_tap");
             Prop(flat, "Table", -5.5f, "search", "repair", "install_tap");
             var tv = Thing("TV", flat.m_Props.transform, new Vector3(-4, Floor1, 0), new Vector3(0.8f, 1, 1.2f));
@@ -50,10 +51,13 @@ namespace Host
             Prop(flat, "Bed", 9.5f, "search", "repair", "install_tap");
             Prop(flat, "Table", 5.5f, "search", "repair", "install_tap");
             CameraSlot(flat, 9.5f);
-            var candidate = Tenant("Tenant2", Build.Obj("RecentNpcs").transform, new Vector3(-14, Street, 0));
-            candidate.GetComponent<NavMeshAgent>().enabled = false;
-            candidate.GetComponent<Collider>().enabled = false;
-            respawn.AddToList(new[] { candidate });
+            var recent = Build.Obj("RecentNpcs").transform;
+            foreach (var name in new[] { "Tenant2", "Tenant3" })
+            {
+                var candidate = Tenant(name, recent, new Vector3(-14, Street, 0));
+                candidate.GetComponent<NavMeshAgent>().enabled = false;
+                candidate.GetComponent<Collider>().enabled = false;
+            }
 
             flat = Flat(house, "Section3", "apartment_03", -7.5f, Floor2, 1, false);
             Prop(flat, "Wardrobe", -11, "search", "repair", "install_tap");
@@ -64,9 +68,7 @@ namespace Host
             lodge.AlwaysRented = lodge.AlwaysOpen = true;
             var worktable = Thing("Worktable", lodge.m_Props.transform, new Vector3(5, Floor2, 0), new Vector3(1.6f, 1, 1.2f), "open_worktable");
             Way("worktable_wp", worktable.transform, new Vector3(5, Floor2, 0));
-            var shelf = Prop(lodge, "Shelf", 11, "search", "install_tap");
-            shelf.Inventory.Add(new[] { "tap", "toolkit", "newspaper" }.Select(Build.Asset<InventoryItemBase>).ToArray());
-            lodge.m_OutBox.Inventory.Add(Build.Asset<InventoryItemBase>("newspaper"));
+            Prop(lodge, "Shelf", 11, "search", "install_tap");
 
             var player = Handler<Player>("Player", null);
             player.transform.position = new Vector3(0, Floor1, 0);
@@ -277,7 +279,11 @@ namespace Host
             phone.Data = Build.Asset<NPCData>("Npc/Caller");
             phone.ActionsList = Build.Asset<NPCActionsData>("Npc/TenantActions");
             phone.Anchor = Build.Obj("Anchor", phone.transform, phone.transform.position + new Vector3(0, 2, 0)).transform;
-            Build.Obj("Bell", phone.transform).AddComponent<Animator>().SetInteger("state", 1);
+            // The bell rings when its state is 1; its controller declares the parameter.
+            var bell = Build.Obj("Bell", phone.transform).AddComponent<Animator>();
+            var state = new AnimatorControllerParameter { name = "state", type = AnimatorControllerParameterType.Int };
+            bell.runtimeAnimatorController = new RuntimeAnimatorController { parameters = new[] { state } };
+            bell.gameObject.AddComponent<AudioSource>().clip = new AudioClip { name = "ring", length = 3 };
             Way("phone_wp", go.transform, new Vector3(-1.1f, Floor2, 0));
 
             Poster("PosterWall", stairs, new Vector3(1.2f, Floor2 + 1.6f, 0)).AddPoster(Build.Asset<InventoryItemFurniture>("poster"));

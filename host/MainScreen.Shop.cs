@@ -8,9 +8,7 @@ namespace Host
     /// The player's inventory (a HUD toggle opens it), the searched prop's window, the shop (a HUD
     /// button; its furniture and device cells from GameSettings' ShopItems, and a scene list of
     /// furniture pieces that go into the flats' cells), the furniture cells (a HUD toggle shows
-    /// them over the flats, each with a shop button), the rent window that free flats open and a
-    /// side quest to let flat 2 (its own machine under QuestManager). Apartment_01 holds things
-    /// worth stealing.
+    /// them over the flats, each with a shop button) and the rent window that free flats open.
     /// </summary>
     public static partial class Scenes
     {
@@ -64,10 +62,6 @@ namespace Host
             rent.ItemPrefabForOne = Ad("Ad");
             rent.ItemPrefabForTwo = Ad("Ads");
             Build.Button(rent.transform, "Close", rent.Close, "$9204");
-
-            QuestState("RentFlat", Build.Add<BehaviourMachine.StateMachine>("Tenants", Part<QuestManager>().transform).transform);
-            var loot = flat.m_Props.transform.Find("Wardrobe").GetComponent<SearchableProps>().Inventory;
-            loot.Add(new[] { "newspaper", "toolkit", "tap", "camera" }.Select(Build.Asset<InventoryItemBase>).ToArray());
         }
 
         /// <summary>Each flat rents through the window; the worktable hides the inventory while it shows.</summary>

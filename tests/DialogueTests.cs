@@ -125,6 +125,8 @@ public class DialogueTests
         QuestManager.instance.InvokeCondition<SendReportCondition>(Game.Get<Apartment>("apartment_01"), Game.Get<Npc>("Tenant1"));
         game.Do("wait 3");
         Assert.Contains("The house prospers", game.Do("show FinalScreen"));
+        // The promoted manager wears a new look.
+        Assert.Equal("Promoted", Game.Get<SkeletonAnimation>("Player/Body").skeletonDataAsset.name);
         SaveLoadManager.GameSettings.Load();
         Assert.True(SaveLoadManager.GameSettings.GetValue<bool>("success_final"));
         game.Do("wait 2", "key Return", "wait 2.5", "key Return", "wait 2");

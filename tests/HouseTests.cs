@@ -90,7 +90,7 @@ public class HouseTests
     }
 
     [Fact]
-    public void RepairingAFlatAsksPaysAndCountsDown()
+    public void RepairingAFlatAsksPaysCountsDownAndTheMinistrysWorkerMovesIn()
     {
         var game = Game.MainScreen();
         game.Do("click apartment_03");
@@ -103,7 +103,12 @@ public class HouseTests
         game.Do("wait 20");
         Assert.True(flat.repaired);
         Assert.True(flat.m_Props.activeSelf);
-        Assert.True(flat.CanRent());
+        // The repair completes the side quest: the Ministry moves its worker in; the bus brings him up to his floor.
+        var pyotr = Game.Get<Npc>("Tenant3");
+        Assert.Equal(new[] { pyotr }, flat.roomers);
+        Assert.Contains("Header \"A worker for flat 3\"", game.Do("click BookToggle", "click Book/Quests/Tab", "show Book/Quests/Content/View/Done"));
+        Assert.True(game.Until(() => pyotr.transform.position.y > 0, 40));
+        Assert.Equal("", game.Runner.Log);
     }
 
     [Fact]
@@ -134,8 +139,9 @@ public class HouseTests
         var game = Game.MainScreen();
         foreach (var item in new[] { "tap", "toolkit" })
             Player.instance.inventory.Add(InventoryItemBase.FindItem(item));
+        // With the tool kit at hand comes the next chore: its quest breaks Ivan's table.
+        game.Do("wait 0.1");
         var table = Game.Get<SearchableProps>("apartment_01/Props/Table");
-        new BokeProps { apartment = Game.Get<Apartment>("apartment_01").m_Settings, props = table.m_Settings }.Run();
         Assert.True(table.Broke);
 
         var flat = Game.Get<Apartment>("apartment_01");

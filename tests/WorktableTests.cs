@@ -117,17 +117,19 @@ public class WorktableTests
     {
         Random.InitState(7);
         var game = new Game("main_screen");
-        var wardrobe = CommandRunner.Resolve("apartment_01/Props/Wardrobe").GetComponent<SearchableProps>();
-        wardrobe.Inventory.Add(Resources.Load<InventoryItemBase>("Items/jeans"));
         var seen = new System.Collections.Generic.HashSet<string>();
-        game.Do("wait 0.5", "click Telegram/Send", "click Cheats/PoliceSearch");
+        game.Do("wait 0.5", "click Telegram/Send");
+        // The house's data put foreign jeans in Ivan's bed; the search finds and takes them.
+        var bed = CommandRunner.Resolve("apartment_01/Props/Bed").GetComponent<SearchableProps>();
+        Assert.NotNull(bed.Inventory.Find("jeans"));
+        game.Do("click Cheats/PoliceSearch");
         Assert.True(game.Until(() =>
         {
             if (Tenant.CurrentAction != null)
                 seen.Add(Tenant.CurrentAction.name);
             return seen.Contains("npc_penalty");
         }, 40));
-        Assert.Null(wardrobe.Inventory.Find("jeans"));
+        Assert.Null(bed.Inventory.Find("jeans"));
         Assert.True(game.Until(() => !CommandRunner.Resolve("PoliceCar/Model").activeSelf, 30));
 
         int money = Funds.instance.money;
