@@ -66,12 +66,12 @@ public class WorktableTests
         var game = Open("Characteristic");
         Dossier.instance.AddItem(Tenant, Resources.Load<InventoryItemBase>("samizdat"));
         int money = Funds.instance.money;
-        foreach (var job in new[] { "Factory worker", "Unemployed" })
+        foreach (var job in new[] { "Hospital orderly", "Unemployed" })
         {
             Fill(game, "CharacteristicsWindow(Clone)", "Tenant", "Ivan Petrov", "Apartment", "1", "Family", "Single", "Job", job);
             game.Do("drag npc_dossier/Interests/DossierInterestView(Clone) CharacteristicsWindow(Clone)", "click CharacteristicsWindow(Clone)/Send", "wait 0.5");
             Assert.True(Result.Complete);
-            if (job == "Factory worker")
+            if (job == "Hospital orderly")
                 game.Do("click worktable/Characteristic", "click Book/Dossier/Tab");
         }
         var page = game.Do("show Book/Results");
@@ -119,17 +119,19 @@ public class WorktableTests
     {
         Random.InitState(7);
         var game = new Game("main_screen");
-        var wardrobe = CommandRunner.Resolve("apartment_01/Props/Wardrobe").GetComponent<SearchableProps>();
-        wardrobe.Inventory.Add(Resources.Load<InventoryItemBase>("Items/jeans"));
         var seen = new System.Collections.Generic.HashSet<string>();
-        game.Do("wait 0.5", "click Telegram/Send", "click Cheats/PoliceSearch");
+        game.Do("wait 0.5", "click Telegram/Send");
+        // The house's data put foreign jeans in Ivan's bed; the search finds and takes them.
+        var bed = CommandRunner.Resolve("apartment_01/Props/Bed").GetComponent<SearchableProps>();
+        Assert.NotNull(bed.Inventory.Find("jeans"));
+        game.Do("click Cheats/PoliceSearch");
         Assert.True(game.Until(() =>
         {
             if (Tenant.CurrentAction != null)
                 seen.Add(Tenant.CurrentAction.name);
             return seen.Contains("npc_penalty");
         }, 40));
-        Assert.Null(wardrobe.Inventory.Find("jeans"));
+        Assert.Null(bed.Inventory.Find("jeans"));
         Assert.True(game.Until(() => !CommandRunner.Resolve("PoliceCar/Model").activeSelf, 30));
 
         int money = Funds.instance.money;
