@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -56,11 +57,12 @@ public class TelegramsController : MonoBehaviour
             m_Money = 0;
         }
 
-        foreach(var i in Items)
+        foreach(var i in Items.ToList())
         {
             if(i.Key.isOn)
             {
-                i.Key.gameObject.SetActive(false);
+                Items.Remove(i.Key);
+                Destroy(i.Key.gameObject);
                 Player.instance.inventory.Remove(i.Value, false);
 
                 // Handing over the item named like WinItem ends the game at once and skips the
