@@ -69,6 +69,7 @@ namespace Host
         static void Telegram()
         {
             var telegram = Build.Image(s_Gui.transform, "Telegram").gameObject.AddComponent<TelegramsController>();
+            telegram.gameObject.AddComponent<UniqueId>().UID = "Telegram";
             telegram.Unit = "$";
             telegram.MainText = Build.Label(telegram.transform, "Text");
             var requests = Build.Ui("Requests", telegram.transform).transform;

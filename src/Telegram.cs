@@ -17,7 +17,7 @@ public class Telegram : BalanceObject
 /// <summary>
 /// Daily telegram asking for money or items; unpaid money carries into the next day's demand.
 /// </summary>
-public class TelegramsController : MonoBehaviour
+public class TelegramsController : MonoBehaviour, SaveLoadHandler
 {
     public string Unit;
     public Text MainText;
@@ -29,7 +29,54 @@ public class TelegramsController : MonoBehaviour
     public Telegram[] Telegrams;
 
     private int m_Money;
+    private int m_Day;
     private Dictionary<Toggle, InventoryItemBase> Items = new Dictionary<Toggle, InventoryItemBase>();
+
+    void SaveLoadHandler.OnSave(Queue<object> data)
+    {
+        data.Enqueue(m_Money);
+        data.Enqueue(m_Day);
+        // A quest saving as the day starts saves before that day's telegram opens.
+        data.Enqueue(m_Day < TimeManager.instance.day ? TimeManager.instance.day : 0);
+        data.Enqueue(gameObject.activeSelf ? MainText.text : "");
+        data.Enqueue(Items.Values.Select(i => i.name).ToArray());
+    }
+
+    void SaveLoadHandler.OnLoad(Queue<object> data)
+    {
+        // The loaded scene's first morning opened day 1's telegram before the save came in.
+        if (gameObject.activeSelf)
+        {
+            Close();
+            foreach (var i in Items.Keys)
+            {
+                Destroy(i.gameObject);
+            }
+            Items.Clear();
+        }
+        m_Money = (int)data.Dequeue();
+        m_Day = (int)data.Dequeue();
+        int due = (int)data.Dequeue();
+        string text = (string)data.Dequeue();
+        foreach (string name in (string[])data.Dequeue())
+        {
+            AddItem(InventoryItemBase.FindItem(name));
+        }
+        if (due > 0)
+        {
+            ShowNext(due);
+        }
+        else if (text != "")
+        {
+            MainText.text = text;
+            Open();
+        }
+    }
+
+    string SaveLoadHandler.HandlerID()
+    {
+        return SaveLoadManager.GetUID(gameObject);
+    }
 
     public void Init()
     {
@@ -42,13 +89,21 @@ public class TelegramsController : MonoBehaviour
 
     void Update()
     {
+        // Paying needs strictly more funds than the amount owed.
+        MoneySample.interactable = Funds.instance.money > m_Money;
+
+        foreach(var i in Items)
+        {
+            // Toggles for items the player lacks are locked and marked.
+            bool hasItem = Player.instance.inventory.Find(i.Value.name) != null;
+            i.Key.interactable = hasItem;
+            i.Key.transform.FindChild("enable").gameObject.SetActive(!hasItem);
+        }
     }
 
     public void Answer()
     {
-        gameObject.SetActive(false);
-        TimeManager.instance.Pause(false);
-        MusicPlayer.instance.PreventBackMusicUse(false);
+        Close();
 
         // Paying clears the whole accumulated debt.
         if (MoneySample.isOn)
@@ -82,43 +137,49 @@ public class TelegramsController : MonoBehaviour
         }
     }
 
+    void Close()
+    {
+        gameObject.SetActive(false);
+        TimeManager.instance.Pause(false);
+        MusicPlayer.instance.PreventBackMusicUse(false);
+    }
+
     public void ShowNext(int _day)
     {
-        gameObject.SetActive(true);
-        TimeManager.instance.Pause(true);
-        MusicPlayer.instance.PreventBackMusicUse(true);
-
+        m_Day = _day;
         Telegram tg = Telegrams[_day - 1];
 
         // Trouble text appears while earlier money is unpaid, thanks text otherwise.
         MainText.text = LC.T(tg.MainText) + (m_Money > 0 ? LC.T(tg.TroubleText) : LC.T(tg.ThanksText));
 
         m_Money += tg.Money;
-        MoneySample.transform.FindChild("Label").GetComponent<Text>().text = m_Money.ToString() + Unit;
-        MoneySample.isOn = false;
-        // Paying needs strictly more funds than the amount owed.
-        MoneySample.interactable = Funds.instance.money > m_Money;
-        MoneySample.gameObject.SetActive(m_Money > 0);
-
         foreach(var i in tg.Items)
         {
-            Toggle it = Instantiate(ItemSample);
-            it.transform.FindChild("Image").GetComponent<Image>().sprite = i.icon;
-            it.transform.FindChild("Label").GetComponent<Text>().text = LC.T(i.Name);
-            it.transform.SetParent(ItemSample.transform.parent);
-            it.transform.localScale = Vector3.one;
-            it.gameObject.SetActive(true);
-
             // Item toggles accumulate across days, so earlier requests stay on offer until given.
-            Items.Add(it, i);
+            AddItem(i);
         }
+        Open();
+    }
 
-        foreach(var i in Items)
-        {
-            // Toggles for items the player lacks are locked and marked.
-            bool hasItem = Player.instance.inventory.Find(i.Value.name) != null;
-            i.Key.interactable = hasItem;
-            i.Key.transform.FindChild("enable").gameObject.SetActive(!hasItem);
-        }
+    void AddItem(InventoryItemBase i)
+    {
+        Toggle it = Instantiate(ItemSample);
+        it.transform.FindChild("Image").GetComponent<Image>().sprite = i.icon;
+        it.transform.FindChild("Label").GetComponent<Text>().text = LC.T(i.Name);
+        it.transform.SetParent(ItemSample.transform.parent);
+        it.transform.localScale = Vector3.one;
+        it.gameObject.SetActive(true);
+        Items.Add(it, i);
+    }
+
+    void Open()
+    {
+        gameObject.SetActive(true);
+        TimeManager.instance.Pause(true);
+        MusicPlayer.instance.PreventBackMusicUse(true);
+
+        MoneySample.transform.FindChild("Label").GetComponent<Text>().text = m_Money.ToString() + Unit;
+        MoneySample.isOn = false;
+        MoneySample.gameObject.SetActive(m_Money > 0);
     }
 }

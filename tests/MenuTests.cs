@@ -43,7 +43,10 @@ public class MenuTests
     {
         var game = new Game("main_screen");
         RemoveSaves();
-        game.Do("click Telegram/Send", "click SpeedUp", "wait 18", "click Telegram/Send", "click SpeedUp");
+        game.Do("click Telegram/Send", "click SpeedUp", "wait 18", "key Escape", "click InGameMenu/Exit", "wait 0.1", "click Continue");
+        // The day's quest saved as day 2 began, before its telegram opened: it opens on load, with the unpaid 300.
+        Assert.Contains("Label \"800$\"", game.Do("show Telegram"));
+        game.Do("click Telegram/Send", "click SpeedUp");
         Assert.Equal(2, TimeManager.instance.day);
         Assert.Equal("$9440", QuestManager.LastCompleteQuest);
         Assert.Equal(new[] { "Autosave" }, SaveLoadManager.GetSaves().Select(Path.GetFileNameWithoutExtension));
@@ -65,6 +68,8 @@ public class MenuTests
         game.Do("click " + Row("Evidence"));
         Assert.Equal("main_screen", game.Scene);
         Assert.Equal(saved, State());
+        // The day's telegram was answered before this save: none opens.
+        Assert.False(TimeManager.instance.paused);
 
         game.Do("key Escape", "click InGameMenu/Exit", "wait 0.1", "click Continue");
         Assert.Equal(later, State());
