@@ -117,19 +117,20 @@ public class BlackmailWindow : DropHandler<DossierItem>
 
     public void Close(bool ok)
     {
-        // On cancel, each dropped entry returns to the selected resident's dossier, as an item if
-        // it has one, otherwise as an action.
+        // On cancel, each dropped entry returns to its resident's dossier, as an item if it has
+        // one, otherwise as an action. An entry made from an interest has no resident: the
+        // interest never left the dossier.
         if (!ok)
         {
-            foreach (var item in m_Items)
+            foreach (var item in m_Items.Where(i => i.Npc != null))
             {
                 if (item.Item != null)
                 {
-                    BehaviourSingleton<Dossier>.instance.GetDossier(m_Npc).AddItem(item.Item);
+                    BehaviourSingleton<Dossier>.instance.GetDossier(item.Npc).AddItem(item.Item);
                 }
                 else
                 {
-                    BehaviourSingleton<Dossier>.instance.GetDossier(m_Npc).AddAction(item.Action);
+                    BehaviourSingleton<Dossier>.instance.GetDossier(item.Npc).AddAction(item.Action);
                 }
             }
         }

@@ -89,6 +89,10 @@ public class WorktableTests
         var tenant = Tenant;
         var flat = CommandRunner.Resolve("apartment_01").GetComponent<Apartment>();
         var table = CommandRunner.Resolve("apartment_01/Props/Table").GetComponent<SearchableProps>();
+        // Cancelling before a tenant is chosen gives the evidence back to its dossier.
+        Dossier.instance.AddAction(tenant, Resources.Load<NPCAction>("watch_tv"));
+        game.Do("drag npc_dossier/Forbidden/DossierForbiddenItemView(Clone) BlackmailWindow(Clone)", "click BlackmailWindow(Clone)/Cancel", "wait 0.1", "click worktable/Blackmail");
+        Assert.True(Dossier.instance.GetDossier(tenant).HasAction("watch_tv"));
         foreach (var apartment in new[] { "2", "1" })
         {
             Dossier.instance.AddAction(tenant, Resources.Load<NPCAction>("watch_tv"));
