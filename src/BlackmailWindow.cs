@@ -158,7 +158,7 @@ public class BlackmailWindow : DropHandler<DossierItem>
         action.CorrectBlackmail = Check(m_ApartmentsList.value, directiveNumber, m_DatesList.captionText.text, m_Items.ToArray());
 
         m_Npc.ApplyAction(action);
-        BehaviourSingleton<ReportChecker>.instance.AddBlackmail(m_Npc);
+        action.Letter = BehaviourSingleton<ReportChecker>.instance.AddBlackmail(m_Npc);
 
         // The window closes before the book opens on report results, so it never lingers
         // underneath.

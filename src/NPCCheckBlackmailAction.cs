@@ -9,6 +9,8 @@ public class NPCCheckBlackmailAction : NPCAction
     public bool CorrectBlackmail = false;
     [HideInInspector]
     public InventoryItem PayItem;
+    [HideInInspector]
+    public ReportResult Letter;
 
     public override UnityEngine.Events.UnityAction SetupAction(Npc _npc)
     {
@@ -17,7 +19,7 @@ public class NPCCheckBlackmailAction : NPCAction
             // The blackmail is removed and the outcome recorded before any payment, whether it was
             // correct or not.
             _npc.apartment.RemoveBlackmail();
-            BehaviourSingleton<ReportChecker>.instance.CheckBlackmail(_npc, CorrectBlackmail);
+            BehaviourSingleton<ReportChecker>.instance.CheckBlackmail(Letter, CorrectBlackmail);
 
             if (CorrectBlackmail)
             {

@@ -93,26 +93,22 @@ public class ReportChecker : BehaviourSingleton<ReportChecker>, SaveLoadHandler
         m_Results.Insert(0, result);
     }
 
-    public void AddBlackmail(Npc npc)
+    public ReportResult AddBlackmail(Npc npc)
     {
         // Blackmail entries all use number 0 and start as failed until CheckBlackmail sets
         // Success.
         ReportResult result = new ReportResult(0, false, npc, String.Empty, String.Empty, BehaviourSingleton<TimeManager>.instance.DateTime, npc.apartment.number, ReportResult.RaportType.Blackmail);
         m_Results.Insert(0, result);
+        return result;
     }
 
-    public void CheckBlackmail(Npc npc, bool success)
+    /// <summary>
+    /// A blackmail letter stays pending until the tenant reads it and decides here.
+    /// </summary>
+    public void CheckBlackmail(ReportResult letter, bool success)
     {
-        // This sets every result for the npc, including old reports and characteristics, not only
-        // blackmail. A blackmail stays pending until the tenant decides here.
-        foreach (var r in m_Results.Where(r => r.NpcId.Equals(npc.Data.name)))
-        {
-            r.Success = success;
-            if (r.Type == ReportResult.RaportType.Blackmail && !r.Complete)
-            {
-                OnCheckComplete(r);
-            }
-        }
+        letter.Success = success;
+        OnCheckComplete(letter);
     }
 
     private void Update()
