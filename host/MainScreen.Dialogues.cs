@@ -68,7 +68,10 @@ namespace Host
         /// </summary>
         static void Telegram()
         {
-            var telegram = Build.Image(s_Gui.transform, "Telegram").gameObject.AddComponent<TelegramsController>();
+            // Time stands still under the telegram: it covers the screen, so a click goes to nothing
+            // beneath it.
+            var telegram = Build.Ui("Telegram", s_Gui.transform, new Vector2(960, 540), new Vector2(1920, 1080)).AddComponent<TelegramsController>();
+            telegram.gameObject.AddComponent<Image>();
             telegram.gameObject.AddComponent<UniqueId>().UID = "Telegram";
             telegram.Unit = "$";
             telegram.MainText = Build.Label(telegram.transform, "Text");

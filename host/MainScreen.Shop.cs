@@ -36,7 +36,11 @@ namespace Host
             inventory.m_Description = Build.Label(inventory.m_Panel.transform, "Description");
             inventory.m_Panel.SetActive(false);
 
+            // Time stands still under the props window: it covers the screen, so a click goes to no
+            // world object beneath it; the inventory beside it stays on top.
             var props = Window<PropsInventoryWindow>("PropsInventoryWindow");
+            props.GetComponent<RectTransform>().sizeDelta = new Vector2(1920, 1080);
+            props.transform.SetSiblingIndex(inventory.transform.GetSiblingIndex());
             props.m_Caption = Build.Label(props.transform, "Caption");
             props.m_List = List("List", props.transform, item);
             props.m_Description = Build.Label(props.transform, "Description");

@@ -30,7 +30,7 @@ public class CheatsTests
     public void CheatsReachThePlayerTheFogTheBasementAndTheSelectedTenant()
     {
         var game = new Game("main_screen");
-        game.Do("wait 1", "click AddBomb");
+        game.Do("wait 1", "click Telegram/Send", "click AddBomb");
         Assert.NotNull(Player.instance.inventory.Find("bomb"));
 
         game.Do("click Tenant1", "wait 0.1");

@@ -68,7 +68,7 @@ public class MainScreenTests
     {
         var game = new Game("main_screen");
         var camera = Camera.main.transform;
-        game.Do("wait 1");
+        game.Do("wait 1", "click Telegram/Send");
         float startY = camera.localPosition.y;
 
         game.Do("drag BasementAnchor LightZoneFocus", "wait 1");
