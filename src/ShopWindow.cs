@@ -83,6 +83,13 @@ public class ShopWindow : MonoBehaviour
 
     public void CloseFCell(ShopItem _item)
     {
+        // A piece is taken only if a returned one is reused or it can be paid for, and a cell's
+        // own shop takes only a piece of the cell's size.
+        if (_item.count == 0 && !Funds.instance.CanBuy(_item.m_Price) || GetCellSize() >= 0 && GetCellSize() != (int)_item.m_Size)
+        {
+            return;
+        }
+
         // If a target cell is set, the item is installed into it. Otherwise FurnitureController
         // installs it.
         if (m_FurnitureCell)

@@ -95,8 +95,10 @@ public class ShopTests
     public void FurnitureGoesIntoTheChosenCellOrAFreeOneOfItsSize()
     {
         var game = Game.MainScreen();
-        // A cell's shop button opens the shop for that cell; the piece bought stands in it.
-        game.Do("click Hud/Furniture", "click Slot/Cell/Canvas/Shop", "click ShopWindow/Pieces/TV");
+        // A cell's shop button opens the shop for that cell; a piece of its size bought stands in it.
+        game.Do("click Hud/Furniture", "click Stand/Cell/Canvas/Shop", "click ShopWindow/Pieces/TV", "click ShopWindow/Close");
+        Assert.True(Game.Get<FurnitureCell>("Stand/Cell").IsEmpy());
+        game.Do("click Slot/Cell/Canvas/Shop", "click ShopWindow/Pieces/TV");
         Assert.Equal(0, Time.timeScale);
         game.Do("click Hud/Furniture", "wait 0.1");
         Assert.Equal("TV(Clone)", Game.Get<FurnitureCell>("Slot/Cell").Item.name);
@@ -111,6 +113,10 @@ public class ShopTests
         game.Do("click Corner/Cell");
         Assert.Equal("Wardrobe(Clone)", Game.Get<FurnitureCell>("Corner/Cell").Item.name);
         Assert.Equal(870, Funds.instance.money);
+        // A piece that cannot be paid for is not taken.
+        Funds.instance.AddMoney(-800);
+        game.Do("click Hud/Shop", "click ShopWindow/Pieces/TV");
+        Assert.Null(FurnitureController.instance.GetCursorItem());
         Assert.Equal("", game.Runner.Log);
     }
 
