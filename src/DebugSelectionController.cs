@@ -36,7 +36,8 @@ public class DebugSelectionController : MonoBehaviour
                 Unselect(false);
                 Name.text = npc.GetName();
                 Type.text = npc.NpcType.Id.ToString();
-                Job.text = npc.Job.Name;
+                // The cops and the phone's caller have no job.
+                Job.text = npc.Job != null ? npc.Job.Name : "#n#";
                 MoodValue.text = Mathf.RoundToInt(npc.Stats.Mood).ToString();
                 PatriotValue.text = Mathf.RoundToInt(npc.Stats.Patriotism).ToString();
                 LoyaltyValue.text = Mathf.RoundToInt(npc.Stats.Loyalty).ToString();
