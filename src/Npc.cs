@@ -1707,6 +1707,8 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 					WayPoint w = Misc.GetNearest(_collider.GetComponentsInChildren<WayPoint>(), transform.position);
 					if (w.Holder == null && ApplyAction(BalanceSingleton<GameSettings>.instance.m_SeeIt))
 					{
+						// The waypoint his action had taken is let go for the poster's.
+						UnlockTarget();
 						Target = w.transform;
 						m_Busy = UpdateNavMesh();
 						LockTarget();
