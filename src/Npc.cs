@@ -100,6 +100,10 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 			if ((apartment = Apartment.GetAllApartments().FirstOrDefault(a => a.name == apartment_name)) != null)
 			{
 				transform.SetParent(apartment.transform.parent, true);
+				// A tenant let in after the scene was built (where he waited in the ads, his agent
+				// and colliders off) walks and is clicked again, as OnRent left him.
+				GetComponent<NavMeshAgent>().enabled = true;
+				GetComponentsInChildren<Collider>().Modify(c => c.enabled = true);
 			}
 			else
 			{
