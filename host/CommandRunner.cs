@@ -236,20 +236,11 @@ namespace Host
         {
             var slider = go.GetComponent<Slider>();
             var toggle = go.GetComponent<Toggle>();
-            var input = go.GetComponent<InputField>();
-            var dropdown = go.GetComponent<Dropdown>();
             var dropdownEx = go.GetComponent<DropdownEx>();
             if (slider != null)
                 slider.value = float.Parse(value, CultureInfo.InvariantCulture);
             else if (toggle != null)
                 toggle.isOn = bool.Parse(value);
-            else if (input != null)
-            {
-                input.text = value;
-                input.onEndEdit.Invoke(value);
-            }
-            else if (dropdown != null)
-                dropdown.value = OptionIndex(dropdown.options.Select(o => o.text).ToList(), value);
             else if (dropdownEx != null)
                 dropdownEx.value = OptionIndex(dropdownEx.options.Select(o => o.text).ToList(), value);
             else
