@@ -1,5 +1,5 @@
 // Stand-in for BehaviourMachine's blackboards: a Blackboard component holds a machine's events
-// (FsmEvent: name and id); GlobalBlackboard holds the events every state may use, such as FINISHED.
+// (FsmEvent: name and id); GlobalBlackboard holds the event every state may use, FINISHED.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,8 +31,6 @@ namespace BehaviourMachine
 
         /// <summary>The ids a Blackboard gives its own events start above the global ones.</summary>
         internal const int FirstLocalId = 100;
-
-        public static readonly FsmEvent[] fsmEvents = { new FsmEvent(FINISHED, "FINISHED") };
     }
 
     public class Blackboard : MonoBehaviour
@@ -56,11 +54,6 @@ namespace BehaviourMachine
             m_Events.Add(e);
             return e;
         }
-
-        /// <summary>The event of that name, here or on the GlobalBlackboard; null if none.</summary>
-        public FsmEvent GetFsmEvent(string eventName)
-        {
-            return m_Events.Concat(GlobalBlackboard.fsmEvents).FirstOrDefault(ev => ev.name == eventName);
-        }
     }
+
 }

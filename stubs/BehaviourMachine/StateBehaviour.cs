@@ -41,17 +41,15 @@ namespace BehaviourMachine
 
     public class StateBehaviour : MonoBehaviour
     {
-        [SerializeField] string m_StateName = "";
         [SerializeField] StateColor m_Color;
         [SerializeField] ParentBehaviour m_Parent;
         [SerializeField] Blackboard m_Blackboard;
         [SerializeField] StateTransition[] m_Transitions = new StateTransition[0];
 
-        /// <summary>The state's name; the GameObject's name unless set.</summary>
+        /// <summary>The state's name: the GameObject's name.</summary>
         public string stateName
         {
-            get { return string.IsNullOrEmpty(m_StateName) ? name : m_StateName; }
-            set { m_StateName = value; }
+            get { return name; }
         }
 
         /// <summary>The names of the parents and this state, joined with dots.</summary>
@@ -67,8 +65,8 @@ namespace BehaviourMachine
         }
 
         /// <summary>
-        /// The machine this state belongs to: set by the host, else a ParentBehaviour on this
-        /// GameObject (for a plain state), else the nearest one above it.
+        /// The machine this state belongs to: a ParentBehaviour on this GameObject (for a plain
+        /// state), else the nearest one above it.
         /// </summary>
         public ParentBehaviour parent
         {
@@ -78,7 +76,6 @@ namespace BehaviourMachine
                     m_Parent = FindParent();
                 return m_Parent;
             }
-            set { m_Parent = value; }
         }
 
         /// <summary>The machine this state belongs to.</summary>
@@ -87,7 +84,7 @@ namespace BehaviourMachine
             get { return parent; }
         }
 
-        /// <summary>The Blackboard holding the events: set by the host, else the nearest one on this object or above.</summary>
+        /// <summary>The Blackboard holding the events: the nearest one on this object or above.</summary>
         public Blackboard blackboard
         {
             get
@@ -101,8 +98,8 @@ namespace BehaviourMachine
                 }
                 return m_Blackboard;
             }
-            set { m_Blackboard = value; }
         }
+
 
         public StateTransition[] transitions
         {

@@ -11,7 +11,6 @@ namespace BehaviourMachine
 {
     public class ParentBehaviour : StateBehaviour
     {
-        [SerializeField] StateBehaviour m_StartState;
         [NonSerialized] bool m_StartOnEnable = true;
 
         /// <summary>The states this machine owns, inactive ones too.</summary>
@@ -20,11 +19,10 @@ namespace BehaviourMachine
             get { return GetComponentsInChildren<StateBehaviour>(true).Where(s => s != this && s.parent == this).ToArray(); }
         }
 
-        /// <summary>The state enabled when the machine starts: set by the host, else the first state.</summary>
+        /// <summary>The state enabled when the machine starts: the first state.</summary>
         public StateBehaviour startState
         {
-            get { return m_StartState != null ? m_StartState : states.FirstOrDefault(); }
-            set { m_StartState = value; }
+            get { return states.FirstOrDefault(); }
         }
 
         /// <summary>The state now enabled, or null.</summary>

@@ -46,14 +46,11 @@ namespace FullInspector
 
 namespace FullInspector.Internal
 {
-    /// <summary>Which serializer each Full Inspector base behaviour type uses.</summary>
+    /// <summary>Which serializer each Full Inspector base behaviour type uses: nothing asks here.</summary>
     public static class BehaviorTypeToSerializerTypeMap
     {
-        static readonly Dictionary<Type, Type> s_Map = new Dictionary<Type, Type>();
-
         public static void Register(Type behaviorType, Type serializerType)
         {
-            s_Map[behaviorType] = serializerType;
         }
     }
 

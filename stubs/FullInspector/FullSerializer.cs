@@ -48,21 +48,6 @@ namespace FullSerializer
         {
             return new fsResult(message ?? "failed");
         }
-
-        public bool Succeeded
-        {
-            get { return m_Error == null; }
-        }
-
-        public bool Failed
-        {
-            get { return m_Error != null; }
-        }
-
-        public string FormattedMessages
-        {
-            get { return m_Error ?? ""; }
-        }
     }
 
     public static class fsJsonParser

@@ -1,9 +1,9 @@
 // Stand-in for the Spine runtime's AnimationState and TrackEntry (namespace Spine): tracks, each
-// playing one entry with more queued behind it. Update(delta) advances the current entries, raises
-// Event for the events their animations fire, Complete at the end of each play (each loop), starts
+// playing one entry with more queued behind it. Update(delta) advances the current entries, starts
 // a queued entry once the current one reaches its delay, and ends (End) an entry that is replaced,
 // cleared or, not looping and with nothing queued, played to its end. An animation the data does
-// not hold plays as a placeholder lasting SkeletonData.PlaceholderDuration.
+// not hold plays as a placeholder lasting SkeletonData.PlaceholderDuration; placeholders fire no
+// events, so Event is never raised.
 using System.Collections.Generic;
 
 namespace Spine
@@ -17,8 +17,6 @@ namespace Spine
         /// <summary>For a queued entry: the time of the entry before it at which it starts. For a current one: seconds still to wait.</summary>
         public float Delay { get; set; }
         public float Time { get; set; }
-        public float LastTime { get; set; }
-        public float TimeScale { get; set; }
 
         public float EndTime
         {
@@ -29,7 +27,6 @@ namespace Spine
         {
             Animation = animation;
             Loop = loop;
-            TimeScale = 1;
         }
 
         public override string ToString()
@@ -42,10 +39,13 @@ namespace Spine
     {
         public delegate void StartEndDelegate(AnimationState state, int trackIndex);
         public delegate void EventDelegate(AnimationState state, int trackIndex, Event e);
-        public delegate void CompleteDelegate(AnimationState state, int trackIndex, int loopCount);
 
-        public event EventDelegate Event;
-        public event CompleteDelegate Complete;
+        public event EventDelegate Event
+        {
+            add { }
+            remove { }
+        }
+
         public event StartEndDelegate End;
 
         readonly List<TrackEntry> m_Tracks = new List<TrackEntry>();
@@ -106,12 +106,6 @@ namespace Spine
                 m_Tracks[trackIndex] = null;
         }
 
-        public void ClearTracks()
-        {
-            for (int i = 0; i < m_Tracks.Count; i++)
-                ClearTrack(i);
-        }
-
         public void Update(float delta)
         {
             for (int i = 0; i < m_Tracks.Count; i++)
@@ -119,7 +113,7 @@ namespace Spine
                 var entry = m_Tracks[i];
                 if (entry == null)
                     continue;
-                float step = delta * entry.TimeScale;
+                float step = delta;
                 if (entry.Delay > 0)
                 {
                     entry.Delay -= step;
@@ -128,28 +122,9 @@ namespace Spine
                     step = -entry.Delay;
                     entry.Delay = 0;
                 }
-                entry.LastTime = entry.Time;
                 entry.Time += step;
 
-                var fired = new List<Event>();
-                entry.Animation.Apply(null, entry.LastTime, entry.Time, entry.Loop, fired);
-                foreach (var e in fired)
-                    if (Event != null && m_Tracks[i] == entry)
-                        Event(this, i, e);
-                if (m_Tracks[i] != entry)
-                    continue;
-
                 float end = entry.EndTime;
-                bool completed = entry.Loop
-                    ? end > 0 && (int)(entry.LastTime / end) < (int)(entry.Time / end)
-                    : entry.LastTime < end && entry.Time >= end;
-                if (completed && Complete != null)
-                {
-                    Complete(this, i, end > 0 ? (int)(entry.Time / end) : 1);
-                    if (m_Tracks[i] != entry)
-                        continue;
-                }
-
                 var next = entry.m_Next;
                 if (next != null)
                 {

@@ -1,8 +1,8 @@
 // Stand-in for the Spine Unity runtime's components (global namespace, as the scripts use them):
-// SkeletonDataAsset (the skeleton JSON; without one, empty data whose animations are placeholders),
+// SkeletonDataAsset (no skeleton JSON exists: empty data whose animations are placeholders),
 // SkeletonRenderer (builds the Skeleton when it wakes; draws nothing), SkeletonAnimation (plays an
 // AnimationState, advanced in its own Update by the scaled frame time times timeScale) and
-// SkeletonUtilityBone. Spine.Unity holds ISkeletonComponent.
+// SkeletonUtilityBone. Spine.Unity holds ISkeletonComponent, for the namespace a using names.
 using System;
 using Spine;
 using UnityEngine;
@@ -11,41 +11,27 @@ namespace Spine.Unity
 {
     public interface ISkeletonComponent
     {
-        SkeletonDataAsset SkeletonDataAsset { get; }
-        Skeleton Skeleton { get; }
     }
 }
 
 public class SkeletonDataAsset : ScriptableObject
 {
-    public TextAsset skeletonJSON;
-
     [NonSerialized] SkeletonData m_SkeletonData;
 
     public SkeletonData GetSkeletonData(bool quiet)
     {
         if (m_SkeletonData == null)
-            m_SkeletonData = skeletonJSON == null ? new SkeletonData { Name = name } : SkeletonData.ReadJson(name, skeletonJSON.text);
+            m_SkeletonData = new SkeletonData();
         return m_SkeletonData;
     }
 }
 
-public class SkeletonRenderer : MonoBehaviour, Spine.Unity.ISkeletonComponent
+public class SkeletonRenderer : MonoBehaviour
 {
     public SkeletonDataAsset skeletonDataAsset;
 
     [NonSerialized] public Skeleton skeleton;
     [NonSerialized] public bool valid;
-
-    SkeletonDataAsset Spine.Unity.ISkeletonComponent.SkeletonDataAsset
-    {
-        get { return skeletonDataAsset; }
-    }
-
-    Skeleton Spine.Unity.ISkeletonComponent.Skeleton
-    {
-        get { return skeleton; }
-    }
 
     public virtual void Awake()
     {
@@ -55,7 +41,7 @@ public class SkeletonRenderer : MonoBehaviour, Spine.Unity.ISkeletonComponent
     /// <summary>Builds the skeleton anew from skeletonDataAsset.</summary>
     public virtual void Reset()
     {
-        var data = skeletonDataAsset == null ? new SkeletonData { Name = name } : skeletonDataAsset.GetSkeletonData(false);
+        var data = skeletonDataAsset == null ? new SkeletonData() : skeletonDataAsset.GetSkeletonData(false);
         skeleton = new Skeleton(data);
         skeleton.UpdateWorldTransform();
         valid = true;

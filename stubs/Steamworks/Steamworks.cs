@@ -1,6 +1,6 @@
 // Stand-in for Steamworks.NET and its SteamManager (global namespace, as in its sample): Steam is
-// not running here, so SteamManager.Initialized is false and no callback is ever dispatched.
-// Callback<T>.Create keeps the handler as the real one registers it.
+// not running here, so SteamManager.Initialized is false and no callback is ever dispatched:
+// Callback<T>.Create takes the handler and never calls it.
 using UnityEngine;
 
 namespace Steamworks
@@ -14,18 +14,9 @@ namespace Steamworks
     {
         public delegate void DispatchDelegate(T param);
 
-        DispatchDelegate m_Func;
-
         public static Callback<T> Create(DispatchDelegate func)
         {
-            return new Callback<T> { m_Func = func };
-        }
-
-        /// <summary>What Steam would call; nothing does, since Steam is not running.</summary>
-        internal void Dispatch(T param)
-        {
-            if (m_Func != null)
-                m_Func(param);
+            return new Callback<T>();
         }
     }
 }

@@ -75,7 +75,6 @@ namespace UnityEngine
         public AnimationEvent[] events
         {
             get { return m_Events.OrderBy(e => e.time).ToArray(); }
-            set { m_Events = new List<AnimationEvent>(value ?? new AnimationEvent[0]); }
         }
 
         public void AddEvent(AnimationEvent evt)
@@ -106,17 +105,13 @@ namespace UnityEngine
     {
         string m_Name;
 
-        internal AnimatorStateInfo(AnimationClip clip, float time)
+        internal AnimatorStateInfo(AnimationClip clip)
         {
             m_Name = clip == null ? null : clip.name;
-            length = clip == null ? 0 : clip.length;
-            normalizedTime = length > 0 ? time / length : 0;
             speed = 1;
             speedMultiplier = 1;
         }
 
-        public float length { get; private set; }
-        public float normalizedTime { get; private set; }
         public float speed { get; private set; }
         public float speedMultiplier { get; private set; }
 
@@ -182,11 +177,6 @@ namespace UnityEngine
             Set(name, AnimatorControllerParameterType.Trigger, true);
         }
 
-        public void ResetTrigger(string name)
-        {
-            Set(name, AnimatorControllerParameterType.Trigger, false);
-        }
-
         public void SetBool(string name, bool value)
         {
             Set(name, AnimatorControllerParameterType.Bool, value);
@@ -222,7 +212,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo(m_Clip, m_ClipTime);
+            return new AnimatorStateInfo(m_Clip);
         }
 
         /// <summary>Clips switch at once: there is no blending.</summary>

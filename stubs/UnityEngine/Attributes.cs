@@ -24,17 +24,6 @@ namespace UnityEngine
         }
     }
 
-    public class SpaceAttribute : PropertyAttribute
-    {
-        public SpaceAttribute()
-        {
-        }
-
-        public SpaceAttribute(float height)
-        {
-        }
-    }
-
     public class RangeAttribute : PropertyAttribute
     {
         public RangeAttribute(float min, float max)
@@ -42,17 +31,10 @@ namespace UnityEngine
         }
     }
 
-    public class TooltipAttribute : PropertyAttribute
-    {
-        public TooltipAttribute(string tooltip)
-        {
-        }
-    }
-
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public readonly Type m_Type0, m_Type1, m_Type2;
+        public readonly Type m_Type0, m_Type1;
 
         public RequireComponent(Type requiredComponent)
         {

@@ -3,7 +3,6 @@
 // Mixers keep their float parameters and the snapshot last transitioned to.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Audio;
 
 namespace UnityEngine
 {
@@ -13,8 +12,6 @@ namespace UnityEngine
         public float volume = 1;
         public float pitch = 1;
         public bool loop;
-        public bool mute;
-        public AudioMixerGroup outputAudioMixerGroup;
 
         [NonSerialized] bool m_Playing;
         [NonSerialized] bool m_Paused;
@@ -132,10 +129,5 @@ namespace UnityEngine.Audio
             if (audioMixer != null)
                 audioMixer.currentSnapshot = this;
         }
-    }
-
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer;
     }
 }

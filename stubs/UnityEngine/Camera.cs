@@ -16,9 +16,7 @@ namespace UnityEngine
         public float orthographicSize = 5;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000;
-        public Color backgroundColor;
         public int cullingMask = -1;
-        public float depth;
 
         [NonSerialized] readonly List<KeyValuePair<CameraEvent, CommandBuffer>> m_CommandBuffers = new List<KeyValuePair<CameraEvent, CommandBuffer>>();
 
@@ -82,11 +80,6 @@ namespace UnityEngine
             return transform.position + transform.rotation * local;
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return ViewportToWorldPoint(ScreenToViewportPoint(position));
-        }
-
         public Ray ViewportPointToRay(Vector3 position)
         {
             if (orthographic)
@@ -103,28 +96,12 @@ namespace UnityEngine
         {
             m_CommandBuffers.Add(new KeyValuePair<CameraEvent, CommandBuffer>(evt, buffer));
         }
-
-        public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer)
-        {
-            m_CommandBuffers.RemoveAll(p => p.Key == evt && p.Value == buffer);
-        }
-
-        public CommandBuffer[] GetCommandBuffers(CameraEvent evt)
-        {
-            return m_CommandBuffers.Where(p => p.Key == evt).Select(p => p.Value).ToArray();
-        }
     }
 
     public struct Resolution
     {
         public int width;
         public int height;
-        public int refreshRate;
-
-        public override string ToString()
-        {
-            return width + " x " + height + " @ " + refreshRate + "Hz";
-        }
     }
 
     public static class Screen
@@ -133,20 +110,15 @@ namespace UnityEngine
         public static int height { get; private set; } = EnginePrefs.Get("Screenmanager Resolution Height", 1080);
         public static bool fullScreen = EnginePrefs.Get("Screenmanager Is Fullscreen mode", 1) == 1;
 
-        public static Resolution currentResolution
-        {
-            get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
-        }
-
         public static Resolution[] resolutions
         {
             get
             {
                 return new[]
                 {
-                    new Resolution { width = 1280, height = 720, refreshRate = 60 },
-                    new Resolution { width = 1600, height = 900, refreshRate = 60 },
-                    new Resolution { width = 1920, height = 1080, refreshRate = 60 }
+                    new Resolution { width = 1280, height = 720 },
+                    new Resolution { width = 1600, height = 900 },
+                    new Resolution { width = 1920, height = 1080 }
                 };
             }
         }

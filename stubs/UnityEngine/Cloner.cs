@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Clone(Object original, Transform parent, Tuple<Vector3, Quaternion> placement)
+        internal static Object Clone(Object original, Transform parent)
         {
             if ((object)original == null || original.m_Destroyed)
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -41,11 +41,6 @@ namespace UnityEngine
             {
                 clone.transform.m_Parent = parent;
                 parent.m_Children.Add(clone.transform);
-            }
-            if (placement != null)
-            {
-                clone.transform.position = placement.Item1;
-                clone.transform.rotation = placement.Item2;
             }
             if (clone.IsLive)
                 Engine.Activate(clone);

@@ -1,5 +1,4 @@
-// Stand-in for Unity's coroutine types: Coroutine, YieldInstruction, WaitForSeconds (scaled),
-// WaitForSecondsRealtime, WaitForEndOfFrame, WaitForFixedUpdate, CustomYieldInstruction and
+// Stand-in for Unity's coroutine types: Coroutine, YieldInstruction, WaitForSeconds (scaled) and
 // AsyncOperation. Engine.cs runs them.
 using System.Collections;
 using System.Collections.Generic;
@@ -13,8 +12,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Routine;
-        internal string m_MethodName;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal object m_Waiting;
         internal float m_WaitUntil;
@@ -32,56 +29,8 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return false; }
-        }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public void Reset()
-        {
-        }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
-
-        public float progress
-        {
-            get { return isDone ? 1 : 0; }
-        }
     }
 }

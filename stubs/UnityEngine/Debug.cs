@@ -32,19 +32,9 @@ namespace UnityEngine
             Sink(LogType.Log, message + "");
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
         public static void LogWarning(object message)
         {
             Sink(LogType.Warning, message + "");
-        }
-
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
         }
 
         public static void LogError(object message)
@@ -52,34 +42,15 @@ namespace UnityEngine
             Sink(LogType.Error, message + "");
         }
 
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
-        }
-
         public static void LogException(Exception exception)
         {
             Sink(LogType.Exception, exception + "");
-        }
-
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-                Sink(LogType.Assert, "Assertion failed");
         }
 
         public static void Assert(bool condition, object message)
         {
             if (!condition)
                 Sink(LogType.Assert, message + "");
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0)
-        {
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Unity player loop (no such class in Unity): the lifecycle of components
 // (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy, called by name
-// as Unity does), coroutines, Invoke timers, deferred destroys and scene loads. The host drives it
-// with Frame() and builds scenes and prefab templates through it.
+// as Unity does), coroutines, deferred destroys and scene loads. The host drives it with Frame()
+// and builds scenes and prefab templates through it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -22,7 +22,6 @@ namespace UnityEngine
         internal static readonly List<GameObject> s_GameObjects = new List<GameObject>();
         internal static readonly List<Object> s_Assets = new List<Object>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-        internal static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
         internal static bool s_CreatingAssets;
 
         static int s_Loading;
@@ -93,13 +92,11 @@ namespace UnityEngine
 
             RunStarts();
             CallAll("Update");
-            RunInvokes();
-            RunCoroutines(false);
+            RunCoroutines();
 
             RunStarts();
             CallAll("LateUpdate");
             GUI.CallOnGUI();
-            RunCoroutines(true);
 
             RunDestroys();
             Input.EndFrame();
@@ -114,7 +111,6 @@ namespace UnityEngine
                 DestroyNow(asset);
             s_GameObjects.Clear();
             s_Coroutines.Clear();
-            s_Invokes.Clear();
             s_PendingAwake.Clear();
             s_PendingStart.Clear();
             s_PendingDestroy.Clear();
@@ -382,14 +378,13 @@ namespace UnityEngine
                 Send(c, "OnDestroy");
             c.m_Destroyed = true;
             s_Coroutines.RemoveAll(co => co.m_Owner == c);
-            s_Invokes.RemoveAll(i => i.m_Target == c);
         }
 
         // ---- coroutines ----
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var c = new Coroutine { m_Owner = owner, m_Routine = routine };
+            var c = new Coroutine { m_Owner = owner };
             c.m_Stack.Push(routine);
             if (!owner.gameObject.IsLive)
             {
@@ -412,34 +407,24 @@ namespace UnityEngine
             }
         }
 
-        static bool Ready(Coroutine c, bool endOfFrame)
+        static bool Ready(Coroutine c)
         {
             object w = c.m_Waiting;
-            if (w is WaitForEndOfFrame)
-                return endOfFrame;
-            if (endOfFrame)
-                return false;
             if (c.m_StepFrame == Time.frameCount)
                 return false;
             var seconds = w as WaitForSeconds;
             if (seconds != null)
                 return Time.time >= c.m_WaitUntil;
-            var realtime = w as WaitForSecondsRealtime;
-            if (realtime != null)
-                return Time.unscaledTime >= c.m_WaitUntil;
             var other = w as Coroutine;
             if (other != null)
                 return other.m_Done;
             var op = w as AsyncOperation;
             if (op != null)
                 return op.isDone;
-            var custom = w as CustomYieldInstruction;
-            if (custom != null)
-                return !custom.keepWaiting;
             return true;
         }
 
-        static void RunCoroutines(bool endOfFrame)
+        static void RunCoroutines()
         {
             foreach (var c in s_Coroutines.ToArray())
             {
@@ -448,7 +433,7 @@ namespace UnityEngine
                     s_Coroutines.Remove(c);
                     continue;
                 }
-                if (Ready(c, endOfFrame))
+                if (Ready(c))
                     Step(c);
                 if (c.m_Done)
                     s_Coroutines.Remove(c);
@@ -488,46 +473,9 @@ namespace UnityEngine
                 var seconds = w as WaitForSeconds;
                 if (seconds != null)
                     c.m_WaitUntil = Time.time + seconds.m_Seconds;
-                var realtime = w as WaitForSecondsRealtime;
-                if (realtime != null)
-                    c.m_WaitUntil = Time.unscaledTime + realtime.waitTime;
                 return;
             }
             c.m_Done = true;
         }
-
-        // ---- Invoke ----
-
-        internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
-        {
-            s_Invokes.Add(new InvokeEntry { m_Target = target, m_Method = method, m_Due = Time.time + time, m_Repeat = repeat });
-        }
-
-        static void RunInvokes()
-        {
-            foreach (var i in s_Invokes.ToArray())
-            {
-                if (i.m_Target.m_Destroyed)
-                {
-                    s_Invokes.Remove(i);
-                    continue;
-                }
-                if (i.m_Due > Time.time || !i.m_Target.gameObject.IsLive)
-                    continue;
-                if (i.m_Repeat > 0)
-                    i.m_Due += i.m_Repeat;
-                else
-                    s_Invokes.Remove(i);
-                Send(i.m_Target, i.m_Method);
-            }
-        }
-    }
-
-    internal class InvokeEntry
-    {
-        public MonoBehaviour m_Target;
-        public string m_Method;
-        public float m_Due;
-        public float m_Repeat;
     }
 }

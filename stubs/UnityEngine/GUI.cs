@@ -1,7 +1,6 @@
 // Stand-in for Unity's immediate-mode GUI: the engine calls OnGUI once a frame after LateUpdate on
 // live, enabled, started behaviours (GUI.CallOnGUI, from Engine.Frame). Nothing is drawn; each
-// GUI.Label is recorded with the behaviour that drew it in GUI.labels, cleared every frame, so the
-// host can show it.
+// GUI.Label's text is recorded in GUI.labels, cleared every frame, so the host can show it.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -35,19 +34,15 @@ namespace UnityEngine
     {
         public struct DrawnLabel
         {
-            public MonoBehaviour owner;
-            public Rect position;
             public string text;
         }
 
         /// <summary>Stand-in for the host: the labels drawn by this frame's OnGUI calls.</summary>
         public static readonly List<DrawnLabel> labels = new List<DrawnLabel>();
 
-        static MonoBehaviour s_Current;
-
         public static void Label(Rect position, string text)
         {
-            labels.Add(new DrawnLabel { owner = s_Current, position = position, text = text });
+            labels.Add(new DrawnLabel { text = text });
         }
 
         public static void Label(Rect position, string text, GUIStyle style)
@@ -62,10 +57,8 @@ namespace UnityEngine
             {
                 if (!b.m_Started || !b.m_OnEnableCalled || b.m_Destroyed || !b.enabled || Engine.FindMessage(b.GetType(), "OnGUI") == null)
                     continue;
-                s_Current = b;
                 Engine.Send(b, "OnGUI");
             }
-            s_Current = null;
         }
     }
 }

@@ -48,11 +48,6 @@ namespace UnityEngine
             get { return m_Transform; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public Scene scene
         {
             get { return new Scene(m_Scene); }
@@ -109,7 +104,7 @@ namespace UnityEngine
             Cloner.InitSerializedFields(c, 0);
             AttachComponent(c);
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                foreach (var rt in new[] { req.m_Type0, req.m_Type1 })
                     if (rt != null && GetComponent(rt) == null && !rt.IsAbstract)
                         AddComponent(rt);
             Engine.ComponentAdded(c);
@@ -153,11 +148,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            return m_Components.FirstOrDefault(c => !c.m_Destroyed && c.GetType().Name == type);
-        }
-
         public T[] GetComponents<T>()
         {
             return GetComponents(typeof(T)).Cast<T>().ToArray();
@@ -171,11 +161,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            return GetComponentsInChildren(type, includeInactive).FirstOrDefault();
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -218,15 +203,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var result = new List<T>();
-            for (var t = m_Transform; t != null; t = t.m_Parent)
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                    result.AddRange(t.gameObject.GetComponents<T>());
-            return result.ToArray();
-        }
-
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool received = false;
@@ -234,17 +210,6 @@ namespace UnityEngine
                 received |= Engine.Send(c, methodName, value, true);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var c in GetComponentsInChildren<Component>())
-                Engine.Send(c, methodName, parameter, true);
         }
 
         public static GameObject Find(string name)
@@ -267,11 +232,6 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag)
         {
             return Engine.LiveObjects().FirstOrDefault(g => g.tag == tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.LiveObjects().Where(g => g.tag == tag).ToArray();
         }
     }
 

@@ -97,11 +97,6 @@ namespace UnityEngine
         {
             get { return s_Current.Any(k => !s_Previous.Contains(k)); }
         }
-
-        public static float GetAxis(string axisName)
-        {
-            return axisName == "Mouse ScrollWheel" ? mouseScrollDelta.y : 0;
-        }
     }
 
     public enum KeyCode

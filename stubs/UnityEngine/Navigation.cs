@@ -22,7 +22,6 @@ namespace UnityEngine
         public Vector3 destination
         {
             get { return m_Destination; }
-            set { SetDestination(value); }
         }
 
         public bool hasPath
@@ -39,11 +38,6 @@ namespace UnityEngine
         public Vector3 velocity
         {
             get { return m_Velocity; }
-        }
-
-        public float remainingDistance
-        {
-            get { return m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0; }
         }
 
         public bool isStopped
@@ -199,28 +193,22 @@ namespace UnityEngine
         public Vector3[] corners = new Vector3[0];
     }
 
+    /// <summary>Nothing of a hit is read: every point is on the mesh.</summary>
     public struct NavMeshHit
     {
-        public Vector3 position;
-        public float distance;
-        public bool hit;
     }
 
     public struct OffMeshLinkData
     {
-        public bool valid;
-        public Vector3 startPos;
         public Vector3 endPos;
     }
 
     public static class NavMesh
     {
-        public const int AllAreas = -1;
-
-        /// <summary>Every point is on the mesh: the hit is the point itself.</summary>
+        /// <summary>Every point is on the mesh.</summary>
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, distance = 0, hit = true };
+            hit = new NavMeshHit();
             return true;
         }
     }

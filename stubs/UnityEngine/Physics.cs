@@ -51,26 +51,10 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-
-        public override Bounds bounds
-        {
-            get
-            {
-                float r = radius * Mathf.Max(Mathf.Abs(transform.lossyScale.x), Mathf.Abs(transform.lossyScale.y), Mathf.Abs(transform.lossyScale.z));
-                return new Bounds(transform.TransformPoint(center), Vector3.one * 2 * r);
-            }
-        }
-    }
-
     public class Rigidbody : Component
     {
         public bool isKinematic;
         public bool useGravity = true;
-        public Vector3 velocity;
 
         public void MovePosition(Vector3 position)
         {
@@ -91,7 +75,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
         public float distance;
         public Collider collider;
 
@@ -104,11 +87,6 @@ namespace UnityEngine
                 var body = collider.attachedRigidbody;
                 return body != null ? body.transform : collider.transform;
             }
-        }
-
-        public Rigidbody rigidbody
-        {
-            get { return collider == null ? null : collider.attachedRigidbody; }
         }
     }
 
@@ -126,23 +104,6 @@ namespace UnityEngine
         {
             return new LayerMask { value = value };
         }
-
-        public static int NameToLayer(string layerName)
-        {
-            return Array.IndexOf(s_Names, layerName);
-        }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < s_Names.Length ? s_Names[layer] : "";
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            return layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
-        }
-
-        static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
     }
 
     public enum QueryTriggerInteraction
@@ -173,7 +134,7 @@ namespace UnityEngine
             {
                 float distance;
                 if (c.bounds.IntersectRay(ray, out distance) && distance <= maxDistance)
-                    hits.Add(new RaycastHit { collider = c, distance = distance, point = ray.GetPoint(distance), normal = -ray.direction });
+                    hits.Add(new RaycastHit { collider = c, distance = distance, point = ray.GetPoint(distance) });
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }
@@ -188,11 +149,6 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             return RaycastAll(ray, maxDistance, layerMask, queryTriggerInteraction).Length > 0;
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(new Ray(origin, direction), maxDistance, layerMask, queryTriggerInteraction);
         }
 
         public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)

@@ -4,7 +4,6 @@ namespace UnityEngine
 {
     public class Collider2D : Behaviour
     {
-        public bool isTrigger;
         public Vector2 offset;
 
         public virtual Bounds bounds

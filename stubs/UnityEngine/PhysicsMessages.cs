@@ -14,7 +14,6 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider { get; internal set; }
-        public Vector3 relativeVelocity { get; internal set; }
 
         public Rigidbody rigidbody
         {
@@ -24,11 +23,6 @@ namespace UnityEngine
         public GameObject gameObject
         {
             get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; }
-        }
-
-        public Transform transform
-        {
-            get { return gameObject.transform; }
         }
     }
 
@@ -97,11 +91,7 @@ namespace UnityEngine
             object arg = other;
             var mine = self.attachedRigidbody;
             if (!trigger)
-            {
-                var body = other.m_Destroyed ? null : other.attachedRigidbody;
-                Vector3 velocity = (body == null ? Vector3.zero : body.velocity) - (mine == null ? Vector3.zero : mine.velocity);
-                arg = new Collision { collider = other, relativeVelocity = velocity };
-            }
+                arg = new Collision { collider = other };
             var targets = new List<GameObject> { self.gameObject };
             if (mine != null && mine.gameObject != self.gameObject)
                 targets.Add(mine.gameObject);

@@ -37,7 +37,6 @@ namespace UnityEngine
         public Material[] sharedMaterials
         {
             get { return (Material[])m_Materials.Clone(); }
-            set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); }
         }
 
         /// <summary>The first material, copied for this renderer alone on first use, as Unity does.</summary>
@@ -51,20 +50,6 @@ namespace UnityEngine
             set
             {
                 sharedMaterial = value;
-                m_Instanced = true;
-            }
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                Instance();
-                return sharedMaterials;
-            }
-            set
-            {
-                sharedMaterials = value;
                 m_Instanced = true;
             }
         }
@@ -161,17 +146,6 @@ namespace UnityEngine
             set { SetTexture("_MainTex", value); }
         }
 
-        public void SetFloat(string name, float value)
-        {
-            m_Properties[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            object v;
-            return m_Properties.TryGetValue(name, out v) && v is float ? (float)v : 0;
-        }
-
         public void SetColor(string name, Color value)
         {
             m_Properties[name] = value;
@@ -187,12 +161,6 @@ namespace UnityEngine
         public void SetVector(string name, Vector4 value)
         {
             m_Properties[name] = value;
-        }
-
-        public Vector4 GetVector(string name)
-        {
-            object v;
-            return m_Properties.TryGetValue(name, out v) && v is Vector4 ? (Vector4)v : new Vector4();
         }
 
         public void SetTexture(string name, Texture value)
@@ -315,31 +283,17 @@ namespace UnityEngine.Rendering
         Depth = 3
     }
 
+    /// <summary>What a command renders to; nothing is drawn, so it names nothing here.</summary>
     public struct RenderTargetIdentifier
     {
-        readonly int m_NameID;
-        readonly BuiltinRenderTextureType m_Type;
-
-        public RenderTargetIdentifier(int nameID)
-        {
-            m_NameID = nameID;
-            m_Type = 0;
-        }
-
-        public RenderTargetIdentifier(BuiltinRenderTextureType type)
-        {
-            m_NameID = -1;
-            m_Type = type;
-        }
-
         public static implicit operator RenderTargetIdentifier(int nameID)
         {
-            return new RenderTargetIdentifier(nameID);
+            return new RenderTargetIdentifier();
         }
 
         public static implicit operator RenderTargetIdentifier(BuiltinRenderTextureType type)
         {
-            return new RenderTargetIdentifier(type);
+            return new RenderTargetIdentifier();
         }
     }
 

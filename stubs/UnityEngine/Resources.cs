@@ -31,7 +31,6 @@ namespace UnityEngine
                     s_Root = FindRoot(Directory.GetCurrentDirectory()) ?? FindRoot(AppContext.BaseDirectory);
                 return s_Root;
             }
-            set { s_Root = value; }
         }
 
         static string FindRoot(string dir)
@@ -90,11 +89,6 @@ namespace UnityEngine
             for (int i = 0; i < found.Count; i++)
                 result[i] = found[i];
             return result;
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            return new AsyncOperation { isDone = true };
         }
 
         static Object ReadAsset(string path, Type type)
@@ -288,11 +282,6 @@ namespace UnityEngine
         public string text
         {
             get { return m_Text; }
-        }
-
-        public byte[] bytes
-        {
-            get { return System.Text.Encoding.UTF8.GetBytes(m_Text); }
         }
 
         public override string ToString()

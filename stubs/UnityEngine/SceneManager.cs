@@ -9,10 +9,7 @@ namespace UnityEngine.SceneManagement
 {
     internal class SceneData
     {
-        static int s_NextHandle;
-
         public readonly string name;
-        public readonly int handle = ++s_NextHandle;
         public bool loaded = true;
 
         public SceneData(string name)
@@ -40,19 +37,9 @@ namespace UnityEngine.SceneManagement
             get { return m_Data != null && m_Data.loaded; }
         }
 
-        public int handle
-        {
-            get { return m_Data == null ? 0 : m_Data.handle; }
-        }
-
         public int rootCount
         {
             get { return GetRootGameObjects().Length; }
-        }
-
-        public bool IsValid()
-        {
-            return m_Data != null;
         }
 
         public GameObject[] GetRootGameObjects()
@@ -64,12 +51,6 @@ namespace UnityEngine.SceneManagement
         }
     }
 
-    public enum LoadSceneMode
-    {
-        Single,
-        Additive
-    }
-
     public static class SceneManager
     {
         internal static SceneData s_Active;
@@ -77,8 +58,6 @@ namespace UnityEngine.SceneManagement
         static readonly Dictionary<string, Action> s_Builders = new Dictionary<string, Action>();
         static string s_Pending;
         static AsyncOperation s_PendingOperation;
-
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         /// <summary>Host: registers what a scene of this name holds.</summary>
         public static void AddBuilder(string sceneName, Action build)
@@ -131,11 +110,9 @@ namespace UnityEngine.SceneManagement
             if (s_Active != null)
                 s_Active.loaded = false;
             s_Active = new SceneData(name);
-            Time.timeSinceLevelLoad = 0;
             Engine.Load(s_Builders[name]);
             if (operation != null)
                 operation.isDone = true;
-            sceneLoaded?.Invoke(new Scene(s_Active), LoadSceneMode.Single);
         }
 
         internal static void MoveToDontDestroy(GameObject root)

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.QualitySettings (a current level among named levels, nothing else
-// changes, kept between starts like the engine's preferences) and UnityEngine.Assertions.Assert (a
-// failed assertion is logged, as in a player build with assertions raising no exception).
+// changes, kept between starts like the engine's preferences) and UnityEngine.Assertions.Assert
+// (empty: only its namespace is named).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -63,10 +63,5 @@ namespace UnityEngine.Assertions
 {
     public static class Assert
     {
-        public static void IsTrue(bool condition, string message = null)
-        {
-            if (!condition)
-                Debug.LogError("Assertion failed. " + message);
-        }
     }
 }

@@ -6,21 +6,11 @@ namespace UnityEngine
     {
         public static float timeScale = 1;
         public static float fixedDeltaTime = 0.02f;
-        public static float maximumDeltaTime = 0.3333333f;
 
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float smoothDeltaTime
-        {
-            get { return deltaTime; }
-        }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup
-        {
-            get { return unscaledTime; }
-        }
-        public static float timeSinceLevelLoad { get; internal set; }
         public static int frameCount { get; private set; }
 
         internal static void Advance(float step)
@@ -30,7 +20,6 @@ namespace UnityEngine
             deltaTime = step * timeScale;
             time += deltaTime;
             unscaledTime += step;
-            timeSinceLevelLoad += deltaTime;
         }
     }
 }

@@ -120,16 +120,6 @@ namespace UnityEngine
             get { return rotation * Vector3.forward; }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 position, scale;
@@ -145,36 +135,6 @@ namespace UnityEngine
             World(out position, out rotation, out s);
             Vector3 local = Quaternion.Inverse(rotation) * (point - position);
             return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position += rotation * translation;
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
-        }
-
-        public void Rotate(float x, float y, float z)
-        {
-            Rotate(new Vector3(x, y, z));
-        }
-
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            rotation = Quaternion.LookRotation(worldPosition - position);
         }
 
         public void SetParent(Transform parent)
@@ -230,11 +190,6 @@ namespace UnityEngine
             SetSiblingIndex(int.MaxValue);
         }
 
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
         public bool IsChildOf(Transform parent)
         {
             for (var t = this; t != null; t = t.m_Parent)
@@ -271,11 +226,7 @@ namespace UnityEngine
     {
         public Vector2 anchoredPosition;
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 offsetMin;
-        public Vector2 offsetMax;
 
         public Vector3 anchoredPosition3D
         {
@@ -293,14 +244,6 @@ namespace UnityEngine
             get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); }
         }
 
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal)
-                sizeDelta.x = size;
-            else
-                sizeDelta.y = size;
-        }
-
         public void GetWorldCorners(Vector3[] fourCornersArray)
         {
             Rect r = rect;
@@ -308,12 +251,6 @@ namespace UnityEngine
             fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
             fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
             fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-        }
-
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
         }
     }
 }

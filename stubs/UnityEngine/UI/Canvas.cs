@@ -1,7 +1,6 @@
-// Stand-in for UnityEngine.Canvas, CanvasRenderer, CanvasGroup and RectTransformUtility: the UI's
-// root (a canvas without a worldCamera lays its children out in screen pixels), the per-graphic
-// alpha a fade sets, group alpha/interactable/raycast switches, and screen-point tests on
-// RectTransforms. Nothing is drawn.
+// Stand-in for UnityEngine.Canvas, CanvasRenderer and RectTransformUtility: the UI's root (a
+// canvas without a worldCamera lays its children out in screen pixels), the per-graphic alpha a
+// fade sets, and screen-point tests on RectTransforms. Nothing is drawn.
 namespace UnityEngine
 {
     [RequireComponent(typeof(RectTransform))]
@@ -9,21 +8,10 @@ namespace UnityEngine
     {
         public int sortingOrder;
         public Camera worldCamera;
-        public float scaleFactor = 1;
 
         public Rect pixelRect
         {
             get { return new Rect(0, 0, Screen.width, Screen.height); }
-        }
-
-        public bool isRootCanvas
-        {
-            get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; }
-        }
-
-        public Canvas rootCanvas
-        {
-            get { return isRootCanvas ? this : transform.parent.GetComponentInParent<Canvas>().rootCanvas; }
         }
     }
 
@@ -39,29 +27,6 @@ namespace UnityEngine
         public float GetAlpha()
         {
             return m_Alpha;
-        }
-    }
-
-    public sealed class CanvasGroup : Behaviour
-    {
-        public float alpha = 1;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
-
-        /// <summary>Whether the groups from a transform upwards let its selectables be used.</summary>
-        internal static bool AllowsInteraction(Transform t)
-        {
-            foreach (var group in t.GetComponentsInParent<CanvasGroup>())
-            {
-                if (!group.enabled)
-                    continue;
-                if (!group.interactable)
-                    return false;
-                if (group.ignoreParentGroups)
-                    break;
-            }
-            return true;
         }
     }
 

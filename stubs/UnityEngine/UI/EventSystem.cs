@@ -34,11 +34,6 @@ namespace UnityEngine.EventSystems
         {
             return isActiveAndEnabled;
         }
-
-        public bool IsDestroyed()
-        {
-            return this == null;
-        }
     }
 
     public class EventSystem : UIBehaviour
@@ -54,21 +49,11 @@ namespace UnityEngine.EventSystems
         public static EventSystem current
         {
             get { return s_Systems.Count > 0 ? s_Systems[0] : null; }
-            set
-            {
-                if (s_Systems.Remove(value))
-                    s_Systems.Insert(0, value);
-            }
         }
 
         public GameObject currentSelectedGameObject
         {
             get { return m_CurrentSelected; }
-        }
-
-        public bool alreadySelecting
-        {
-            get { return m_SelectionGuard; }
         }
 
         public BaseInputModule currentInputModule
@@ -154,19 +139,6 @@ namespace UnityEngine.EventSystems
             m_Cached.AddRange(sorted);
         }
 
-        /// <summary>Whether the mouse pointer is over an object some raycaster hits (UI, or the world through a PhysicsRaycaster).</summary>
-        public bool IsPointerOverGameObject()
-        {
-            var results = new List<RaycastResult>();
-            RaycastAll(new PointerEventData(this) { position = Input.mousePosition }, results);
-            return results.Count > 0;
-        }
-
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            return IsPointerOverGameObject();
-        }
-
         void Update()
         {
             if (current != this)
@@ -246,13 +218,11 @@ namespace UnityEngine.EventSystems
         {
             var system = eventSystem;
             if (m_Pointer == null)
-                m_Pointer = new PointerEventData(system) { pointerId = -1, position = Input.mousePosition };
+                m_Pointer = new PointerEventData(system) { position = Input.mousePosition };
             var data = m_Pointer;
-            data.Reset();
             Vector2 position = Input.mousePosition;
             data.delta = position - data.position;
             data.position = position;
-            data.scrollDelta = Input.mouseScrollDelta;
             data.button = PointerEventData.InputButton.Left;
 
             system.RaycastAll(data, m_RaycastCache);
@@ -294,10 +264,7 @@ namespace UnityEngine.EventSystems
             data.clickTime = time;
 
             data.pointerPress = pressed;
-            data.rawPointerPress = over;
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(over);
-            if (data.pointerDrag != null)
-                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
         }
 
         void Release(PointerEventData data, GameObject over)
@@ -313,7 +280,6 @@ namespace UnityEngine.EventSystems
             if (data.pointerPress != null)
                 data.lastPress = data.pointerPress;
             data.pointerPress = null;
-            data.rawPointerPress = null;
             if (data.pointerDrag != null && data.dragging)
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
             data.dragging = false;
@@ -337,7 +303,6 @@ namespace UnityEngine.EventSystems
                 ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
                 data.eligibleForClick = false;
                 data.pointerPress = null;
-                data.rawPointerPress = null;
             }
             ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
         }

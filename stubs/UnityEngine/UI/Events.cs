@@ -20,11 +20,6 @@ namespace UnityEngine.Events
             m_Calls = Delegate.Combine(m_Calls, call);
         }
 
-        protected void Remove(Delegate call)
-        {
-            m_Calls = Delegate.RemoveAll(m_Calls, call);
-        }
-
         public void RemoveAllListeners()
         {
             m_Calls = null;
@@ -57,11 +52,6 @@ namespace UnityEngine.Events
             Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            Remove(call);
-        }
-
         public void Invoke()
         {
             Call(d => ((UnityAction)d)());
@@ -74,11 +64,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            Remove(call);
         }
 
         public void Invoke(T0 arg0)

@@ -37,11 +37,6 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public interface IInitializePotentialDragHandler : IEventSystemHandler
-    {
-        void OnInitializePotentialDrag(PointerEventData eventData);
-    }
-
     public interface IBeginDragHandler : IEventSystemHandler
     {
         void OnBeginDrag(PointerEventData eventData);
@@ -74,29 +69,8 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        readonly EventSystem m_EventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            m_EventSystem = eventSystem;
-        }
-
-        public bool used { get; private set; }
-
-        public void Use()
-        {
-            used = true;
-        }
-
-        public void Reset()
-        {
-            used = false;
-        }
-
-        public GameObject selectedObject
-        {
-            get { return m_EventSystem == null ? null : m_EventSystem.currentSelectedGameObject; }
-            set { m_EventSystem.SetSelectedGameObject(value, this); }
         }
     }
 
@@ -112,19 +86,16 @@ namespace UnityEngine.EventSystems
         public GameObject pointerEnter;
         public GameObject pointerPress;
         public GameObject lastPress;
-        public GameObject rawPointerPress;
         public GameObject pointerDrag;
         public RaycastResult pointerCurrentRaycast;
         public RaycastResult pointerPressRaycast;
         public List<GameObject> hovered = new List<GameObject>();
         public bool eligibleForClick;
-        public int pointerId = -1;
         public Vector2 position;
         public Vector2 delta;
         public Vector2 pressPosition;
         public float clickTime;
         public int clickCount;
-        public Vector2 scrollDelta;
         public bool useDragThreshold = true;
         public bool dragging;
         public InputButton button;
@@ -147,26 +118,13 @@ namespace UnityEngine.EventSystems
         public float distance;
         public float index;
         public int depth;
-        public int sortingLayer;
         public int sortingOrder;
         public Vector3 worldPosition;
-        public Vector3 worldNormal;
-        public Vector2 screenPosition;
 
         public GameObject gameObject
         {
             get { return m_GameObject; }
             set { m_GameObject = value; }
-        }
-
-        public bool isValid
-        {
-            get { return module != null && gameObject != null; }
-        }
-
-        public void Clear()
-        {
-            this = default(RaycastResult);
         }
 
         public override string ToString()
@@ -184,7 +142,6 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IInitializePotentialDragHandler> initializePotentialDrag { get; } = (h, d) => h.OnInitializePotentialDrag(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag(ValidateEventData<PointerEventData>(d));

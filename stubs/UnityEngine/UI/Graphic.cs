@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Graphic, MaskableGraphic, Text, Image and RawImage: what a UI element
+// Stand-in for UnityEngine.UI.Graphic, Text, Image and RawImage: what a UI element
 // shows (text, sprite, texture, color, fill) kept as values, with raycastTarget for the
 // GraphicRaycaster and CrossFadeAlpha fading the CanvasRenderer's alpha over time. Nothing is drawn.
 using System;
@@ -34,11 +34,6 @@ namespace UnityEngine.UI
         public CanvasRenderer canvasRenderer
         {
             get { return GetComponent<CanvasRenderer>(); }
-        }
-
-        public Canvas canvas
-        {
-            get { return GetComponentInParent<Canvas>(); }
         }
 
         public virtual void SetNativeSize()
@@ -78,16 +73,9 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        public bool maskable = true;
-    }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] protected string m_Text = "";
-        public int fontSize = 14;
-        public bool supportRichText = true;
 
         public virtual string text
         {
@@ -96,20 +84,11 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
-        public enum Type
-        {
-            Simple,
-            Sliced,
-            Tiled,
-            Filled
-        }
-
         [SerializeField] Sprite m_Sprite;
         [NonSerialized] Sprite m_OverrideSprite;
         [SerializeField] float m_FillAmount = 1;
-        public Type type;
         public bool preserveAspect;
 
         public Sprite sprite
@@ -139,10 +118,9 @@ namespace UnityEngine.UI
         }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         [SerializeField] Texture m_Texture;
-        public Rect uvRect = new Rect(0, 0, 1, 1);
 
         public Texture texture
         {

@@ -36,12 +36,6 @@ namespace UnityEngine.EventSystems
             get { return GetComponent<Camera>(); }
         }
 
-        public LayerMask eventMask
-        {
-            get { return m_EventMask; }
-            set { m_EventMask = value; }
-        }
-
         public int finalEventMask
         {
             get { return eventCamera == null ? -1 : eventCamera.cullingMask & m_EventMask; }
@@ -65,8 +59,6 @@ namespace UnityEngine.EventSystems
                     module = this,
                     distance = hit.distance,
                     worldPosition = hit.point,
-                    worldNormal = hit.normal,
-                    screenPosition = eventData.position,
                     index = resultAppendList.Count
                 });
             }
@@ -77,8 +69,6 @@ namespace UnityEngine.EventSystems
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
-        public bool ignoreReversedGraphics = true;
-
         Canvas canvas
         {
             get { return GetComponent<Canvas>(); }
@@ -106,7 +96,7 @@ namespace UnityEngine.EventSystems
                 return;
             Camera camera = eventCamera;
             var hits = new List<Graphic>();
-            Collect(c.transform, c.transform, true, eventData.position, camera, hits);
+            Collect(c.transform, c.transform, eventData.position, camera, hits);
             for (int depth = hits.Count - 1; depth >= 0; depth--)
             {
                 Graphic g = hits[depth];
@@ -117,8 +107,6 @@ namespace UnityEngine.EventSystems
                     module = this,
                     distance = camera == null ? 0 : Vector3.Distance(camera.transform.position, world),
                     worldPosition = world,
-                    worldNormal = -g.transform.forward,
-                    screenPosition = eventData.position,
                     index = resultAppendList.Count,
                     depth = depth,
                     sortingOrder = c.sortingOrder
@@ -128,21 +116,18 @@ namespace UnityEngine.EventSystems
 
         /// <summary>
         /// The graphics of this canvas under the point, in drawing order (later ones on top), in one
-        /// walk down the hierarchy; a CanvasGroup that turns raycasts off hides its children.
+        /// walk down the hierarchy.
         /// </summary>
-        static void Collect(Transform t, Transform root, bool blocks, Vector2 point, Camera camera, List<Graphic> hits)
+        static void Collect(Transform t, Transform root, Vector2 point, Camera camera, List<Graphic> hits)
         {
             if (!t.gameObject.activeSelf || t != root && t.GetComponent<Canvas>() != null)
                 return;
-            var group = t.GetComponent<CanvasGroup>();
-            if (group != null && group.enabled)
-                blocks = group.blocksRaycasts && (blocks || group.ignoreParentGroups);
             var g = t.GetComponent<Graphic>();
-            if (blocks && g != null && g.enabled && g.raycastTarget
+            if (g != null && g.enabled && g.raycastTarget
                 && RectangleContains(g.rectTransform, point, camera))
                 hits.Add(g);
             for (int i = 0; i < t.childCount; i++)
-                Collect(t.GetChild(i), root, blocks, point, camera, hits);
+                Collect(t.GetChild(i), root, point, camera, hits);
         }
 
         static bool RectangleContains(RectTransform rect, Vector2 point, Camera camera)

@@ -21,28 +21,15 @@ namespace UnityEngine.UI
             set { m_Interactable = value; }
         }
 
-        public Graphic targetGraphic
-        {
-            get { return m_TargetGraphic; }
-            set { m_TargetGraphic = value; }
-        }
-
         public Image image
         {
             get { return m_TargetGraphic as Image; }
             set { m_TargetGraphic = value; }
         }
 
-        /// <summary>Interactable itself and not switched off by a CanvasGroup above it.</summary>
         public virtual bool IsInteractable()
         {
-            return m_Interactable && CanvasGroup.AllowsInteraction(transform);
-        }
-
-        public virtual void Select()
-        {
-            if (EventSystem.current != null && !EventSystem.current.alreadySelecting)
-                EventSystem.current.SetSelectedGameObject(gameObject);
+            return m_Interactable;
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)
@@ -72,7 +59,6 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick
         {
             get { return m_OnClick; }
-            set { m_OnClick = value; }
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
@@ -172,7 +158,6 @@ namespace UnityEngine.UI
         public bool allowSwitchOff
         {
             get { return m_AllowSwitchOff; }
-            set { m_AllowSwitchOff = value; }
         }
 
         public void RegisterToggle(Toggle toggle)
@@ -198,20 +183,6 @@ namespace UnityEngine.UI
         {
             return m_Toggles.Any(t => t.isOn);
         }
-
-        public IEnumerable<Toggle> ActiveToggles()
-        {
-            return m_Toggles.Where(t => t.isOn).ToList();
-        }
-
-        public void SetAllTogglesOff()
-        {
-            bool oldAllowSwitchOff = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (var t in m_Toggles.ToArray())
-                t.isOn = false;
-            m_AllowSwitchOff = oldAllowSwitchOff;
-        }
     }
 
     public class Slider : Selectable
@@ -223,7 +194,6 @@ namespace UnityEngine.UI
 
         [SerializeField] float m_MinValue;
         [SerializeField] float m_MaxValue = 1;
-        [SerializeField] bool m_WholeNumbers;
         [SerializeField] float m_Value;
         public SliderEvent onValueChanged = new SliderEvent();
 
@@ -239,30 +209,16 @@ namespace UnityEngine.UI
             set { m_MaxValue = value; Set(m_Value); }
         }
 
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set { m_WholeNumbers = value; Set(m_Value); }
-        }
-
         public virtual float value
         {
-            get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
+            get { return m_Value; }
             set { Set(value); }
         }
 
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0 : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-        }
-
-        /// <summary>Clamps to min..max (rounded for wholeNumbers); fires onValueChanged when it changed.</summary>
+        /// <summary>Clamps to min..max; fires onValueChanged when it changed.</summary>
         void Set(float input)
         {
             float v = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
-            if (m_WholeNumbers)
-                v = Mathf.Round(v);
             if (m_Value == v)
                 return;
             m_Value = v;
@@ -278,7 +234,6 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] float m_Value;
-        [SerializeField] float m_Size = 0.2f;
         public int numberOfSteps;
         public ScrollEvent onValueChanged = new ScrollEvent();
 
@@ -296,12 +251,6 @@ namespace UnityEngine.UI
                 m_Value = v;
                 onValueChanged.Invoke(v);
             }
-        }
-
-        public float size
-        {
-            get { return m_Size; }
-            set { m_Size = Mathf.Clamp01(value); }
         }
     }
 }
