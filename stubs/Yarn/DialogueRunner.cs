@@ -102,42 +102,44 @@ namespace Yarn.Unity
                 }
                 next = null;
                 var options = new List<Instruction>();
-                int chosen = -1;
-                for (int i = 0; i < code.Count && next == null; i++)
+                bool stop = false;
+                for (int i = 0; i < code.Count && next == null && !stop; i++)
                 {
                     var instruction = code[i];
-                    switch (instruction.operation)
+                    switch (instruction.kind)
                     {
-                        case ByteCode.RunLine:
-                            yield return dialogueUI.RunLine(new Line { text = (string)instruction.operandA });
+                        case Instruction.Kind.Line:
+                            yield return dialogueUI.RunLine(new Line { text = instruction.text });
                             break;
-                        case ByteCode.RunCommand:
-                            yield return dialogueUI.RunCommand(new Command { text = (string)instruction.operandA });
+                        case Instruction.Kind.Command:
+                            yield return dialogueUI.RunCommand(new Command { text = instruction.text });
                             break;
-                        case ByteCode.AddOption:
+                        case Instruction.Kind.Option:
                             options.Add(instruction);
                             break;
-                        case ByteCode.RunNode:
-                            next = (string)instruction.operandA;
+                        case Instruction.Kind.Jump:
+                            next = instruction.node;
                             break;
-                        case ByteCode.ShowOptions:
-                            var labels = options.Select(o => (string)o.operandA).ToList();
-                            yield return dialogueUI.RunOptions(new Options { options = labels }, index =>
-                            {
-                                if (index >= 0 && index < labels.Count)
-                                    chosen = index;
-                                else
-                                    Debug.LogError("Yarn: no option " + index);
-                            });
-                            while (chosen < 0)
-                                yield return null;
-                            next = (string)options[chosen].operandB;
-                            break;
-                        case ByteCode.Stop:
-                            i = code.Count;
+                        case Instruction.Kind.Stop:
+                            stop = true;
                             break;
                     }
                 }
+                if (next != null || stop || options.Count == 0)
+                    continue;
+                // The node's body has ended with options: the chosen one's node comes next.
+                int chosen = -1;
+                var labels = options.Select(o => o.text).ToList();
+                yield return dialogueUI.RunOptions(new Options { options = labels }, index =>
+                {
+                    if (index >= 0 && index < labels.Count)
+                        chosen = index;
+                    else
+                        Debug.LogError("Yarn: no option " + index);
+                });
+                while (chosen < 0)
+                    yield return null;
+                next = options[chosen].node;
             }
             isDialogueRunning = false;
             yield return dialogueUI.DialogueComplete();

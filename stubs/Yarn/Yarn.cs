@@ -1,10 +1,10 @@
 // Stand-in for Yarn Spinner's core (namespace Yarn): the values handed to a dialogue UI (Line,
 // Options, Command, OptionChooser), a plain reader of Yarn text (Parser) that turns each node into
-// a list of Instructions kept in a Program, and the Analysis.Diagnosis the project's own Yarn files
-// name. Read: nodes (header lines with "title: Name", "---", body, "==="), plain lines, options
-// [[text|Node]] (offered together when the node's body ends), jumps [[Node]], <<command args>>
-// lines (<<stop>> ends the dialogue) and // comments. Variables, conditions and shortcut options
-// (->) are not read.
+// a list of Instructions kept in a Program, and the Parser.Node and Analysis.Diagnosis the project's
+// own Yarn files name. Read: nodes (header lines with "title: Name", "---", body, "==="), plain
+// lines, options [[text|Node]] (offered together when the node's body ends), jumps [[Node]],
+// <<command args>> lines (<<stop>> ends the dialogue) and // comments. Variables, conditions and
+// shortcut options (->) are not read.
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -29,34 +29,23 @@ namespace Yarn
     /// <summary>The UI calls this with the index of the option the user chose.</summary>
     public delegate void OptionChooser(int selectedOptionIndex);
 
-    public enum ByteCode
-    {
-        RunLine,
-        RunCommand,
-        AddOption,
-        ShowOptions,
-        RunNode,
-        Stop
-    }
-
-    /// <summary>One step of a node: a line, a command, an option (text, node), showing the options, a jump or the end.</summary>
+    /// <summary>One piece of a node's body: a line, a command, an option, a jump or <<stop>>.</summary>
     public class Instruction
     {
-        public ByteCode operation;
-        public object operandA;
-        public object operandB;
-
-        public Instruction(ByteCode operation, object operandA = null, object operandB = null)
+        public enum Kind
         {
-            this.operation = operation;
-            this.operandA = operandA;
-            this.operandB = operandB;
+            Line,
+            Command,
+            Option,
+            Jump,
+            Stop
         }
 
-        public override string ToString()
-        {
-            return operation + " " + operandA + " " + operandB;
-        }
+        public Kind kind;
+        /// <summary>The line's or the option's text, or the command.</summary>
+        public string text;
+        /// <summary>The node an option or a jump leads to.</summary>
+        public string node;
     }
 
     /// <summary>Every node read so far, by title.</summary>
@@ -67,10 +56,8 @@ namespace Yarn
 
     public class Parser
     {
-        /// <summary>A node as written.</summary>
         public class Node
         {
-            public string name;
         }
 
         static readonly Regex s_Link = new Regex(@"\[\[(.*?)\]\]");
@@ -103,21 +90,21 @@ namespace Yarn
                 else if (line.StartsWith("<<") && line.EndsWith(">>"))
                 {
                     string command = line.Substring(2, line.Length - 4).Trim();
-                    body.Add(command == "stop" ? new Instruction(ByteCode.Stop) : new Instruction(ByteCode.RunCommand, command));
+                    body.Add(new Instruction { kind = command == "stop" ? Instruction.Kind.Stop : Instruction.Kind.Command, text = command });
                 }
                 else
                 {
                     string rest = s_Link.Replace(line, "").Trim();
                     if (rest.Length > 0)
-                        body.Add(new Instruction(ByteCode.RunLine, rest));
+                        body.Add(new Instruction { kind = Instruction.Kind.Line, text = rest });
                     foreach (Match m in s_Link.Matches(line))
                     {
                         string link = m.Groups[1].Value;
                         int bar = link.IndexOf('|');
                         if (bar < 0)
-                            body.Add(new Instruction(ByteCode.RunNode, link.Trim()));
+                            body.Add(new Instruction { kind = Instruction.Kind.Jump, node = link.Trim() });
                         else
-                            body.Add(new Instruction(ByteCode.AddOption, link.Substring(0, bar).Trim(), link.Substring(bar + 1).Trim()));
+                            body.Add(new Instruction { kind = Instruction.Kind.Option, text = link.Substring(0, bar).Trim(), node = link.Substring(bar + 1).Trim() });
                     }
                 }
             }
@@ -132,8 +119,6 @@ namespace Yarn
                 Debug.LogError("Yarn: a node has no title");
                 return;
             }
-            bool options = body.Exists(i => i.operation == ByteCode.AddOption);
-            body.Add(new Instruction(options ? ByteCode.ShowOptions : ByteCode.Stop));
             program.nodes[title] = body;
         }
     }
@@ -141,16 +126,7 @@ namespace Yarn
 
 namespace Yarn.Analysis
 {
-    /// <summary>A finding about a node.</summary>
     public class Diagnosis
     {
-        public string message;
-        public string nodeName;
-        public int lineNumber;
-
-        public override string ToString()
-        {
-            return nodeName + ":" + lineNumber + ": " + message;
-        }
     }
 }
