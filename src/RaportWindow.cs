@@ -11,8 +11,7 @@ using UnityEngine.UI;
 /// (set in the scene, option N is apartment N), m_DirectivesList and m_DatesList (filled here),
 /// m_ItemsList (a ListView of DossierForbiddenItemView), m_SendButton (-> Send), m_SelectEffect
 /// (the drop highlight), m_NotAvailable (a Text shown while the chosen tenant's last report is
-/// still being checked). A cancel button and CloseableWindow.OnEscape call Close(false). Time is
-/// paused while the window is open.
+/// still being checked). A cancel button and CloseableWindow.OnEscape call Close(false).
 /// </summary>
 public class RaportWindow : DropHandler<DossierItem>
 {
@@ -28,7 +27,6 @@ public class RaportWindow : DropHandler<DossierItem>
 
     private ObservableList<DossierItem> m_Items = new ObservableList<DossierItem>();
     private Npc                         m_Npc;
-    private bool                        m_Open;
 
     /// <summary>
     /// Opens a copy of the prefab where the prefab sits, as the other worktable windows do.
@@ -48,8 +46,6 @@ public class RaportWindow : DropHandler<DossierItem>
 
     private void Init()
     {
-        m_Open = true;
-        BehaviourSingleton<TimeManager>.instance.Pause(true);
         m_NotAvailable.text = LC.T(9700);
 
         // The same fill as the blackmail form: a number per published directive, each date once.
@@ -106,11 +102,6 @@ public class RaportWindow : DropHandler<DossierItem>
 
     public void Send()
     {
-        if (!CanSend())
-        {
-            return;
-        }
-
         int directiveNumber;
         Int32.TryParse(m_DirectivesList.options[m_DirectivesList.value].text, out directiveNumber);
         // Raport compares the department with the localized name, so a "$id" option is resolved.
@@ -129,31 +120,19 @@ public class RaportWindow : DropHandler<DossierItem>
     }
 
     /// <summary>
-    /// On cancel each dropped entry goes back to the dossier it came from. A second call (the
-    /// worktable closing in the same frame) does nothing.
+    /// On cancel each dropped entry goes back to the dossier it came from.
     /// </summary>
     public void Close(bool ok)
     {
-        if (!m_Open)
-        {
-            return;
-        }
-        m_Open = false;
-
         if (!ok)
         {
             foreach (var item in m_Items)
             {
-                NpcDossier dossier = BehaviourSingleton<Dossier>.instance.GetDossier(item.Npc);
-                if (dossier != null && !(item.Item != null ? dossier.HasItem(item.Item) : dossier.HasAction(item.Action)))
-                {
-                    dossier.Add(item);
-                }
+                BehaviourSingleton<Dossier>.instance.GetDossier(item.Npc).Add(item);
             }
         }
 
         GetComponent<CloseableWindow>().RemoveFromStack();
-        BehaviourSingleton<TimeManager>.instance.Pause(false);
         Destroy(gameObject);
     }
 
