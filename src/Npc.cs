@@ -400,6 +400,13 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 	{
 		m_Bubble.HideBubble();
 	}
+
+	void OnDestroy()
+	{
+		// A dialogue left open when the scene goes (a load, a restart) never completes, so its
+		// command handler leaves with the tenant.
+		Yarn.Unity.Example.ExampleDialogueUI.CommandEvent -= OnDialogCommand;
+	}
 	
 	void OnEnable()
 	{

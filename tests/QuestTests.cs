@@ -72,9 +72,10 @@ public class QuestTests
         var bell = Game.Get<Animator>("Phone/Bell");
         Assert.Equal(1, bell.GetInteger("state"));
         Assert.True(Game.Get<AudioSource>("Phone/Bell").isPlaying);
-        game.Do("click Phone", "click Answer the phone", "wait 8");
+        // (The book's quest page shows the condition's words too: the button goes by place.)
+        game.Do("click Phone", "click PlayerActionsUI/ActionButton(Clone)", "wait 8");
         Assert.Contains("The Ministry speaking.", game.Do("show Dialogue"));
-        game.Do("click RightChoice", "wait 0.5");
+        game.Do("click RightChoice", "click RightChoice", "click RightChoice", "wait 0.5");
         Assert.Equal(0, bell.GetInteger("state"));
         Assert.True(Game.Get<Quest>("Call").complete);
     }
@@ -179,7 +180,10 @@ public class QuestTests
         Assert.True(game.Until(() => table.Inventory.Find("Medicine") != null, 60));
 
         // He sells the player exit papers: found out and stripped, he weeps.
-        game.Do("key Escape", "click apartment_01/Door", "click Knock", "wait 8", "click Tenant1", "wait 3", "click RightChoice", "click RightChoice", "click RightChoice", "wait 0.1");
+        game.Do("key Escape", "click apartment_01/Door", "click Knock");
+        bool opening = false;
+        Assert.True(game.Until(() => (opening |= ivan.CurrentAction != null && ivan.CurrentAction.name == "open_door") && ivan.CurrentAction == null, 20));
+        game.Do("click Tenant1", "wait 3", "click RightChoice", "click RightChoice", "click RightChoice", "wait 0.1");
         Assert.NotNull(Player.instance.inventory.Find("ExitPapers"));
         Assert.True(Game.Get<Quest>("Dealer").complete);
         Assert.True(game.Until(() => ivan.CurrentAction != null && ivan.CurrentAction.name == "cry", 5));
