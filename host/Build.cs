@@ -1,11 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using System.Reflection;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Converters;
-using Newtonsoft.Json.Serialization;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -144,79 +137,14 @@ namespace Host
 
         /// <summary>
         /// Fills an object's serialized fields (readonly ones too) from Resources/PATH.json, as a
-        /// scene file holds a component's values: another asset by its path, an object or component
-        /// of the scene by its path there, an enum by its name, an object of a derived class with
-        /// its class first as "$type".
+        /// scene file holds a component's values (the stand-in engine's asset reading): another
+        /// asset by its path, an object or component of the scene by its path there, an enum by its
+        /// name, an object of a derived class with its class first as "$type".
         /// </summary>
         public static T Fill<T>(T target, string path)
         {
-            JsonConvert.PopulateObject(File.ReadAllText(Path.Combine(Resources.Root, path + ".json")), target, s_FillSettings);
+            Resources.Fill(target, path, CommandRunner.Resolve);
             return target;
-        }
-
-        static readonly JsonSerializerSettings s_FillSettings = new JsonSerializerSettings
-        {
-            ContractResolver = new FieldResolver(),
-            TypeNameHandling = TypeNameHandling.Auto,
-            SerializationBinder = new TypeByName(),
-            ObjectCreationHandling = ObjectCreationHandling.Replace,
-            Converters = { new ReferenceByPath(), new StringEnumConverter() }
-        };
-
-        class FieldResolver : DefaultContractResolver
-        {
-            protected override List<MemberInfo> GetSerializableMembers(Type type)
-            {
-                var fields = new List<MemberInfo>();
-                for (var t = type; t != null && t != typeof(object) && t != typeof(UnityEngine.Object); t = t.BaseType)
-                    fields.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField), true)));
-                return fields;
-            }
-
-            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization serialization)
-            {
-                var property = base.CreateProperty(member, serialization);
-                property.ValueProvider = new ReflectionValueProvider(member);
-                property.Writable = true;
-                return property;
-            }
-        }
-
-        class TypeByName : DefaultSerializationBinder
-        {
-            public override Type BindToType(string assemblyName, string typeName)
-            {
-                return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(t => t != null)
-                    ?? base.BindToType(assemblyName, typeName);
-            }
-        }
-
-        class ReferenceByPath : JsonConverter
-        {
-            public override bool CanConvert(Type type)
-            {
-                return typeof(UnityEngine.Object).IsAssignableFrom(type);
-            }
-
-            public override object ReadJson(JsonReader reader, Type type, object existing, JsonSerializer serializer)
-            {
-                if (reader.Value == null)
-                    return null;
-                if (type == typeof(GameObject))
-                    return CommandRunner.Resolve((string)reader.Value);
-                if (typeof(Component).IsAssignableFrom(type))
-                    return CommandRunner.Resolve((string)reader.Value).GetComponent(type);
-                var asset = Resources.Load((string)reader.Value, type);
-                if (asset == null)
-                    throw new InvalidOperationException("missing asset Resources/" + reader.Value);
-                return asset;
-            }
-
-            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
-            {
-                throw new NotSupportedException();
-            }
         }
     }
 }

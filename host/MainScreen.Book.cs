@@ -76,40 +76,40 @@ namespace Host
             book.m_QuestsPage.gameObject.AddComponent<MoveableScrollRect>().m_ScrollRect = scroll;
             var quest = QuestViewTemplate(condition);
             Build.Label(scroll.content, "CurrentTitle", "$9401");
-            book.m_ActiveQuestsList = BookList(scroll.content, "Current", quest);
+            book.m_ActiveQuestsList = List("Current", scroll.content, quest);
             Build.Label(scroll.content, "DoneTitle", "$9402");
-            book.m_InactiveQuestsList = BookList(scroll.content, "Done", quest);
+            book.m_InactiveQuestsList = List("Done", scroll.content, quest);
 
             book.m_DirectivesPage = BookPage(t, "Directives", "$9403", out book.m_DirectivesButtonAnimator);
-            book.m_DirectivesList = BookList(book.m_DirectivesPage.m_Content.transform, "List", DirectiveViewTemplate());
+            book.m_DirectivesList = List("List", book.m_DirectivesPage.m_Content.transform, DirectiveViewTemplate());
 
             Animator none;
             book.m_ForbiddenPage = BookPage(t, "Forbidden", "$9404", out none);
             var forbidden = book.m_ForbiddenPage.m_Content.transform;
             var item = DirectiveItemTemplate();
             book.m_RedTitle = Build.Label(forbidden, "RedTitle");
-            book.m_ForbiddenRedList = BookList(forbidden, "Red", item);
+            book.m_ForbiddenRedList = List("Red", forbidden, item);
             book.m_OrangeTitle = Build.Label(forbidden, "OrangeTitle");
-            book.m_ForbiddenOrangeList = BookList(forbidden, "Orange", item);
+            book.m_ForbiddenOrangeList = List("Orange", forbidden, item);
             book.m_YellowTitle = Build.Label(forbidden, "YellowTitle");
-            book.m_ForbiddenYellowList = BookList(forbidden, "Yellow", item);
+            book.m_ForbiddenYellowList = List("Yellow", forbidden, item);
 
             // Book finds the tenant's dossier by the child path back/npc_dossier.
             book.m_DossierPage = BookPage(t, "Dossier", "$9405", out book.m_DossierButtonAnimator, "back");
             book.m_NewInfoDossierAnimator = Build.Ui("NewInfo", book.m_DossierPage.transform).AddComponent<Animator>();
             book.m_DossierIndex = Build.Ui("index", book.m_DossierPage.m_Content.transform);
-            book.m_DossierApartmentsList = BookList(book.m_DossierIndex.transform, "Apartments", ApartmentInfoTemplate());
+            book.m_DossierApartmentsList = List("Apartments", book.m_DossierIndex.transform, ApartmentInfoTemplate());
             book.m_Dossier = DossierPage(book.m_DossierPage.m_Content.transform, book.m_DossierIndex);
 
             book.m_EconomicsPage = BookPage(t, "Economics", "$9406", out none);
             var economics = book.m_EconomicsPage.m_Content.transform;
             book.m_RentedApartments = Build.Label(economics, "Rented");
             book.m_TotalMoney = Build.Label(economics, "TotalMoney");
-            book.m_DaysStatistics = BookList(economics, "Days", null);
+            book.m_DaysStatistics = List("Days", economics, null);
             book.m_DayStatisticsPrefab = DayStatisticsTemplate();
 
             book.m_ReportResultsPage = BookPage(t, "Results", "$9407", out book.m_ReportResultsButtonAnimator);
-            book.m_ReportResults = BookList(book.m_ReportResultsPage.m_Content.transform, "List", ReportResultTemplate());
+            book.m_ReportResults = List("List", book.m_ReportResultsPage.m_Content.transform, ReportResultTemplate());
 
             var hud = s_Gui.transform.Find("Hud");
             book.m_Toggle = Build.Toggle(hud, "BookToggle");
@@ -137,13 +137,6 @@ namespace Host
             Build.Label(page.m_SelectedButtonImage.transform, "Text", caption);
             page.m_Content = Build.Ui(content, page.transform);
             return page;
-        }
-
-        static ListView BookList(Transform parent, string name, GameObject item)
-        {
-            var list = Build.Ui(name, parent).AddComponent<ListView>();
-            list.m_ItemPrefab = item;
-            return list;
         }
 
         /// <summary>A template's root, a UI element.</summary>
@@ -175,7 +168,7 @@ namespace Host
                 view.m_Text = Build.Label(t, "Text");
                 view.m_GiverImage = Build.Image(t, "Giver");
                 view.m_ConditionsHeader = Build.Label(t, "Tasks", "$9409").gameObject;
-                view.m_Conditions = BookList(t, "Conditions", condition);
+                view.m_Conditions = List("Conditions", t, condition);
                 view.m_CompleteColor = Color.green;
                 view.m_TimeAnimator = Build.Ui("Time", t).AddComponent<Animator>();
                 view.m_TimeText = Build.Label(view.m_TimeAnimator.transform, "Hours");
@@ -193,7 +186,7 @@ namespace Host
         {
             var log = Build.Ui("QuestLog", s_Gui.transform.Find("Hud")).AddComponent<Log>();
             log.gameObject.AddComponent<GroupedQuestViewsController>().ActiveQuests = true;
-            log.ActiveQuestsList = BookList(log.transform, "List", Build.Template("QuestViewLog", go =>
+            log.ActiveQuestsList = List("List", log.transform, Build.Template("QuestViewLog", go =>
             {
                 var t = BookRoot(go);
                 var view = go.AddComponent<QuestViewLog>();
@@ -203,7 +196,7 @@ namespace Host
                 var arrows = Build.Ui("Arrows", t).transform;
                 view.ArrowDownButton = Build.Button(arrows, "Down", view.ArrowDownButtonPress);
                 view.ArrowUpButton = Build.Button(arrows, "Up", view.ArrowUpButtonPress);
-                view.m_Conditions = BookList(t, "Conditions", condition);
+                view.m_Conditions = List("Conditions", t, condition);
                 view.m_CompleteColor = Color.green;
                 view.ConditionCompletion = go.AddComponent<Animator>();
                 view.ConditionCompletion.AddPlaceholderClip("Show", 1).name = "animation_line_select";
@@ -253,7 +246,7 @@ namespace Host
                 info.m_ApartmentName = Build.Label(t, "Name");
                 info.m_LongPanel = Build.Label(t, "Vacant", "$9412").gameObject;
                 info.m_ShortPanel = Build.Ui("Tenants", t);
-                info.m_NpcInfos = BookList(info.m_ShortPanel.transform, "List", npc);
+                info.m_NpcInfos = List("List", info.m_ShortPanel.transform, npc);
                 info.m_Line = Build.Ui("Line", t);
                 go.AddComponent<ItemHighlightingEffect>().m_Selection = Build.Ui("Selection", t);
                 go.GetComponent<ItemHighlightingEffect>().m_Selection.SetActive(false);
@@ -272,22 +265,34 @@ namespace Host
             view.m_Job = Build.Ui("Job", t).AddComponent<LocalizedText>();
             view.m_Desription = Build.Ui("Description", t).AddComponent<LocalizedText>();
             Build.Label(t, "ForbiddenTitle", "$9413");
-            view.m_ForbiddenList = BookList(t, "Forbidden", Build.Template("DossierForbiddenItemView", go =>
+            view.m_ForbiddenList = List("Forbidden", t, EvidenceTemplate());
+            Build.Label(t, "InterestsTitle", "$9414");
+            view.m_Interests = List("Interests", t, InterestTemplate());
+            view.m_CheatButton = Build.Button(t, "Cheat", null, "$9415");
+            view.gameObject.SetActive(false);
+            return view;
+        }
+
+        /// <summary>A forbidden thing found (on a tenant's page, on a form): its icon and its hint.</summary>
+        static GameObject EvidenceTemplate()
+        {
+            return Build.Template("DossierForbiddenItemView", go =>
             {
                 var item = go.AddComponent<DossierForbiddenItemView>();
                 item.m_Image = Build.Image(BookRoot(go), "Icon");
                 item.m_Tooltip = DossierHint(go);
-            }));
-            Build.Label(t, "InterestsTitle", "$9414");
-            view.m_Interests = BookList(t, "Interests", Build.Template("DossierInterestView", go =>
+            });
+        }
+
+        /// <summary>An interest found (on a tenant's page, on the characteristic): its icon and its hint.</summary>
+        static GameObject InterestTemplate()
+        {
+            return Build.Template("DossierInterestView", go =>
             {
                 var item = go.AddComponent<DossierInterestView>();
                 item.m_Image = Build.Image(BookRoot(go), "Icon");
                 item.m_Tooltip = DossierHint(go);
-            }));
-            view.m_CheatButton = Build.Button(t, "Cheat", null, "$9415");
-            view.gameObject.SetActive(false);
-            return view;
+            });
         }
 
         /// <summary>A hint shown on hover: its content moves under SceneGui when it starts.</summary>

@@ -84,19 +84,6 @@ namespace Host
             Way("player_wp", player.transform, new Vector3(0.8f, Floor1, 0));
         }
 
-        /// <summary>
-        /// Tenants' reactions and the dialogues close the props window (SceneGui.ClosePropsInventory):
-        /// unless a part built the window (the shop's), an empty closed one stands in.
-        /// </summary>
-        static partial void WireHouse()
-        {
-            if (s_SceneGui.m_PropsInventoryWindow == null)
-            {
-                s_SceneGui.m_PropsInventoryWindow = Build.Ui("PropsInventoryWindow", s_Gui.transform).AddComponent<PropsInventoryWindow>();
-                s_SceneGui.m_PropsInventoryWindow.gameObject.SetActive(false);
-            }
-        }
-
         /// <summary>The prefabs actions name as their waypoints: each holds waypoints of the names the house uses.</summary>
         static int Prefabs()
         {

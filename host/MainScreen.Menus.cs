@@ -34,15 +34,6 @@ namespace Host
             camera.AddComponent<QualityManager>();
         }
 
-        /// <summary>An inactive window that Escape can close.</summary>
-        static T Window<T>(string name, Transform parent) where T : Component
-        {
-            var window = Build.Ui(name, parent);
-            window.SetActive(false);
-            window.AddComponent<CloseableWindow>();
-            return window.AddComponent<T>();
-        }
-
         /// <summary>
         /// The saves: a row per save (picture, date, name, delete), a copy of the autosave, close. A
         /// copy is named after the last quest's header, a string id, so the name is localized.

@@ -15,8 +15,7 @@ namespace Host
         static partial void BuildShop()
         {
             var hud = s_Gui.transform.Find("Hud");
-            if (s_Gui.GetComponent<ToggleGroup>() == null)
-                s_Gui.gameObject.AddComponent<ToggleGroup>();
+            s_Gui.gameObject.AddComponent<ToggleGroup>();
             var item = Build.Template("Item", go =>
             {
                 var view = go.AddComponent<InventoryItemView>();
@@ -68,21 +67,18 @@ namespace Host
             Build.Button(rent.transform, "Close", rent.Close, "$9204");
         }
 
-        /// <summary>Each flat rents through the window; the worktable hides the inventory while it shows.</summary>
+        /// <summary>Each flat rents through the window.</summary>
         static partial void WireShop()
         {
             var rent = Part<RentWindow>();
             foreach (var flat in Resources.FindObjectsOfTypeAll<Apartment>().Where(a => a.gameObject.scene.isLoaded))
                 flat.m_RentWindow = rent;
-            var worktable = Part<Worktable>();
-            if (worktable != null && worktable.m_Inventory == null)
-                worktable.m_Inventory = Part<InventoryWindow>();
         }
 
-        /// <summary>A closed window on the HUD: Escape closes it, its item toggles in one group.</summary>
-        static T Window<T>(string name) where T : Component
+        /// <summary>A closed window (on the HUD unless another parent is given): Escape closes it, its item toggles in one group.</summary>
+        static T Window<T>(string name, Transform parent = null) where T : Component
         {
-            var window = Build.Ui(name, s_Gui.transform, new Vector2(960, 540), new Vector2(800, 600)).AddComponent<T>();
+            var window = Build.Ui(name, parent ?? s_Gui.transform, new Vector2(960, 540), new Vector2(800, 600)).AddComponent<T>();
             window.gameObject.AddComponent<Image>();
             window.gameObject.AddComponent<CloseableWindow>();
             window.gameObject.AddComponent<ToggleGroup>();

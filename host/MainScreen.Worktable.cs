@@ -45,11 +45,6 @@ namespace Host
             var table = s_SceneGui.m_Worktable;
             table.m_Book = Part<Book>();
             table.m_Inventory = Part<InventoryWindow>();
-            if (table.m_Inventory == null)
-            {
-                table.m_Inventory = Build.Ui("InventoryWindow", s_Gui.transform).AddComponent<InventoryWindow>();
-                table.m_Inventory.enabled = false;
-            }
             foreach (var flat in Resources.FindObjectsOfTypeAll<Apartment>().Where(a => a.gameObject.scene.isLoaded && a.m_Blackmail != null))
             {
                 var ways = flat.GetComponentsInChildren<WayPoint>(true);
@@ -130,16 +125,6 @@ namespace Host
             return outline;
         }
 
-        static GameObject EvidenceTemplate()
-        {
-            return Build.Template("EvidenceView", go =>
-            {
-                var view = go.AddComponent<DossierForbiddenItemView>();
-                view.m_Image = Build.Image(BookRoot(go), "Icon");
-                view.m_Tooltip = DossierHint(go);
-            });
-        }
-
         static RaportWindow ReportTemplate(string[] flats)
         {
             return Build.Template("RaportWindow", go =>
@@ -151,7 +136,7 @@ namespace Host
                 window.m_ApartmentsList = Dropdown(t, "Apartment", flats);
                 window.m_DirectivesList = Dropdown(t, "Directive");
                 window.m_DatesList = Dropdown(t, "Date");
-                window.m_ItemsList = BookList(t, "Evidence", EvidenceTemplate());
+                window.m_ItemsList = List("Evidence", t, EvidenceTemplate());
                 window.m_NotAvailable = Build.Label(t, "NotAvailable");
                 window.m_SendButton = Build.Button(t, "Send", window.Send, "$9307");
                 Build.Button(t, "Cancel", () => window.Close(false), "$9308");
@@ -170,7 +155,7 @@ namespace Host
                 window.m_ApartmentsList = Dropdown(t, "Apartment", flats);
                 window.m_DirectivesList = Dropdown(t, "Directive");
                 window.m_DatesList = Dropdown(t, "Date");
-                window.m_ItemsList = BookList(t, "Evidence", EvidenceTemplate());
+                window.m_ItemsList = List("Evidence", t, EvidenceTemplate());
                 window.m_ObjectsList = Dropdown(t, "Demand");
                 window.m_SendButton = Build.Button(t, "Send", window.Send, "$9307");
                 Build.Button(t, "Cancel", () => window.Close(false), "$9308");
@@ -199,12 +184,7 @@ namespace Host
                 window.m_Male.group = window.m_Female.group = sex;
                 window.m_FamilyList = Dropdown(t, "Family", "$9305");
                 window.m_JobsList = Dropdown(t, "Job", "$9306");
-                window.m_InterestsList = BookList(t, "Interests", Build.Template("InterestView", view =>
-                {
-                    var interest = view.AddComponent<DossierInterestView>();
-                    interest.m_Image = Build.Image(BookRoot(view), "Icon");
-                    interest.m_Tooltip = DossierHint(view);
-                }));
+                window.m_InterestsList = List("Interests", t, InterestTemplate());
                 window.m_SendButton = Build.Button(t, "Send", window.Send, "$9307");
                 Build.Button(t, "Cancel", window.Close, "$9308");
                 go.AddComponent<CloseableWindow>().OnEscape.AddListener(window.Close);

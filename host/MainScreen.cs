@@ -31,7 +31,6 @@ namespace Host
             BuildHouse();
             BuildShop();
             BuildWorktable();
-            WireHouse();
             WireShop();
             WireWorktable();
             WireBook();
@@ -45,7 +44,6 @@ namespace Host
         static partial void BuildHouse();
         static partial void BuildShop();
         static partial void BuildWorktable();
-        static partial void WireHouse();
         static partial void WireShop();
         static partial void WireWorktable();
         static partial void WireBook();

@@ -157,6 +157,17 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>
+        /// Fills a scene object's serialized fields from Resources/PATH.json, as a scene file holds a
+        /// component's values: what asset files hold, and an object or component of the scene by
+        /// its path there, found by the scene builder's lookup.
+        /// </summary>
+        public static void Fill(object target, string path, Func<string, GameObject> sceneObject)
+        {
+            using (var reader = new JsonTextReader(new StringReader(File.ReadAllText(Path.Combine(Root, path + ".json")))))
+                CreateSerializer(sceneObject).Populate(reader, target);
+        }
+
         static JsonSerializer s_Serializer;
 
         /// <summary>Fills the fields a Unity asset serializes, readonly ones too, and turns asset paths into assets.</summary>
@@ -165,20 +176,24 @@ namespace UnityEngine
             get
             {
                 if (s_Serializer == null)
-                {
-                    s_Serializer = JsonSerializer.Create(new JsonSerializerSettings
-                    {
-                        ContractResolver = new FieldResolver(),
-                        ObjectCreationHandling = ObjectCreationHandling.Replace,
-                        TypeNameHandling = TypeNameHandling.Auto,
-                        SerializationBinder = new TypeBinder()
-                    });
-                    s_Serializer.Converters.Add(new AssetReferenceConverter());
-                    s_Serializer.Converters.Add(new AssetKeyedDictionaryConverter());
-                    s_Serializer.Converters.Add(new Newtonsoft.Json.Converters.StringEnumConverter());
-                }
+                    s_Serializer = CreateSerializer(null);
                 return s_Serializer;
             }
+        }
+
+        static JsonSerializer CreateSerializer(Func<string, GameObject> sceneObject)
+        {
+            var serializer = JsonSerializer.Create(new JsonSerializerSettings
+            {
+                ContractResolver = new FieldResolver(),
+                ObjectCreationHandling = ObjectCreationHandling.Replace,
+                TypeNameHandling = TypeNameHandling.Auto,
+                SerializationBinder = new TypeBinder()
+            });
+            serializer.Converters.Add(new AssetReferenceConverter(sceneObject));
+            serializer.Converters.Add(new AssetKeyedDictionaryConverter());
+            serializer.Converters.Add(new Newtonsoft.Json.Converters.StringEnumConverter());
+            return serializer;
         }
 
         class FieldResolver : DefaultContractResolver
@@ -216,8 +231,16 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>An asset by its path; in a scene's values, an object or component of the scene by its path there.</summary>
         class AssetReferenceConverter : JsonConverter
         {
+            readonly Func<string, GameObject> m_SceneObject;
+
+            public AssetReferenceConverter(Func<string, GameObject> sceneObject)
+            {
+                m_SceneObject = sceneObject;
+            }
+
             public override bool CanConvert(Type objectType)
             {
                 return typeof(Object).IsAssignableFrom(objectType);
@@ -228,6 +251,10 @@ namespace UnityEngine
                 if (reader.TokenType == JsonToken.Null)
                     return null;
                 var path = (string)reader.Value;
+                if (m_SceneObject != null && objectType == typeof(GameObject))
+                    return m_SceneObject(path);
+                if (m_SceneObject != null && typeof(Component).IsAssignableFrom(objectType))
+                    return m_SceneObject(path).GetComponent(objectType);
                 var asset = Load(path, objectType);
                 if (asset == null)
                     Debug.LogError("Asset reference '" + path + "' is not a " + objectType.Name);
