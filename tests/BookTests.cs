@@ -26,11 +26,13 @@ public class BookTests
         game.Do("click SpeedUp", "wait 17");
         var tenant = Host.CommandRunner.Resolve("Tenant1").GetComponent<Npc>();
         float patriotism = 0;
-        while (directives.activeDirectives.Length < 2)
+        Assert.True(game.Until(() =>
         {
+            if (directives.activeDirectives.Length >= 2)
+                return true;
             patriotism = tenant.Stats.Patriotism;
-            game.Do("wait 0.02");
-        }
+            return false;
+        }, 10));
         Assert.Equal(patriotism + 4, tenant.Stats.Patriotism);
         Assert.Equal(2, TimeManager.instance.day);
         var page = game.Do("show Book/Directives/Content");
@@ -109,8 +111,7 @@ public class BookTests
         Assert.Contains("Name \"Ivan Petrov\"\n  Age \"Age: 45\"", game.Do("show npc_dossier"));
 
         // The camera shows him watching television (at the set), which directive No. 1 forbids: his bubble is evidence.
-        while (tenant.CurrentAction == null || tenant.CurrentAction.name != "watch_tv" || tenant.transform.position.x > -4.5)
-            game.Do("wait 0.1");
+        Assert.True(game.Until(() => tenant.CurrentAction != null && tenant.CurrentAction.name == "watch_tv" && tenant.transform.position.x <= -4.5, 120));
         game.Do("wait 2.5", "click action/frame", "wait 0.5");
         Assert.Contains("Forbidden\n    DossierForbiddenItemView(Clone)\n      Icon <tv>\n  InterestsTitle", game.Do("show npc_dossier"));
 

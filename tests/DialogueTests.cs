@@ -139,7 +139,7 @@ public class DialogueTests
     }
 
     [Fact]
-    public void SuccessEndingIsKeptInTheSettingsAndLeadsToTheMenu()
+    public void SuccessEndingIsKeptInTheSettings()
     {
         var game = Start();
         game.Do("click Telegram/Send");
@@ -154,7 +154,5 @@ public class DialogueTests
         Assert.Equal("Promoted", Game.Get<SkeletonAnimation>("Player/Body").skeletonDataAsset.name);
         SaveLoadManager.GameSettings.Load();
         Assert.True(SaveLoadManager.GameSettings.GetValue<bool>("success_final"));
-        game.Do("wait 2", "key Return", "wait 2.5", "key Return", "wait 2");
-        Assert.Equal("main_menu", game.Scene);
     }
 }

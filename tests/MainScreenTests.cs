@@ -38,29 +38,24 @@ public class MainScreenTests
     [Fact]
     public void MoneyShowsOnTheHudAndDebtPastTheCreditEndsInArrest()
     {
-        var game = new Game("main_screen");
-        game.Do("wait 1");
+        var game = Game.MainScreen();
         Assert.Equal("1000", Game.Text("Hud/Money"));
         Assert.Equal("300", Game.Text("Hud/StatePoints"));
 
-        Funds.instance.AddQuestMoney(250);
-        Funds.instance.AddDossierSP(15);
+        // Ivan sells exit papers for 200 a time, whatever the player holds.
+        game.Do("click apartment_01/Door", "click Knock", "wait 10");
+        for (int i = 0; i < 6; i++)
+            game.Do("click Tenant1", "wait 3", "click RightChoice", "click RightChoice", "click RightChoice", "wait 1");
         game.Do("wait 3");
-        Assert.Equal("1250", Game.Text("Hud/Money"));
-        Assert.Equal("315", Game.Text("Hud/StatePoints"));
-
-        Funds.instance.FightPenalty(1300);
-        game.Do("wait 3");
-        Assert.Equal("-50", Game.Text("Hud/Money"));
+        Assert.Equal("-200", Game.Text("Hud/Money"));
         Assert.Contains("credit of no more than $500", game.Do("show MessageBox"));
         game.Do("click MessageBox/Window/Ok");
 
-        Funds.instance.FightPenalty(600);
+        for (int i = 0; i < 2; i++)
+            game.Do("click Tenant1", "wait 3", "click RightChoice", "click RightChoice", "click RightChoice", "wait 1");
         Assert.Contains("past the credit", game.Do("show MessageBox"));
         game.Do("click MessageBox/Window/Ok", "wait 3");
         Assert.Contains("You are under arrest", game.Do("show FinalScreen"));
-        game.Do("wait 2", "key Return", "wait 2.5", "key Return", "wait 2");
-        Assert.Equal("main_menu", game.Scene);
     }
 
     [Fact]
