@@ -11,7 +11,7 @@ namespace Host
     /// first), Section3/apartment_03 (free, a dear repair), Section0/Lodge (the manager's own room:
     /// worktable, shelf, a box); Anna Sidorova and Pyotr Sokolov wait on the street (RecentNpcs)
     /// for a flat. What the props hold comes from the quests' data. The player stands
-    /// on the stairs, with the mailbox, the phone and a poster; the street below holds the bus line
+    /// on the stairs, with the mailbox, the phone and a wall for a poster; the street below holds the bus line
     /// and the way to work (GlobalWaypoints). Apartment objects are named as their settings, the
     /// name Npc loads and ApartmentLabel looks for. A tenant finds an action's waypoints by the
     /// names its prefab (a Prefabs/ template completed here) holds. World objects are clicked
@@ -198,16 +198,14 @@ namespace Host
             return camera;
         }
 
-        static PosterController Poster(string name, Transform parent, Vector3 position)
+        static void Poster(string name, Transform parent, Vector3 position)
         {
             var go = Thing(name, parent, position, new Vector3(0.8f, 1, 1.2f), "add_poster", "remove_poster");
             go.tag = "Poster";
             go.GetComponent<Collider>().isTrigger = true;
             go.AddComponent<UniqueId>().UID = CommandRunner.PathOf(go);
-            var poster = go.AddComponent<PosterController>();
-            poster.Content = Build.Obj("Content", go.transform, position);
+            go.AddComponent<PosterController>().Content = Build.Obj("Content", go.transform, position);
             Way("poster_wp", go.transform, new Vector3(position.x + 0.8f, position.y < 0 ? Floor1 : Floor2, 0));
-            return poster;
         }
 
         /// <summary>A collider on a body: triggers reach it, the player's clicks find it.</summary>
@@ -242,7 +240,7 @@ namespace Host
             return npc;
         }
 
-        /// <summary>The stairs: floors to walk on joined by flights, the mailbox with its window, the phone, a poster on the wall.</summary>
+        /// <summary>The stairs: floors to walk on joined by flights, the mailbox with its window, the phone, a wall for a poster.</summary>
         static void Staircase(Transform house)
         {
             var stairs = Build.Obj("Staircase", house).transform;
@@ -276,7 +274,7 @@ namespace Host
             bell.gameObject.AddComponent<AudioSource>().clip = new AudioClip { name = "ring", length = 3 };
             Way("phone_wp", go.transform, new Vector3(-1.1f, Floor2, 0));
 
-            Poster("PosterWall", stairs, new Vector3(1.2f, Floor2 + 1.6f, 0)).AddPoster(Build.Asset<InventoryItemFurniture>("poster"));
+            Poster("PosterWall", stairs, new Vector3(1.2f, Floor2 + 1.6f, 0));
         }
 
         /// <summary>The mail: two pages (the first written on both sides), turned by buttons; Escape closes.</summary>

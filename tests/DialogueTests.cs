@@ -74,7 +74,7 @@ public class DialogueTests
     {
         var game = Game.MainScreen();
         var spot = Game.Get<PosterController>("apartment_01/PosterSpot");
-        game.Do("click PosterWall", "click Take the poster down", "wait 4", "click apartment_01/Door", "click Knock", "wait 11");
+        game.Do("click Hud/Shop", "click ShopWindow/Furniture/poster/Buy", "click ShopWindow/Close", "click apartment_01/Door", "click Knock", "wait 11");
         game.Do("click Tenant1", "wait 3", "click RightChoice", "click RightChoice4", "click RightChoice", "wait 0.1");
         Assert.Null(Player.instance.inventory.Find("poster"));
         // He takes it to his table, then puts it up on his wall.

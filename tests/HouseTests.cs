@@ -58,13 +58,16 @@ public class HouseTests
         Assert.True(TimeManager.instance.paused);
         game.Do("click MailboxWindow/Close");
 
+        // A poster from the shop goes up on the stairs' wall and comes down again.
+        game.Do("click Hud/Shop", "click ShopWindow/Furniture/poster/Buy", "click ShopWindow/Close", "click PosterWall", "click PlayerActionsUI/ActionButton(Clone)", "wait 4");
+        Assert.False(Game.Get<PosterController>("PosterWall").IsEmpty());
         game.Do("click PosterWall", "click Take the poster down", "wait 4");
         Assert.True(Game.Get<PosterController>("PosterWall").IsEmpty());
         game.Do("click Lodge/Box", "click Clear the box away", "wait 7");
         Assert.False(CommandRunner.Resolve("Lodge/Box").activeSelf);
         Assert.NotNull(Player.instance.inventory.Find("poster"));
         // In the manager's own room the tap goes into the shelf.
-        game.Do("click Lodge/Props/Shelf", "click tap", "wait 4");
+        game.Do("click Lodge/Props/Shelf", "click PlayerActionsUI/ActionButton(Clone)#2", "wait 4");
         Assert.False(CommandRunner.Resolve("Lodge/Props/Shelf/Tap/area").activeSelf);
         Assert.Null(Player.instance.inventory.Find("tap"));
     }

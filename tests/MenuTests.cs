@@ -52,7 +52,7 @@ public class MenuTests
         Assert.Equal(new[] { "Autosave" }, SaveLoadManager.GetSaves().Select(Path.GetFileNameWithoutExtension));
 
         // The quest saves as it completes, before its reward, which the loaded quest pays then.
-        game.Do("click PosterWall", "click Take the poster down", "wait 4", "key Escape");
+        game.Do("click Hud/Shop", "click ShopWindow/Furniture/poster/Buy", "click ShopWindow/Close", "key Escape");
         Dossier.instance.AddAction(Host.CommandRunner.Resolve("Tenant1").GetComponent<Npc>(), Host.Build.Asset<NPCAction>("eat"));
         Assert.Equal("$9446", QuestManager.LastCompleteQuest);
         string saved = State();
