@@ -43,16 +43,17 @@ public class MainScreenTests
         Assert.Equal("300", Game.Text("Hud/StatePoints"));
 
         // Ivan sells exit papers for 200 a time, whatever the player holds.
+        var papers = new[] { "click Tenant1", "wait 3", "click RightChoice", "click RightChoice", "click RightChoice", "wait 1" };
         game.Do("click apartment_01/Door", "click Knock", "wait 10");
         for (int i = 0; i < 6; i++)
-            game.Do("click Tenant1", "wait 3", "click RightChoice", "click RightChoice", "click RightChoice", "wait 1");
+            game.Do(papers);
         game.Do("wait 3");
         Assert.Equal("-200", Game.Text("Hud/Money"));
         Assert.Contains("credit of no more than $500", game.Do("show MessageBox"));
         game.Do("click MessageBox/Window/Ok");
 
-        for (int i = 0; i < 2; i++)
-            game.Do("click Tenant1", "wait 3", "click RightChoice", "click RightChoice", "click RightChoice", "wait 1");
+        game.Do(papers);
+        game.Do(papers);
         Assert.Contains("past the credit", game.Do("show MessageBox"));
         game.Do("click MessageBox/Window/Ok", "wait 3");
         Assert.Contains("You are under arrest", game.Do("show FinalScreen"));

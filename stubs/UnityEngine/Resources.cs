@@ -4,8 +4,9 @@
 // "$type", another asset referenced by its path (a dictionary keyed by assets as an object whose
 // keys are their paths); missing art (sprite, texture, audio clip) is a blank placeholder, a
 // missing prefab (a GameObject or a component on one) a blank template that the host's scene
-// builder completes. FindObjectsOfTypeAll sees every object: inactive ones, prefab templates and
-// loaded assets.
+// builder completes. Fill fills a scene object's fields from such a file the same way, an object of
+// the scene coming by its path there. FindObjectsOfTypeAll sees every object: inactive ones, prefab
+// templates and loaded assets.
 using System;
 using System.Collections.Generic;
 using System.IO;
