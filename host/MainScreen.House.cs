@@ -9,19 +9,21 @@ namespace Host
     /// The house, seen from the front (z = 0): two floors with a staircase between the flats.
     /// Section1/apartment_01 (Ivan Petrov lives there), Section2/apartment_02 (free, a cheap repair
     /// first), Section3/apartment_03 (free, a dear repair), Section0/Lodge (the manager's own room:
-    /// worktable, shelf, a box); Anna Sidorova and Pyotr Sokolov wait on the street (RecentNpcs)
-    /// for a flat. What the props hold comes from the quests' data. The player stands
-    /// on the stairs, with the mailbox, the phone and a wall for a poster; the street below holds the bus line
-    /// and the way to work (GlobalWaypoints). Apartment objects are named as their settings, the
-    /// name Npc loads and ApartmentLabel looks for. A tenant finds an action's waypoints by the
-    /// names its prefab (a Prefabs/ template completed here) holds. World objects are clicked
-    /// through their box colliders, front faces first: tenants and the player (z -0.8), objects
-    /// (z -0.6), a flat's own box (z 0, passed by once the player may enter), the floors behind.
+    /// worktable, shelf, a box) on the top floor over the stairs, so that from outside a flat its
+    /// door's outside waypoint is nearer than its inside one; Anna Sidorova and Pyotr Sokolov wait
+    /// on the street (RecentNpcs) for a flat. What the props hold comes from the quests' data. The
+    /// player stands on the stairs, with the mailbox, the phone and a wall for a poster; the street
+    /// below holds the bus line and the way to work (GlobalWaypoints). Apartment objects are named as
+    /// their settings, the name Npc loads and ApartmentLabel looks for. A tenant finds an action's
+    /// waypoints by the names its prefab (a Prefabs/ template completed here) holds. World objects
+    /// are clicked through their box colliders, front faces first: tenants (z -0.8; the player, on a
+    /// layer of his own, is not), objects (z -0.6), a flat's own box (z 0, passed by once the player
+    /// may enter), the floors behind.
     /// </summary>
     public static partial class Scenes
     {
-        const int IgnoreRaycast = 2;
-        const float Floor1 = -4, Floor2 = 0.5f, Street = -6.5f;
+        const int IgnoreRaycast = 2, PlayerLayer = 8;
+        const float Floor1 = -4, Floor2 = 0.5f, Floor3 = 5, Street = -6.5f;
 
         static partial void BuildHouse()
         {
@@ -64,20 +66,21 @@ namespace Host
             Prop(flat, "Bed", -9.5f, "search", "repair", "install_tap");
 
             var lodge = Handler<Apartment>("Lodge", Build.Obj("Section0", house).transform);
-            Room(lodge, 7.5f, Floor2);
+            Room(lodge, 0, Floor3);
             lodge.AlwaysRented = lodge.AlwaysOpen = true;
-            var worktable = Thing("Worktable", lodge.m_Props.transform, new Vector3(5, Floor2, 0), new Vector3(1.6f, 1, 1.2f), "open_worktable");
-            Way("worktable_wp", worktable.transform, new Vector3(5, Floor2, 0));
-            Prop(lodge, "Shelf", 11, "search", "install_tap");
+            var worktable = Thing("Worktable", lodge.m_Props.transform, new Vector3(-2, Floor3, 0), new Vector3(1.6f, 1, 1.2f), "open_worktable");
+            Way("worktable_wp", worktable.transform, new Vector3(-2, Floor3, 0));
+            Prop(lodge, "Shelf", 2.5f, "search", "install_tap");
 
             var player = Handler<Player>("Player", null);
             player.transform.position = new Vector3(0, Floor1, 0);
             player.tag = "Player";
+            player.gameObject.layer = PlayerLayer;
             Body(player.gameObject, new Vector3(0.6f, 1.8f, 1.6f), false);
             player.gameObject.AddComponent<NavMeshAgent>().speed = player.NormalSpeed;
             player.FixedZ = true;
             player.Anchor = Build.Obj("Anchor", player.transform, new Vector3(0, Floor1 + 1, 0)).transform;
-            player.Mask = ~(1 << IgnoreRaycast | 1 << Build.UiLayer);
+            player.Mask = ~(1 << IgnoreRaycast | 1 << Build.UiLayer | 1 << PlayerLayer);
             player.BlockingMask = 1 << Build.UiLayer;
             player.Pause = s_SceneGui.m_PauseButton;
             Way("player_wp", player.transform, new Vector3(-0.8f, Floor1, 0));
@@ -244,16 +247,16 @@ namespace Host
         static void Staircase(Transform house)
         {
             var stairs = Build.Obj("Staircase", house).transform;
-            foreach (var floor in new[] { Floor1, Floor2, Street })
+            foreach (var floor in new[] { Floor1, Floor2, Floor3, Street })
             {
-                var walk = Build.Obj(floor == Street ? "Street" : floor == Floor1 ? "Floor1" : "Floor2", stairs, new Vector3(0, floor, 0));
+                var walk = Build.Obj(floor == Street ? "Street" : floor == Floor1 ? "Floor1" : floor == Floor2 ? "Floor2" : "Floor3", stairs, new Vector3(0, floor, 0));
                 Build.Box(walk, new Vector3(24, 1, 1)).center = new Vector3(0, 0, 1.5f);
                 // A flight of stairs in the middle joins each floor to the one above it.
-                if (floor != Floor2)
+                if (floor != Floor3)
                 {
                     var flight = Build.Obj("Flight", walk.transform).AddComponent<OffMeshLink>();
                     flight.startTransform = walk.transform;
-                    flight.endTransform = Build.Obj("Up", flight.transform, new Vector3(0, floor == Street ? Floor1 : Floor2, 0)).transform;
+                    flight.endTransform = Build.Obj("Up", flight.transform, new Vector3(0, floor == Street ? Floor1 : floor == Floor1 ? Floor2 : Floor3, 0)).transform;
                 }
             }
             var mailbox = Thing("Mailbox", stairs, new Vector3(1.8f, Floor1, 0), new Vector3(0.6f, 1.4f, 1.2f), "open_mailbox");

@@ -143,6 +143,8 @@ public class ShopTests
         Assert.False(CommandRunner.Resolve("Inventory/Panel").activeSelf);
         game.Do("key Escape");
         Assert.False(CommandRunner.Resolve("PropsInventoryWindow").activeSelf);
+        // Standing at the shelf, the player does not take the click meant for it.
+        Assert.Contains("Search", game.Do("click Lodge/Props/Shelf", "show PlayerActionsUI"));
         Assert.False(TimeManager.instance.paused);
         Assert.Equal("", game.Runner.Log);
     }
