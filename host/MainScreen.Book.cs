@@ -65,6 +65,7 @@ namespace Host
             var close = book.m_Animator.AddPlaceholderClip("visible", 0.5f, "OnClose");
             close.startValue = "false";
             close.behaviours.Add(ScriptableObject.CreateInstance<DeselectBookPages>());
+            close.next = new AnimationClip { name = "hidden" };
             book.m_BookAudio = book.gameObject.AddComponent<AudioSource>();
             var window = book.gameObject.AddComponent<CloseableWindow>();
             book.gameObject.AddComponent<GroupedQuestViewsController>().ActiveQuests = true;

@@ -89,10 +89,12 @@ public class Quest : fiStateBehaviour
         // execution.
         Debug.Assert(Giver != null, "Quest " + stateName + " has null quest giver");
 
-        // Takes the first NPC whose Data equals Giver. Returns null if that NPC is not spawned.
+        // Takes the first NPC whose Data equals Giver. Returns null if that NPC is not spawned (a
+        // dead giver); then no flag is shown.
         m_QuestGiver = Npc.GetAllNpcs().FirstOrDefault(n => n.Data.Equals(Giver));
 
         Debug.Assert(m_QuestGiver != null, "Quest giver " + Giver.name + " not found");
+        if (m_QuestGiver == null) return;
 
         m_Icon = Instantiate(IconsLayer.instance.QuestGiverIcon);
         m_Icon.gameObject.SetActive(true);
@@ -120,8 +122,8 @@ public class Quest : fiStateBehaviour
     {
         foreach (var script in LoadDialogs)
         {
-            // Registers the quest's Yarn scripts. Activation and loading of a completed quest both
-            // call this.
+            // Registers the quest's Yarn scripts. Activation and loading of an active or completed
+            // quest both call this.
             DialogueRunner.instance.AddScript(script);
         }
     }
@@ -362,9 +364,10 @@ public class Quest : fiStateBehaviour
         enabled = (bool)data.Dequeue();
         complete = (bool)data.Dequeue();
         activateTime = new DateTime((long)data.Dequeue());
-        if (complete)
+        if (active || complete)
         {
-            // Completed quests skip activation's first branch, so their dialogs are loaded here.
+            // Active and completed quests skip activation's first branch, so their dialogs are
+            // loaded here.
             LoadDialogues();
         }
         foreach (var completion in Completions)

@@ -105,8 +105,7 @@ public class SaveLoadController : MonoBehaviour
     public void LoadAutoSave()
     {
         LoadScreen.SetActive(true);
-        // The load screen stays visible if the file is missing, because the callback then never
-        // runs.
+        // With the file missing the callback runs at once, so the menu stays as it was.
         StartCoroutine(SaveLoadManager.LoadAsyncAutosave(() =>
         {
             LoadScreen.SetActive(false);

@@ -130,7 +130,7 @@ public static class SaveLoadManager
 
     /// <summary>
     /// Loads the main scene first so handlers exist, then feeds each one its queue by id; a missing
-    /// file does nothing and never calls back.
+    /// file loads nothing and only calls back.
     /// </summary>
     public static IEnumerator LoadAsync(string path, Action callback = null)
     {
@@ -161,11 +161,11 @@ public static class SaveLoadManager
                     Debug.LogError("Handler " + handler + " have no save.");
                 }
             }
+        }
 
-            if (callback != null)
-            {
-                callback();
-            }
+        if (callback != null)
+        {
+            callback();
         }
     }
 

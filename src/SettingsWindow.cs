@@ -68,8 +68,8 @@ public class SettingsWindow : MonoBehaviour
 
         EnvironmentMixer.GetFloat("Volume", out val);
         // Environment volume is kept as a ratio of the sound slider; a slider of 60 with
-        // environment at 30 gives 0.5. A sound slider at 0 divides by zero.
-        m_EnvironmentMultiplier = (val + soundValueCorrection) / SoundVolume.value;
+        // environment at 30 gives 0.5. With the sound slider at 0 the environment follows it 1:1.
+        m_EnvironmentMultiplier = SoundVolume.value > 0 ? (val + soundValueCorrection) / SoundVolume.value : 1;
 
         m_LocalizationIndex = Localization.instance.currentLanguage;
 

@@ -112,7 +112,8 @@ public class BookTests
 
         // The camera shows him watching television (at the set), which directive No. 1 forbids: his bubble is evidence.
         Assert.True(game.Until(() => tenant.CurrentAction != null && tenant.CurrentAction.name == "watch_tv" && tenant.transform.position.x <= -4.5, 120));
-        game.Do("wait 2.5", "click action/frame", "wait 0.5");
+        // The book, closed, opens on his page for the bubble.
+        game.Do("click BookToggle", "wait 2.5", "click action/frame", "wait 0.5");
         Assert.Contains("Forbidden\n    DossierForbiddenItemView(Clone)\n      Icon <tv>\n  InterestsTitle", game.Do("show npc_dossier"));
 
         // What his talk gives away: what he is interested in joins the interests, vodka is not forbidden yet.
@@ -125,8 +126,8 @@ public class BookTests
         Assert.Matches("Icon <tv>(.|\n)*Icon <jeans>(.|\n)*Interests\n(.|\n)*Icon <samizdat>(.|\n)*DossierInterestView(.|\n)*Icon <samizdat>", page);
         Assert.DoesNotContain("vodka", page);
 
-        // Closing the book sends the page back to the index, which lists the flats, not the lodge.
-        page = game.Do("click BookToggle", "wait 1", "click BookToggle", "click Book/Dossier/Tab", "wait 1", "show Book/Dossier");
+        // Closing the book sends the page back to the index, which lists the flats, not the lodge: the desk opens it there.
+        page = game.Do("click BookToggle", "wait 1", "click Lodge/Props/Worktable", "click Sit at the desk", "wait 5", "show Book/Dossier");
         Assert.Contains("index\n      Apartments\n        DossierApartmentInfo(Clone)\n          Name \"1\"", page);
     }
 

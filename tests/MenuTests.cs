@@ -81,6 +81,24 @@ public class MenuTests
     }
 
     [Fact]
+    public void AnActiveQuestsDialogueRunsAfterALoad()
+    {
+        var game = Game.MainScreen();
+        RemoveSaves();
+        // Flat 2 let to Anna starts the new tenant's quest; the tool kit's chore saves it active.
+        game.Do("click apartment_02", "click MessageBox/Window/Ok", "wait 6", "click apartment_02", "click RentWindow/Ads/Ad(Clone)/Rent", "wait 30");
+        game.Do("click Lodge/Props/Shelf", "click Search", "wait 10", "click PropsInventoryWindow/List/toolkit/Select", "click PropsInventoryWindow/Take", "key Escape", "key Escape", "wait 0.1");
+        game.Do("key Escape", "click InGameMenu/Exit", "wait 0.1", "click Continue", "wait 1");
+        Assert.True(Game.Get<Quest>("Tenants/Newcomer").active);
+
+        // One knock from the lodge: the player goes round to the door's outside.
+        game.Do("click apartment_02/Door", "click Knock", "wait 12", "click Tenant2", "wait 3");
+        Assert.Contains("Could you spare something to read?", game.Do("show Dialogue"));
+        Assert.DoesNotMatch("Error|Exception", game.Runner.Log);
+        RemoveSaves();
+    }
+
+    [Fact]
     public void MissingSaveKeepsTheMenuAndNoCopyWithoutAQuest()
     {
         var game = new Game("main_menu");
@@ -88,7 +106,7 @@ public class MenuTests
         QuestManager.LastCompleteQuest = null;
         game.Do("wait 0.1", "click Continue", "wait 1");
         Assert.Equal("main_menu", game.Scene);
-        Assert.Contains("LoadScreen", game.Do("show SaveLoadController"));
+        Assert.DoesNotContain("LoadScreen", game.Do("show SaveLoadController"));
         game.Do("click MainMenu/Saves");
         Assert.Equal(0, Game.Find<SavesWindow>().List.Length);
         Assert.False(Game.Find<SavesWindow>().NewSaveButton.interactable);
@@ -110,11 +128,14 @@ public class MenuTests
             float volume;
             Host.Scenes.SoundMixer.GetFloat("Volume", out volume);
             Assert.Equal(0, volume);
+            game.Do("click Settings", "set Sound 0", "click SettingsWindow/Apply", "click Settings", "click SettingsWindow/Apply");
 
             game = new Game("main_menu");
             game.Do("wait 0.1");
             Host.Scenes.MusicMixer.GetFloat("Volume", out volume);
             Assert.Equal(-30, volume);
+            Host.Scenes.EnvironmentMixer.GetFloat("Volume", out volume);
+            Assert.Equal(-80, volume);
             Assert.Equal("Neues Spiel", Game.Text("NewGame/Text"));
             game.Do("click Settings");
             Assert.Contains("Music [50]", game.Do("show SettingsWindow"));

@@ -3,8 +3,9 @@
 // startParameter is set (a trigger fired, or a bool/int/float given a new value, equal to
 // startValue if that is given); a clip without one is the default, started whenever the Animator is
 // enabled. A playing clip raises its animation events at their times (sent, as Unity does, to the
-// components of the Animator's object) and calls the OnStateEnter/Exit of its behaviours. Time runs
-// in the Animator's own Update, scaled by speed. Nothing is animated.
+// components of the Animator's object) and calls the OnStateEnter/Exit of its behaviours; when its
+// time is over it stays, or goes on to its next clip if it has one. Time runs in the Animator's own
+// Update, scaled by speed. Nothing is animated.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -70,6 +71,8 @@ namespace UnityEngine
         public string startValue = "";
         /// <summary>Stand-in: the behaviours of the state this clip stands for.</summary>
         public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+        /// <summary>Stand-in: the clip entered when this one's time is over (an exit-time transition); none: it stays.</summary>
+        public AnimationClip next;
         [SerializeField] List<AnimationEvent> m_Events = new List<AnimationEvent>();
 
         public AnimationEvent[] events
@@ -298,6 +301,8 @@ namespace UnityEngine
                 m_ClipTime -= clip.length;
                 m_NextEvent = 0;
             }
+            if (m_Clip == clip && clip.next != null && m_ClipTime >= clip.length)
+                Enter(clip.next);
         }
 
         bool Starts(AnimationClip clip)
