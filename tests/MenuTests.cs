@@ -101,12 +101,12 @@ public class MenuTests
         try
         {
             var game = new Game("main_menu");
-            game.Do("wait 0.1", "click Settings", "set Music 50", "set Language Deutsch", "click SettingsWindow/Apply");
-            Assert.Equal("Neues Spiel", Game.Text("NewGame/Text"));
+            game.Do("wait 0.1", "click Settings", "set Music 50", "set Language Русский", "click SettingsWindow/Apply");
+            Assert.Equal("Новая игра", Game.Text("NewGame/Text"));
             game.Do("click Settings", "set Sound 20", "set Language English");
             Assert.Equal("New game", Game.Text("NewGame/Text"));
             game.Do("click SettingsWindow/Close");
-            Assert.Equal("Neues Spiel", Game.Text("NewGame/Text"));
+            Assert.Equal("Новая игра", Game.Text("NewGame/Text"));
             float volume;
             Host.Scenes.SoundMixer.GetFloat("Volume", out volume);
             Assert.Equal(0, volume);
@@ -115,12 +115,13 @@ public class MenuTests
             game.Do("wait 0.1");
             Host.Scenes.MusicMixer.GetFloat("Volume", out volume);
             Assert.Equal(-30, volume);
-            Assert.Equal("Neues Spiel", Game.Text("NewGame/Text"));
+            Assert.Equal("Новая игра", Game.Text("NewGame/Text"));
             game.Do("click Settings");
             Assert.Contains("Music [50]", game.Do("show SettingsWindow"));
             Assert.Equal("50", Game.Text("Music/Value"));
-            Assert.Contains("Caption \"Deutsch\"", game.Do("show SettingsWindow"));
+            Assert.Contains("Caption \"Русский\"", game.Do("show SettingsWindow"));
             Assert.DoesNotContain("Exception", game.Runner.Log);
+            Assert.DoesNotContain("not found", new Game("main_screen").Do("wait 0.1", "show Telegram"));
         }
         finally
         {
@@ -131,13 +132,13 @@ public class MenuTests
     }
 
     [Fact]
-    public void TheFeedbackLinkOpensTheEnglishFormForALanguageWithoutOne()
+    public void TheFeedbackLinkOpensTheEnglishFormInEnglishAndTheRussianFormInRussian()
     {
         var game = new Game("main_menu");
         Assert.Equal("url https://feedback.example/to/english-form", game.Do("wait 0.1", "click Feedback"));
-        game.Do("click Settings", "set Language Deutsch");
-        Assert.Equal("Rückmeldung", Game.Text("Feedback/Text"));
-        Assert.Equal("url https://feedback.example/to/english-form", game.Do("click Feedback"));
+        game.Do("click Settings", "set Language Русский");
+        Assert.Equal("Обратная связь", Game.Text("Feedback/Text"));
+        Assert.Equal("url https://feedback.example/to/russian-form", game.Do("click Feedback"));
     }
 
     [Fact]
