@@ -1711,9 +1711,9 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 			if (_collider.CompareTag("Poster"))
 			{
 				PosterController pc = _collider.GetComponent<PosterController>();
-				// Posters are only noticed while walking. If the waypoint is taken or the action
-				// is refused, a thought bubble is shown instead.
-				if (IsKeepGoing() && pc.IsEmpty() == false)
+				// Posters are only noticed while walking to an action. If the waypoint is taken or
+				// the action is refused, a thought bubble is shown instead.
+				if (CurrentAction != null && IsKeepGoing() && pc.IsEmpty() == false)
 				{
 					WayPoint w = Misc.GetNearest(_collider.GetComponentsInChildren<WayPoint>(), transform.position);
 					if (w.Holder == null && ApplyAction(BalanceSingleton<GameSettings>.instance.m_SeeIt))

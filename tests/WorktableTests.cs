@@ -61,6 +61,25 @@ public class WorktableTests
     }
 
     [Fact]
+    public void TheCopLeadingTheArrestedTenantPastHisPosterWalksOn()
+    {
+        var game = Game.MainScreen(3);
+        var tenant = Tenant;
+        game.Do("click Hud/Shop", "click ShopWindow/Furniture/poster/Buy", "click ShopWindow/Close", "click apartment_01/Door", "click Knock", "wait 11");
+        game.Do("click Tenant1", "wait 3", "click RightChoice", "click RightChoice4", "click RightChoice", "wait 0.1");
+        Assert.True(game.Until(() => !Game.Get<PosterController>("apartment_01/PosterSpot").IsEmpty(), 20));
+        game.Do("click Lodge/Props/Worktable", "click Sit at the desk", "wait 12", "click DossierNpcInfo(Clone)", "click worktable/Report");
+        Dossier.instance.AddAction(tenant, Resources.Load<NPCAction>("watch_tv"));
+        Fill(game, "RaportWindow(Clone)", "Department", "Militia", "Tenant", "Ivan Petrov", "Apartment", "1", "Directive", "1", "Date", "01.03.84");
+        game.Do("drag npc_dossier/Forbidden/DossierForbiddenItemView(Clone) RaportWindow(Clone)", "click RaportWindow(Clone)/Send");
+        // Leading Ivan out, the cop walks with no action of his own past the poster Ivan hung.
+        var cop = Police.instance.Cops[0];
+        Assert.True(game.Until(() => cop.CurrentAction == null && cop.Target == tenant.transform && cop.IsKeepGoing(), 60));
+        game.Do("wait 10");
+        Assert.DoesNotContain("Exception", game.Runner.Log);
+    }
+
+    [Fact]
     public void ACharacteristicIsAcceptedAndAWrongOneFined()
     {
         var game = Open("Characteristic");
