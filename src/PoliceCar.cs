@@ -96,7 +96,7 @@ public class PoliceCar : MonoBehaviour {
         }
 	}
 
-    private void OnTriggerEnter(Collider other)
+    private void OnTriggerStay(Collider other)
     {
         if (other.CompareTag("NPC"))
         {

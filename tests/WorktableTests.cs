@@ -173,6 +173,23 @@ public class WorktableTests
     }
 
     [Fact]
+    public void AKillerArrestedWhereThePoliceCarStopsIsTakenAndTheCarLeaves()
+    {
+        var game = Game.MainScreen();
+        var anna = Game.Get<Npc>("Tenant2");
+        game.Do("click apartment_02", "click MessageBox/Window/Ok", "wait 6", "click apartment_02", "click RentWindow/Ads/Ad(Clone)/Rent");
+        Assert.True(game.Until(() => !anna.IsPaused(), 20));
+        // Told of the report on the street as she comes from the bus, Anna kills Ivan on his way to
+        // work, where the car stops: she stands by the car before she is arrested.
+        game.Do("wait 2", "click Tenant2", "wait 3", "click RightChoice", "click RightChoice2", "click RightChoice");
+        Assert.True(game.Until(() => Tenant.Dead && !CommandRunner.Resolve("PoliceCar/Model").activeSelf, 60));
+        Assert.False(Tenant.gameObject.activeSelf);
+        Assert.False(anna.gameObject.activeSelf);
+        Assert.Empty(Game.Get<Apartment>("apartment_02").roomers);
+        Assert.Equal("", game.Runner.Log);
+    }
+
+    [Fact]
     public void ReportChecksEachPointAndFinesAWrongOneAtOnce()
     {
         var game = new Game("main_screen");
