@@ -206,6 +206,12 @@ public class WorktableTests
         Assert.False(anna.gameObject.activeSelf);
         Assert.Empty(Game.Get<Apartment>("apartment_02").roomers);
         Assert.Equal("", game.Runner.Log);
+
+        // The next day runs on without him, though a quest has him for its giver.
+        game.Do("click SpeedUp");
+        Assert.True(game.Until(() => TimeManager.instance.day == 2, 30));
+        game.Do("click Telegram/Send", "wait 1");
+        Assert.DoesNotContain("Exception", game.Runner.Log);
     }
 
     [Fact]
