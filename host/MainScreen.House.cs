@@ -6,7 +6,7 @@ using UnityEngine.UI;
 namespace Host
 {
     /// <summary>
-    /// The house, seen from the front (z = 0): two floors with a staircase between the flats.
+    /// The house, seen from the front (z = 0): two floors of flats with a staircase between them.
     /// Section1/apartment_01 (Ivan Petrov lives there), Section2/apartment_02 (free, a cheap repair
     /// first), Section3/apartment_03 (free, a dear repair), Section0/Lodge (the manager's own room:
     /// worktable, shelf, a box) on the top floor over the stairs, so that from outside a flat its
