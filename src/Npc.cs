@@ -1711,9 +1711,10 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 			if (_collider.CompareTag("Poster"))
 			{
 				PosterController pc = _collider.GetComponent<PosterController>();
-				// Posters are only noticed while walking to an action. If the waypoint is taken or
+				// Posters are only noticed while walking to an action that isn't important, so a
+				// police call or an escort reaches where it was sent. If the waypoint is taken or
 				// the action is refused, a thought bubble is shown instead.
-				if (CurrentAction != null && IsKeepGoing() && pc.IsEmpty() == false)
+				if (CurrentAction != null && !CurrentAction.IsImportant() && IsKeepGoing() && pc.IsEmpty() == false)
 				{
 					WayPoint w = Misc.GetNearest(_collider.GetComponentsInChildren<WayPoint>(), transform.position);
 					if (w.Holder == null && ApplyAction(BalanceSingleton<GameSettings>.instance.m_SeeIt))

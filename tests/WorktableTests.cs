@@ -61,7 +61,7 @@ public class WorktableTests
     }
 
     [Fact]
-    public void TheCopLeadingTheArrestedTenantPastHisPosterWalksOn()
+    public void WithAPosterHungTheArrestEndsAndTheCarLeaves()
     {
         var game = Game.MainScreen(3);
         var tenant = Tenant;
@@ -72,10 +72,13 @@ public class WorktableTests
         Dossier.instance.AddAction(tenant, Resources.Load<NPCAction>("watch_tv"));
         Fill(game, "RaportWindow(Clone)", "Department", "Militia", "Tenant", "Ivan Petrov", "Apartment", "1", "Directive", "1", "Date", "01.03.84");
         game.Do("drag npc_dossier/Forbidden/DossierForbiddenItemView(Clone) RaportWindow(Clone)", "click RaportWindow(Clone)/Send");
-        // Leading Ivan out, the cop walks with no action of his own past the poster Ivan hung.
+        // Neither the cop on his way to the beat nor Ivan led to the car turns to the poster Ivan
+        // hung; leading him, the cop walks on with no action of his own.
         var cop = Police.instance.Cops[0];
         Assert.True(game.Until(() => cop.CurrentAction == null && cop.Target == tenant.transform && cop.IsKeepGoing(), 60));
-        game.Do("wait 10");
+        Assert.True(game.Until(() => Result.Complete, 60));
+        Assert.Equal(ReportResult.NpcPunishment.Arrest, Result.Punishment);
+        Assert.True(game.Until(() => !CommandRunner.Resolve("PoliceCar/Model").activeSelf, 20));
         Assert.DoesNotContain("Exception", game.Runner.Log);
     }
 
