@@ -65,11 +65,13 @@ public class MusicPlayer : BehaviourSingleton<MusicPlayer>
 
     public void Pause()
     {
+        m_PreventBackMusic = true;
         m_Source.Pause();
     }
 
     public void Resume()
     {
+        m_PreventBackMusic = false;
         m_Source.UnPause();
     }
 

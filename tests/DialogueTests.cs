@@ -134,6 +134,8 @@ public class DialogueTests
         Assert.Contains("You have been killed.", game.Do("show MessageBox"));
         game.Do("click MessageBox/Window/Ok", "wait 3");
         Assert.Contains("You are dead.", game.Do("show FinalScreen"));
+        // The ending pauses the music: no next track starts over it.
+        Assert.DoesNotContain("MusicPlayer plays", game.Do("show"));
         game.Do("wait 2", "key Return", "wait 2.5", "key Return", "wait 2");
         Assert.Equal("main_menu", game.Scene);
     }
