@@ -14,7 +14,7 @@ public static class Actions
     public static IEnumerator Rotate( this Transform transform, Vector3 eulerAngles, float time, Space relativeTo, CompleteDelegate complete = null )
     {
         Quaternion startQuaternion = transform.rotation;
-        Quaternion endQuaternion = transform.rotation * Quaternion.Euler(eulerAngles);
+        Quaternion endQuaternion = relativeTo == Space.Self ? transform.rotation * Quaternion.Euler(eulerAngles) : Quaternion.Euler(eulerAngles) * transform.rotation;
 
         float timer = 0;
 
@@ -62,10 +62,10 @@ public static class Actions
     public static IEnumerator SmoothDamp( this Transform transform, Vector3 position, float time, CompleteDelegate complete = null )
     {
         Vector3 startPosition = transform.localPosition;
+        // Velocity carries over between frames, so the move reaches the target in about time seconds.
+        Vector3 vel = new Vector3();
         while (!Misc.Approximately( position, transform.localPosition ))
         {
-            // Velocity starts at zero each frame, so no speed carries over between frames.
-            Vector3 vel = new Vector3();
             transform.localPosition = Vector3.SmoothDamp( transform.localPosition, position, ref vel, time );            
             yield return new YieldInstruction();
         }
@@ -106,11 +106,11 @@ public static class Actions
         Renderer[] renderers = gameObject.GetComponentsInChildren<Renderer>();
         CanvasRenderer[] canvasRenderers = gameObject.GetComponentsInChildren<CanvasRenderer>();
 
-        // Stops only once the lerp reaches toAlpha exactly, which Mathf.Lerp gives once timer/time
-        // reaches 1.
+        // Stops once alpha is toAlpha exactly: the frame timer reaches time sets it, as the lerp
+        // may round off beside it.
         while (alpha != toAlpha)
         {
-            alpha = Mathf.Lerp(fromAlpha, toAlpha, timer / time);
+            alpha = timer < time ? Mathf.Lerp(fromAlpha, toAlpha, timer / time) : toAlpha;
 
             foreach(var r in renderers)
             {
