@@ -159,7 +159,8 @@ public class RTSCameraController : MonoBehaviour, SaveLoadHandler
         else if (Input.GetMouseButton(0))
         {
             // Moves below the EventSystem drag threshold are ignored, so plain clicks do not pan.
-            if (Vector3.Distance(m_MouseDownPosition, Input.mousePosition) < EventSystem.current.pixelDragThreshold )
+            // Without an EventSystem there is no threshold.
+            if (EventSystem.current != null && Vector3.Distance(m_MouseDownPosition, Input.mousePosition) < EventSystem.current.pixelDragThreshold )
                 return;
 
 
@@ -338,7 +339,7 @@ public class RTSCameraController : MonoBehaviour, SaveLoadHandler
         // ScrollShift is in viewport units, so 0.1 scrolls when the cursor is in the outer tenth
         // of the screen on any side.
         Vector3 normalize = CameraObj.ScreenToViewportPoint(Input.mousePosition);
-        float delta = ScrollSpeed + Time.deltaTime;
+        float delta = ScrollSpeed * Time.deltaTime;
 
         float moveX = 0;
         float moveY = 0;
@@ -401,13 +402,19 @@ public class RTSCameraController : MonoBehaviour, SaveLoadHandler
 
     private bool IsLayer()
     {
+        // Without an EventSystem no UI lies under the cursor.
+        if (EventSystem.current == null)
+        {
+            return false;
+        }
+
         PointerEventData pointerData = new PointerEventData(EventSystem.current) {position = Input.mousePosition};
         List<RaycastResult> raycastResults = new List<RaycastResult>();
         EventSystem.current.RaycastAll(pointerData, raycastResults);
 
         foreach (var result in raycastResults)
         {
-            if (1 << result.gameObject.layer == BlockingMask.value)
+            if ((BlockingMask.value & 1 << result.gameObject.layer) != 0)
             {
                 return true;
             }
