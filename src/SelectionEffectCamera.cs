@@ -132,7 +132,7 @@ public class SelectionEffectCamera : MonoBehaviour
 
             {
                 // index counts submeshes across all selected renderers, so the five mask materials
-                // bound the draws in one refresh.
+                // bound the draws in one refresh; submeshes past the fifth are not drawn.
                 int index = 0;
 
                 foreach( var obj in m_SelectedObjects )
@@ -143,9 +143,9 @@ public class SelectionEffectCamera : MonoBehaviour
                     {
                         if( r && r.enabled && IsValidLayer( r.gameObject ) )
                         {
-                            Debug.Assert( index <= m_MaskMaterialsBuffer.Length, "Renderer " + r + " has too many materials" );
+                            Debug.Assert( index + r.sharedMaterials.Length <= m_MaskMaterialsBuffer.Length, "Renderer " + r + " has too many materials" );
 
-                            for( int i = 0; i < r.sharedMaterials.Length; i++ )
+                            for( int i = 0; i < r.sharedMaterials.Length && index < m_MaskMaterialsBuffer.Length; i++ )
                             {
                                 // Copying the texture keeps the source material's alpha shape in
                                 // the mask.
