@@ -169,5 +169,29 @@ public class DarkZoneRenderer : MonoBehaviour
             Refresh();
         }
     }
+
+    /// <summary>
+    /// Takes the command buffer off the camera and frees the material, so a disabled, destroyed or
+    /// reloaded renderer leaves no pass behind; the next render once enabled builds them again.
+    /// </summary>
+    void OnDisable()
+    {
+        if (m_CommandBuffer == null)
+        {
+            return;
+        }
+
+        if ((bool)Camera.main)
+        {
+            Camera.main.RemoveCommandBuffer(CameraEvent.AfterDepthTexture, m_CommandBuffer);
+        }
+        m_CommandBuffer = null;
+        // The material is made only when the buffer was filled with the effect on.
+        if (m_BlurMaterial != null)
+        {
+            DestroyImmediate(m_BlurMaterial);
+        }
+        NeedRefresh = true;
+    }
 #endregion
 }

@@ -103,9 +103,10 @@ public class OutlineSpriteRenderer : MonoBehaviour
         {
             m_CommandBuffer = new CommandBuffer();
             m_CommandBuffer.name = "OutlineEffect_Deferred";
-            // The buffer is attached to Camera.main, not to this component's own camera.
+            // The buffer is attached to Camera.main, not to this component's own camera, and runs
+            // after the opaque scene is drawn, on its image and depth.
             if (Camera.main)
-                Camera.main.AddCommandBuffer(CameraEvent.BeforeForwardOpaque, m_CommandBuffer);
+                Camera.main.AddCommandBuffer(CameraEvent.BeforeImageEffectsOpaque, m_CommandBuffer);
         }
         else
             m_CommandBuffer.Clear();
@@ -168,5 +169,22 @@ public class OutlineSpriteRenderer : MonoBehaviour
             m_NeedRefresh = false;
             Refresh();
         }
+    }
+
+    /// <summary>
+    /// Takes the command buffer off the camera and frees the materials, so a disabled, destroyed or
+    /// reloaded renderer leaves no pass behind; the next render once enabled builds them again.
+    /// </summary>
+    void OnDisable()
+    {
+        if (m_CommandBuffer == null)
+            return;
+
+        if (Camera.main)
+            Camera.main.RemoveCommandBuffer(CameraEvent.BeforeImageEffectsOpaque, m_CommandBuffer);
+        m_CommandBuffer = null;
+        DestroyImmediate(m_BlurMaterial);
+        DestroyImmediate(m_ApplyOutlineMaterial);
+        m_NeedRefresh = true;
     }
 }

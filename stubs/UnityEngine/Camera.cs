@@ -96,6 +96,11 @@ namespace UnityEngine
         {
             m_CommandBuffers.Add(new KeyValuePair<CameraEvent, CommandBuffer>(evt, buffer));
         }
+
+        public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer)
+        {
+            m_CommandBuffers.Remove(new KeyValuePair<CameraEvent, CommandBuffer>(evt, buffer));
+        }
     }
 
     public struct Resolution
