@@ -22,7 +22,6 @@ public class CutsceneBlur : MonoBehaviour
     void OnValidate()
     {
         var mat = GetComponent<Renderer>().sharedMaterial;
-        mat.SetVector("offsets", new Vector4(BlurSize / Screen.width, 0, 0, 0));
-        mat.SetVector("offsets", new Vector4(0, BlurSize / Screen.height, 0, 0));
+        mat.SetVector("offsets", new Vector4(BlurSize / Screen.width, BlurSize / Screen.height, 0, 0));
     }
 }

@@ -152,7 +152,7 @@ public class DarkZoneRenderer : MonoBehaviour
             {
                 // The mesh is placed at the collider centre and scaled to the collider size, so
                 // each zone needs both a MeshFilter and a MeshRenderer.
-                cb.DrawMesh(item.GetComponent<MeshFilter>().sharedMesh, Matrix4x4.TRS(item.transform.position + collider.center, item.transform.rotation, collider.size), item.GetComponent<MeshRenderer>().sharedMaterial);
+                cb.DrawMesh(item.GetComponent<MeshFilter>().sharedMesh, Matrix4x4.TRS(item.transform.TransformPoint(collider.center), item.transform.rotation, Vector3.Scale(collider.size, item.transform.lossyScale)), item.GetComponent<MeshRenderer>().sharedMaterial);
             }
         }
 
