@@ -83,13 +83,6 @@ public class BlackmailWindow : DropHandler<DossierItem>
 
     public void UpdateState(int val)
     {
-        // A directive and date are only required when none of the evidence is compromising
-        // material on this resident.
-        m_SendButton.interactable = m_NpcList.value > 0 && m_ApartmentsList.value > 0 && m_ObjectsList.value > 0 &&
-                                    m_Objects.Count > 0 &&
-                                    (m_DirectivesList.value > 0 && m_DatesList.value > 0 || HasCompromat()) &&
-                                    m_Items.Count > 0;
-
         if (m_NpcList.value > 0)
         {
             // The resident is found by display name, so two residents with the same name resolve
@@ -113,6 +106,13 @@ public class BlackmailWindow : DropHandler<DossierItem>
                 m_ObjectsList.options.Add(new DropdownEx.OptionData(item.Name));
             }
         }
+
+        // A directive and date are only required when none of the evidence is compromising
+        // material on this resident.
+        m_SendButton.interactable = m_NpcList.value > 0 && m_ApartmentsList.value > 0 && m_ObjectsList.value > 0 &&
+                                    m_Objects.Count > 0 &&
+                                    (m_DirectivesList.value > 0 && m_DatesList.value > 0 || HasCompromat()) &&
+                                    m_Items.Count > 0;
     }
 
     public void Close(bool ok)

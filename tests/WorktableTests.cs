@@ -141,6 +141,24 @@ public class WorktableTests
     }
 
     [Fact]
+    public void BlackmailWithEvidenceCompromisingTheTenantPickedLastNeedsNoDirective()
+    {
+        var game = Game.MainScreen();
+        game.Do("click apartment_02", "click MessageBox/Window/Ok", "wait 6", "click apartment_02", "click RentWindow/Ads/Ad(Clone)/Rent");
+        // Ivan's foreign jeans compromise him, not Anna.
+        var jeans = Resources.Load<InventoryItem>("Items/jeans");
+        Tenant.Data.Сompromising = new[] { jeans };
+        Dossier.instance.AddItem(Tenant, jeans);
+        game.Do("click Lodge/Props/Worktable", "click Sit at the desk", "wait 5", "click DossierNpcInfo(Clone)", "click worktable/Blackmail");
+        Fill(game, "BlackmailWindow(Clone)", "Tenant", "Anna Sidorova", "Apartment", "1", "Demand", "$100");
+        game.Do("drag npc_dossier/Forbidden/DossierForbiddenItemView(Clone) BlackmailWindow(Clone)");
+        var send = Game.Get<UnityEngine.UI.Button>("BlackmailWindow(Clone)/Send");
+        Assert.False(send.interactable);
+        game.Do("set BlackmailWindow(Clone)/Tenant Ivan Petrov");
+        Assert.True(send.interactable);
+    }
+
+    [Fact]
     public void PoliceSearchFinesATenantThenBeatsAndArrestsThePlayer()
     {
         Random.InitState(7);
