@@ -142,6 +142,7 @@ public class BubbleController : MonoBehaviour {
             m_StartTime = Time.time;
         } else if( m_Delay == -1 ) {
             SetAlpha(1);
+            m_StartTime = Time.time;
         } else {
             if (m_Hide > 0) {
                 m_Hide -= Time.deltaTime;
@@ -169,11 +170,12 @@ public class BubbleController : MonoBehaviour {
     public void ShowBubble(BubbleActions _action, Sprite _sprite, float _delay = -2, bool _negative = false, int important = -1) {
         HideAll();
 
-        m_Type = (int)_action;
-        // HideAll runs first, so None or a null sprite leaves every bubble hidden.
+        // HideAll runs first, so None or a null sprite leaves every bubble hidden; None keeps the
+        // last kind, since it has no renderers.
         if (_action == BubbleActions.None || _sprite == null) {
             return;
         }
+        m_Type = (int)_action;
 
         m_Frame[m_Type].GetComponent<Image>().enabled = !_negative;
         m_Negative[m_Type].GetComponent<Image>().enabled = _negative;
@@ -244,6 +246,7 @@ public class BubbleController : MonoBehaviour {
         m_Show = 0;
         m_Delay = 0;
         m_Hide = 0;
+        m_AlphaKoeff = 0;
 
         m_IsHidden = true;
     }

@@ -120,10 +120,17 @@ public class HouseTests
         var game = Game.MainScreen(3);
         var reading = Resources.FindObjectsOfTypeAll<NPCAction>().First(a => a.name == "read_samizdat");
         Assert.True(game.Until(() => Tenant.CurrentAction == reading && CommandRunner.Resolve("action/frame").activeInHierarchy, 10));
+        var frame = CommandRunner.Resolve("action/frame");
         Assert.Contains("icon <samizdat>", game.Do("show IconsLayer"));
         game.Do("click action/frame");
         Assert.True(Dossier.instance.GetDossier(Tenant).HasAction(reading));
         Assert.Equal("Npc/Samizdat", "Npc/" + Dossier.instance.GetDossier(Tenant).interests.First().interest.name);
+
+        // A bubble of no kind hides the shown one, and it stays hidden when the tenant hides and shows again.
+        frame.transform.parent.parent.GetComponent<BubbleController>().ShowBubble(BubbleController.BubbleActions.None, null);
+        Tenant.SetAlpha(0);
+        Tenant.SetAlpha(1);
+        Assert.False(frame.activeSelf);
 
         // Taking the camera out (the tenant lets the player in) gives the device back; the tenant's bubbles go.
         game.Do("key Mouse1", "click apartment_01/Door", "click Knock", "wait 8");
