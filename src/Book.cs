@@ -291,8 +291,8 @@ public class Book : BehaviourSingleton<Book>
                     if (!showed.Contains(item.Object))
                     {
                         showed.Add(item.Object);
-                        // Only Hard and Middle importance go into lists; any other level is not
-                        // shown here, so the yellow list stays empty.
+                        // Hard goes to the red list, Middle to the orange one, any other level to
+                        // the yellow one.
                         switch (item.Importance)
                         {
                         case Directive.Importance.Hard:
@@ -300,6 +300,9 @@ public class Book : BehaviourSingleton<Book>
                             break;
                         case Directive.Importance.Middle:
                             m_ForbiddenOrangeList.CreateItem<DirectiveItemView>().UpdateObject(item);
+                            break;
+                        default:
+                            m_ForbiddenYellowList.CreateItem<DirectiveItemView>().UpdateObject(item);
                             break;
                         }
                     }
@@ -321,6 +324,9 @@ public class Book : BehaviourSingleton<Book>
                             break;
                         case Directive.Importance.Middle:
                             m_ForbiddenOrangeList.CreateItem<DirectiveItemView>().UpdateAction(action);
+                            break;
+                        default:
+                            m_ForbiddenYellowList.CreateItem<DirectiveItemView>().UpdateAction(action);
                             break;
                         }
                     }

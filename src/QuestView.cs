@@ -65,18 +65,15 @@ public class QuestView : GroupedQuestView {
 
 			completion.CompleteConditions.Modify(condition => {
 				if(condition is TimedOutCondition){
-					// Timers are hooked only if the animator is initialized, so an inactive
-					// animator object means no timer.
-					if(!m_TimeAnimator.isInitialized)
-						return;
-
 					m_HasTimedCondition = true;
 
 					(condition as TimedOutCondition).Tick += (_remaining, _time) => {
 						// Remaining time is shown in hours: 7200 s shows 2.
 						m_TimeText.text = Mathf.RoundToInt(_remaining / 3600).ToString();
-						// The animator gets the elapsed share: 1800 s left of 3600 s gives 0.5.
-						m_TimeAnimator.SetFloat("koeff", 1f - _remaining / _time);
+						// The animator gets the elapsed share: 1800 s left of 3600 s gives 0.5. It
+						// is fed only while initialized; an inactive animator object skips it.
+						if(m_TimeAnimator.isInitialized)
+							m_TimeAnimator.SetFloat("koeff", 1f - _remaining / _time);
 					};
 				}
 			});

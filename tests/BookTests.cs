@@ -39,6 +39,9 @@ public class BookTests
         Assert.Contains("New \"New\"\n      Number \"Directive No. 2\"", page);
         Assert.DoesNotContain("No. 3", page);
 
+        // Directive No. 3 also forbids the foreign magazine at neither high nor medium importance.
+        var third = Game.Get<Directive>("Directive3");
+        third.ForbiddenObjects = new[] { third.ForbiddenObjects[0], new Directive.ForbiddenObject { Importance = Directive.Importance.Any, Object = Item("foreign_magazine") } };
         game.Do("click Telegram/Send", "wait 18.5");
         Assert.Equal(3, TimeManager.instance.day);
         page = game.Do("show Book/Directives/Content");
@@ -52,6 +55,7 @@ public class BookTests
         page = game.Do("show Book/Forbidden/Content");
         Assert.Matches("Red\n    DirectiveItemView\\(Clone\\)\n      Icon.*\n      Name \"Bible\"", page);
         Assert.Contains("Name \"Vodka\"\n      Importance \"Medium\"", page);
+        Assert.Contains("Yellow\n    DirectiveItemView(Clone)\n      Icon <foreign_magazine>\n      Name \"Foreign magazine\"\n      Importance \"Low\"", page);
         Assert.DoesNotContain("Jeans", page);
         Assert.DoesNotContain("Exception", game.Runner.Log);
     }
@@ -64,6 +68,9 @@ public class BookTests
         var tenant = Host.CommandRunner.Resolve("Tenant1").GetComponent<Npc>();
         var flat = Host.CommandRunner.Resolve("apartment_01").GetComponent<Apartment>();
         Assert.Contains("Text \"Inspection\"\n      Time \"12 h left\"", game.Do("wait 0.1", "click Telegram/Send", "show QuestLog"));
+        // The book shows the hours left as well.
+        Assert.Contains("text \"Search apartment 1\"\n            Mark\n        Time\n          Hours \"12\"", game.Do("click BookToggle", "click Book/Quests/Tab", "show Book/Quests/Content"));
+        game.Do("click BookToggle");
         Assert.True(game.Until(() => tenant.CurrentAction != null && tenant.CurrentAction.name == "go_to_work" && tenant.transform.position.x > 2, 30));
         game.Do("click apartment_01/Door", "click Unlock the door", "wait 3", "click apartment_01/Props/Wardrobe", "click Search");
         Assert.True(game.Until(() => Funds.instance.Money != 1000, 15));
