@@ -58,10 +58,10 @@ public class IconsLayer : MonoBehaviour {
         foreach (var pointer in m_Pointers) {
             var screenPoint = Camera.main.WorldToScreenPoint(pointer.Value.Anchor.position);
 
-            // A point behind the camera projects mirrored, so negating it makes the pointer face
-            // the side the anchor really is on.
+            // A point behind the camera projects mirrored through the screen's centre, so
+            // mirroring it back makes the pointer face the side the anchor really is on.
             if (screenPoint.z < 0) {
-                screenPoint = -screenPoint;
+                screenPoint = new Vector3(Camera.main.pixelWidth, Camera.main.pixelHeight) - screenPoint;
             }
 
             if (!m_Canvas.pixelRect.Contains(screenPoint)) {
@@ -133,9 +133,12 @@ public class IconsLayer : MonoBehaviour {
     /// </summary>
     public void RemoveIcon(RectTransform _icon, Transform _anchor) {
         var icon = m_Icons.FirstOrDefault(p => p.Value.Anchor == _anchor && p.Key == _icon);
-        m_Icons.Remove(icon.Key);
+        // An icon never registered (added while Enable was false) is only destroyed.
+        if (icon.Key != null) {
+            m_Icons.Remove(icon.Key);
+        }
 
-        Destroy(icon.Key.gameObject);
+        Destroy(_icon.gameObject);
     }
 
     /// <summary>
@@ -143,10 +146,13 @@ public class IconsLayer : MonoBehaviour {
     /// </summary>
     public void RemovePointer(Transform _anchor) {
         var pointer = m_Pointers.FirstOrDefault(p => p.Value.Anchor == _anchor);
-        m_Pointers.Remove(pointer.Key);
+        if (pointer.Key != null) {
+            m_Pointers.Remove(pointer.Key);
+        }
     }
     public GameObject GetPointer(Transform _anchor) {
         var pointer = m_Pointers.FirstOrDefault(p => p.Value.Anchor == _anchor);
-        return pointer.Key.gameObject;
+        // No pointer (none added while Enable was false) gives null.
+        return pointer.Key != null ? pointer.Key.gameObject : null;
     }
 }
