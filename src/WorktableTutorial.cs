@@ -41,7 +41,7 @@ public class WorktableTutorial : BaseBehaviour
     {
         // One view per step is needed; fewer views than steps let later indices fall outside the
         // array.
-        if (StepsViews.Length == 0 || StepsViews.Length > (int)Steps.StepsCount || StepsViews.Any(v => !v))
+        if (StepsViews.Length == 0 || StepsViews.Length < (int)Steps.StepsCount || StepsViews.Any(v => !v))
         {
             Debug.LogError("wrong number of steps");
             return;
