@@ -47,8 +47,8 @@ public class DossierView : MonoBehaviour {
 
 		m_NpcDossier.unread = false;
 
-		// A listener is added on each UpdateState call and never removed, so after several calls
-		// one click runs the fill several times.
+		// Each UpdateState replaces the listener of the last one, so one click runs the fill once.
+		m_CheatButton.onClick.RemoveAllListeners();
 		m_CheatButton.onClick.AddListener(() => {
 			// The cheat takes forbidden objects and actions only from the first directive.
 			foreach(Directive.ForbiddenObject forbidden in BehaviourSingleton<Directives>.instance.directives[0].ForbiddenObjects){

@@ -28,9 +28,8 @@ public abstract class DraggableDossierView<T> : MonoBehaviour, IEventSystemHandl
 	void IEndDragHandler.OnEndDrag(PointerEventData eventData){
 		OnEndDrag(eventData);
 		DestroyImage();
-		// Cleared for the DossierItem type whatever T is, so a DossierInterest drag leaves its
-		// static unchanged.
-		DropHandler<DossierItem>.draggingItem = null;
+		// Cleared for the dragged item's own type, as OnBeginDrag set it.
+		DropHandler<T>.draggingItem = default(T);
 	}
 
 	void IDragHandler.OnDrag(PointerEventData eventData){

@@ -175,8 +175,6 @@ public class ListView : MonoBehaviour
                 break;
 
             case ObservableCollectionEvent.Cleared:
-                // Destroy is deferred, so childCount and Length still count the old views until
-                // the end of the frame.
                 RemoveAllItems();
                 break;
         }
@@ -246,6 +244,7 @@ public class ListView : MonoBehaviour
         foreach (Transform child in transform)
             objectsToRemove.Add(child.gameObject);
 
-        objectsToRemove.ForEach(child => Destroy(child));
+        // Unparented first, as in RemoveItem, so new views and GetItem no longer meet them.
+        objectsToRemove.ForEach(child => { child.transform.parent = null; Destroy(child); });
     }
 }

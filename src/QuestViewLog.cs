@@ -181,7 +181,7 @@ public class QuestViewLog : GroupedQuestView
         Misc.Modify(Quests, quest => 
                     Misc.Modify(quest.Completions.SelectMany(c => c.CompleteConditions).Where(c => c.complete), c => OnConditionCompleted(c)));
         //анимация должна завершаться раньше чем уничтожится
-        if (Quests.All(q => q.complete)) StartCoroutine(DestroySelf());
+        if (Quests.Intersect(quests).Any(q => q.complete)) StartCoroutine(DestroySelf());
         // Always returns false, whatever the quests.
         return false;
     }
