@@ -123,8 +123,12 @@ public class Apartment : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, 
 		while (count-- > 0)
 		{
 			var id = (string)data.Dequeue();
-			// A name with no matching NPC adds null to the roomer list.
-			m_Roomers.Add(npcs.FirstOrDefault(n => n.Data.name.Equals(id)));
+			var roomer = npcs.FirstOrDefault(n => n.Data.name.Equals(id));
+			// A name with no matching NPC is skipped, so no null roomer is listed.
+			if (roomer != null)
+			{
+				m_Roomers.Add(roomer);
+			}
 		}
 
 		UpdateState();

@@ -48,7 +48,7 @@ public class CameraDeviceController : BaseBehaviour, IPointerEnterHandler, IPoin
             InventoryItemSpyDevice camera = Resources.FindObjectsOfTypeAll<InventoryItemSpyDevice>()
                                                      .FirstOrDefault(i => i.name.Equals(id));
 
-            if (!SetCamera(camera))
+            if (camera == null || !SetCamera(camera))
             {
                 Debug.LogError("Cannot load camera device " + id);
             }

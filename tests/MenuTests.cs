@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
@@ -95,6 +96,24 @@ public class MenuTests
         game.Do("click apartment_02/Door", "click Knock", "wait 12", "click Tenant2", "wait 3");
         Assert.Contains("Could you spare something to read?", game.Do("show Dialogue"));
         Assert.DoesNotMatch("Error|Exception", game.Runner.Log);
+        RemoveSaves();
+    }
+
+    [Fact]
+    public void ASaveNamingATenantAndADeviceTheGameLacksLoadsTheRest()
+    {
+        var game = Game.MainScreen();
+        RemoveSaves();
+        SaveLoadController.instace.Save();
+        string file = SaveLoadManager.GetSaves().Single();
+        var save = JObject.Parse(File.ReadAllText(file));
+        save["apartment_01"].Last["$content"] = "Tenant9";
+        save["apartment_01/CameraSlot"].First["$content"] = "camera9";
+        File.WriteAllText(file, save.ToString());
+        game.Do("key Escape", "click InGameMenu/Exit", "wait 0.1", "click Continue", "wait 1");
+        Assert.Empty(Game.Get<Apartment>("apartment_01").roomers);
+        Assert.Equal(-1, Game.Get<CameraDeviceController>("apartment_01/CameraSlot").CurrentLevel());
+        Assert.DoesNotContain("Exception", game.Runner.Log);
         RemoveSaves();
     }
 
