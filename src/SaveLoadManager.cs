@@ -92,12 +92,12 @@ public static class SaveLoadManager
     public static string BackupLastAutoSave()
     {
         // Backups are named after the last completed quest; an existing match adds a count suffix,
-        // e.g. two files give "name (3)".
+        // e.g. two files give "name (3)", and the count goes on past a name that is taken.
         string[] files = Directory.GetFileSystemEntries(m_Path, QuestManager.LastCompleteQuest + "*.save");
         string newName = QuestManager.LastCompleteQuest;
-        if (files.Length > 0)
+        for (int count = files.Length + 1; File.Exists(m_Path + newName + ".save"); count++)
         {
-            newName += " (" + (files.Length + 1) + ")";
+            newName = QuestManager.LastCompleteQuest + " (" + count + ")";
         }
 
         string path = m_Path + newName + ".save";

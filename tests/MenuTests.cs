@@ -78,6 +78,13 @@ public class MenuTests
         game.Do("click " + Row("Evidence", "Button"));
         Assert.Equal(new[] { "Autosave" }, SaveLoadManager.GetSaves().Select(Path.GetFileNameWithoutExtension));
         Assert.DoesNotMatch("Error|Exception", game.Runner.Log);
+
+        // A copy deleted from the middle of a series leaves the next copy a free number.
+        string quest = QuestManager.LastCompleteQuest;
+        game.Do("click SavesWindow/NewSave", "click SavesWindow/NewSave", "click SavesWindow/NewSave");
+        game.Do("click " + Row(quest + " (2)", "Button"), "click SavesWindow/NewSave");
+        Assert.Equal(new[] { quest, quest + " (3)", quest + " (4)", "Autosave" },
+            SaveLoadManager.GetSaves().Select(Path.GetFileNameWithoutExtension).OrderBy(n => n, StringComparer.Ordinal));
         RemoveSaves();
     }
 
