@@ -44,6 +44,10 @@ public class SearchableProps : BaseBehaviour, IPointerEnterHandler, IPointerExit
 	void SaveLoadHandler.OnLoad(Queue<object> data)
 	{
 		Broke = (bool)data.Dequeue();
+		if (Broke)
+		{
+			DoBroke();
+		}
 		GetComponent<Collider>().enabled = (bool)data.Dequeue();
 		Inventory.OnLoad(data);
 	}
@@ -64,6 +68,8 @@ public class SearchableProps : BaseBehaviour, IPointerEnterHandler, IPointerExit
 
 	private void OnDestroy()
 	{
+		// No pointer exit comes for a destroyed object, so it leaves the selection here.
+		SelectionEffectCamera.UnselectObject(gameObject);
 		if (IconsLayer.instance && m_BrokeIcon)
 		{
 			IconsLayer.instance.RemoveIcon(m_BrokeIcon.transform as RectTransform);
