@@ -9,7 +9,7 @@ public class ShopItems : BalanceObject
     public readonly InventoryItemSpyDevice[] Devices;
 
     [FullInspector.NotSerialized]
-    private List<ShopItem[]> m_AllItems = new List<ShopItem[]>();
+    private List<InventoryItem[]> m_AllItems = new List<InventoryItem[]>();
 
     public ShopItems()
     { }
@@ -17,13 +17,14 @@ public class ShopItems : BalanceObject
     protected override void OnEnable()
     {
         base.OnEnable();
+        m_AllItems = new List<InventoryItem[]> { Furniture, Devices };
     }
 
     /// <summary>
     /// Returns the first item across all arrays whose name equals id, or null. Null arrays are
     /// skipped, and the match is case-sensitive.
     /// </summary>
-    public ShopItem Find(string id)
+    public InventoryItem Find(string id)
     {
         if (m_AllItems != null)
             foreach (var m_Values in m_AllItems)
