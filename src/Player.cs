@@ -617,6 +617,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			{
 				m_FirstSteal = false;
 			});
+			return;
 		}
 		else
 		{
