@@ -145,8 +145,8 @@ public class Police : BehaviourSingleton<Police>, SaveLoadHandler
     /// <summary>
     /// If the car is already here, idle cops pick up work at once. Each one is counted out again in
     /// m_CarOut because it already went back to the car on finishing. A car still arriving or
-    /// leaving only queues the call. A car that is leaving never comes back for calls queued
-    /// meanwhile.
+    /// leaving only queues the call; a car that is leaving comes back for it once it is free
+    /// (Update).
     /// </summary>
     private void CarIn(bool force = false)
     {
@@ -298,10 +298,13 @@ public class Police : BehaviourSingleton<Police>, SaveLoadHandler
     }
 
     /// <summary>
-    /// Update runs only for calls that have started; Run starts a call once it is available.
+    /// Update runs only for calls that have started; Run starts a call once it is available. A
+    /// call queued while the car drove away brings it back once it is free.
     /// </summary>
     void Update()
     {
+        if (m_CarStates == CarStates.Free && m_CallQueue.Count > 0)
+            CarIn();
         foreach (var i in Cops)
         {
             var call = m_Calls[i];

@@ -158,11 +158,14 @@ public class WorktableTests
             return seen.Contains("npc_penalty");
         }, 40));
         Assert.Null(bed.Inventory.Find("jeans"));
-        Assert.True(game.Until(() => !CommandRunner.Resolve("PoliceCar/Model").activeSelf, 30));
+        var car = CommandRunner.Resolve("PoliceCar/Model");
+        // Called while the car drives away, the police come back once it is gone.
+        Assert.True(game.Until(() => car.activeSelf && !Police.instance.Cops.Any(c => c.gameObject.activeSelf), 30));
 
         int money = Funds.instance.money;
         Police.instance.StartBeatPlayer(null);
-        Assert.True(game.Until(() => Funds.instance.money == money - 300, 30));
+        Assert.True(game.Until(() => Funds.instance.money == money - 300, 60));
+        Assert.True(game.Until(() => !car.activeSelf, 30));
         Police.instance.StartArrestPlayer(null);
         Assert.True(game.Until(() => CommandRunner.Resolve("FinalScreen/Arrest").activeSelf, 40));
         Assert.DoesNotContain("Exception", game.Runner.Log);
