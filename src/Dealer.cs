@@ -18,9 +18,10 @@ public class Dealer : MonoBehaviour {
 	{
 		switch(command)
 		{
-		// Yarn command that opens this dealer's shop window.
+		// Yarn command that opens this dealer's shop window, when he is the one talked to.
 		case "show_dealer_inventory":
-			BehaviourSingleton<SceneGui>.instance.ShowNpcShopWindow(m_Npc);
+			if (BehaviourSingleton<Player>.instance.Interlocutor == m_Npc)
+				BehaviourSingleton<SceneGui>.instance.ShowNpcShopWindow(m_Npc);
 			break;
 		}
 	}

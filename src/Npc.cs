@@ -383,7 +383,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 			foreach (KeyValuePair<InventoryItemBase, int> item in Job.SaleItems)
 			{
 				SaleItems.Add(item.Key);
-				SaleItems.First().count = item.Value;
+				SaleItems.Find(item.Key.name).count = item.Value;
 			}
 		}
 		

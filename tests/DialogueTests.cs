@@ -54,6 +54,22 @@ public class DialogueTests
     }
 
     [Fact]
+    public void TheDealerSellsEachWareHisJobListsAndOnlyTheOneTalkedToOpensHisShop()
+    {
+        Random.InitState(7);
+        var game = new Game("main_menu");
+        // His job lists a second ware with its own count; Anna deals too.
+        Resources.Load<Job>("Npc/Orderly").SaleItems[Resources.Load<InventoryItemBase>("Items/vodka")] = 3;
+        game.Do("wait 0.5", "click NewGame", "key Space", "wait 5", "click Telegram/Send");
+        Game.Get<Npc>("Tenant2").gameObject.AddComponent<Dealer>();
+        game.Do("click apartment_01/Door", "click Knock", "wait 8", "click Tenant1", "wait 3", "click RightChoice", "click RightChoice1", "click RightChoice", "wait 0.1");
+        var shop = game.Do("show NpcShopWindow");
+        Assert.Contains("Caption \"Ivan Petrov\"", shop);
+        Assert.Matches("Medicine\n(.*\n){2}.*Count \"2\"\n.*vodka\n(.*\n){2}.*Count \"3\"", shop);
+        Assert.Equal("", game.Runner.Log);
+    }
+
+    [Fact]
     public void ATenantsSecretGoesToTheDossierAndTheMilitiaBeatsTheInformer()
     {
         var game = Start();
