@@ -8,10 +8,11 @@ public class AddNpcSaleItem : QuestAction
 
     public override void Run()
     {
-        // Takes the first NPC with this data. The check below prevents duplicate sale items.
+        // Takes the first NPC with this data, if one is here. The check below prevents duplicate
+        // sale items.
         var npc = Npc.GetAllNpcs().FirstOrDefault(n => n.Data.Equals(NpcData));
 
-        if (!npc.SaleItems.Contains(Item))
+        if (npc != null && !npc.SaleItems.Contains(Item))
         {
             npc.SaleItems.Add(Item);
         }

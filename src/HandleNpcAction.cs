@@ -18,8 +18,9 @@ public class HandleNpcAction : QuestAction
     public override void Run()
     {
         var npc = Npc.GetAllNpcs().FirstOrDefault(n => n.Data.Equals(Data));
-        // Debug.Assert does not stop execution. A missing NPC throws on the switch below.
+        // Debug.Assert does not stop execution, so a missing NPC is left here.
         Debug.Assert(npc != null, "Cannot find npc " + Data.name);
+        if (npc == null) return;
         switch (Type)
         {
             case HandleNpcActionType.Pause:

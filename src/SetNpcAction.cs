@@ -10,7 +10,8 @@ public class SetNpcAction : QuestAction
     {
         var npc = Npc.GetAllNpcs().FirstOrDefault(n => n.Data.Equals(NpcData));
 
-        // Forces Action on the first NPC whose data matches NpcData.
-        npc.ForceApplyAction(Action);
+        // Forces Action on the first NPC whose data matches NpcData, if one is here.
+        if (npc != null)
+            npc.ForceApplyAction(Action);
     }
 }
