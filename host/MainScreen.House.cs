@@ -193,7 +193,8 @@ namespace Host
             Way("camera_wp", go.transform, new Vector3(x + 1, flat.transform.position.y, 0));
             var camera = go.AddComponent<CameraDeviceController>();
             var view = Build.Obj("Level0", go.transform, flat.transform.position);
-            view.tag = "SpyCamera";
+            // The camera records: a bubble it shows can be clicked into the dossier (a spyhole only shows them).
+            view.tag = "SpyCameraRecord";
             view.layer = IgnoreRaycast;
             Build.Box(view, new Vector3(9, 3.5f, 3), true).center = new Vector3(0, 1.75f, 1.7f);
             view.SetActive(false);

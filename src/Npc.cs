@@ -1628,7 +1628,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		if (_collider.CompareTag("SpyCamera") || _collider.CompareTag("SpyCameraRecord"))
 		{
 			m_InSpyCamera = true;
-			m_InSpyCameraRecord = true;
+			m_InSpyCameraRecord |= _collider.CompareTag("SpyCameraRecord");
 		}
 		else if (_collider.CompareTag("Apartment"))
 		{

@@ -137,6 +137,21 @@ public class HouseTests
     }
 
     [Fact]
+    public void ThroughTheSpyholeTheTenantsBubblesShowButAClickRecordsNothing()
+    {
+        var game = Game.MainScreen(3);
+        var reading = Resources.FindObjectsOfTypeAll<NPCAction>().First(a => a.name == "read_samizdat");
+        // His flat's camera goes to flat 2; back from work, he is watched through his door's spyhole.
+        game.Do("click apartment_01/Door", "click Knock", "wait 8", "click apartment_01/CameraSlot", "click Take the camera out", "wait 6");
+        game.Do("click apartment_02/CameraSlot", "click camera", "wait 12");
+        Assert.True(game.Until(() => Tenant.transform.position.x < -6, 90));
+        game.Do("wait 2", "click apartment_01/Door", "click Peep through the spyhole");
+        Assert.True(game.Until(() => Tenant.CurrentAction == reading && CommandRunner.Resolve("action/frame").activeInHierarchy, 30));
+        game.Do("click action/frame");
+        Assert.False(Dossier.instance.GetDossier(Tenant).HasAction(reading));
+    }
+
+    [Fact]
     public void BrokenPropIsMendedAndATapIsNotPlantedUnderTheTenantsEyes()
     {
         var game = Game.MainScreen();
