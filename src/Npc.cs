@@ -1010,7 +1010,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 	
 	public bool ApplyAction(NPCAction _action, Transform _custom_target, Npc _partner, UnityAction _callback = null)
 	{
-		if (CheckStats(_action.Conditions) && ActionIsAvalible(_action) && ActionIsActive(_action))
+		if (_action != null && CheckStats(_action.Conditions) && ActionIsAvalible(_action) && ActionIsActive(_action))
 		{
 			AddToQueue(_action, _custom_target, _partner, _callback);
 			return true;
@@ -1073,7 +1073,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 			}
 		}
 
-		return Data.Items.FirstOrDefault(i => i.name == _id);
+		return Data.Items == null ? null : Data.Items.FirstOrDefault(i => i.name == _id);
 	}
 
 	private void AddToQueue(NPCAction _action, Transform _custom_target, Npc _partner, UnityAction _callback = null)
@@ -1551,7 +1551,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		else if (command == "show" || command == "hide")
 		{
 			string id = args[0];
-			SearchableProps props = apartment.GetComponentsInChildren<SearchableProps>(true).
+			SearchableProps props = apartment == null ? null : apartment.GetComponentsInChildren<SearchableProps>(true).
 				FirstOrDefault(s => s.name == id || s.m_Settings.name == id);
 			if (props)
 			{
@@ -1563,7 +1563,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 			}
 			
 		}
-		else if (command == "fullaccess")
+		else if (command == "fullaccess" && apartment != null)
 		{
 			apartment.FullAccess = true;
 			apartment.Access = true;

@@ -25,7 +25,7 @@ public abstract class QuestCondition : Condition
 
     protected void DescriptionChagend()
     {
-        if (Description == null)
+        if (Description == null || m_UpdateDescription == null)
             return;
         // The text passes through LC.T before DescriptionUpdater, so overrides receive the
         // localized text and can add progress to it.

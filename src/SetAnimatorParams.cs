@@ -34,7 +34,7 @@ public class SetAnimatorParams : QuestAction
                 }
                 else if (p.type == AnimatorControllerParameterType.Float)
                 {
-                    Animator.SetFloat(p.name, float.Parse(val));
+                    Animator.SetFloat(p.name, float.Parse(val, System.Globalization.CultureInfo.InvariantCulture));
                 }
             }
         });
