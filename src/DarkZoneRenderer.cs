@@ -92,7 +92,7 @@ public class DarkZoneRenderer : MonoBehaviour
         {
             m_CommandBuffer = new CommandBuffer();
             m_CommandBuffer.name = "DarkZone_Deferred";
-            if ((bool)Camera.main)
+            if (Camera.main)
             {
                 // The buffer is attached to Camera.main once, when it is created. If Camera.main
                 // is missing at that moment, the buffer is never attached.
@@ -148,7 +148,7 @@ public class DarkZoneRenderer : MonoBehaviour
         foreach (var item in m_Objects)
         {
             BoxCollider collider = item.GetComponent<BoxCollider>();
-            if ((bool)collider)
+            if (collider)
             {
                 // The mesh is placed at the collider centre and scaled to the collider size, so
                 // each zone needs both a MeshFilter and a MeshRenderer.
@@ -181,7 +181,7 @@ public class DarkZoneRenderer : MonoBehaviour
             return;
         }
 
-        if ((bool)Camera.main)
+        if (Camera.main)
         {
             Camera.main.RemoveCommandBuffer(CameraEvent.AfterDepthTexture, m_CommandBuffer);
         }

@@ -17,7 +17,7 @@ public class HueCube : MonoBehaviour
         Color[] colors = new Color[hueVariations];
 
         for(int i = 0; i < hueVariations; i++)
-            colors[i] = HSVtoRGB( (float) i / (float) hueVariations * 360f, 1f, 1f);
+            colors[i] = HSVtoRGB( (float) i / hueVariations * 360f, 1f, 1f);
 
         Color[] pbColors = pb.colors;
 
