@@ -19,8 +19,7 @@ public class Singleton<T> where T : new()
         {
             if (m_Instance == null)
             {
-                T obj = default(T);
-                m_Instance = (obj != null) ? obj : Activator.CreateInstance<T>();
+                m_Instance = new T();
             }
             return m_Instance;
         }
