@@ -61,7 +61,6 @@ public static class Actions
     /// </summary>
     public static IEnumerator SmoothDamp( this Transform transform, Vector3 position, float time, CompleteDelegate complete = null )
     {
-        Vector3 startPosition = transform.localPosition;
         // Velocity carries over between frames, so the move reaches the target in about time seconds.
         Vector3 vel = new Vector3();
         while (!Misc.Approximately( position, transform.localPosition ))

@@ -43,7 +43,6 @@ public static class Misc
     {
         Int32 h = seconds / 3600;
         Int32 m = seconds / 60 % 60;
-        Int32 s = seconds % 60;
 
         String res = String.Empty;
 
