@@ -34,8 +34,8 @@ public class RTSCameraController : MonoBehaviour, SaveLoadHandler
     private Vector2 m_CameraZ;
     private Vector2 m_CameraX;
     private Vector2 m_CameraY;
-    private float m_LenghY;
-    private float m_LenghX;
+    private float m_LengthY;
+    private float m_LengthX;
     private bool m_AutoZoom;
     private Action m_AutoZoomCallback;
 
@@ -53,7 +53,7 @@ public class RTSCameraController : MonoBehaviour, SaveLoadHandler
     private Transform m_Target;
 
     /// <summary>
-    /// The write order must match the read order in OnLoad. m_LenghX and the upper zoom limit are
+    /// The write order must match the read order in OnLoad. m_LengthX and the upper zoom limit are
     /// not saved, so they keep the values set in Start.
     /// </summary>
     void SaveLoadHandler.OnSave(Queue<object> data)
@@ -61,7 +61,7 @@ public class RTSCameraController : MonoBehaviour, SaveLoadHandler
         data.Enqueue(CameraObj.transform.localPosition);
         data.Enqueue(m_CameraX);
         data.Enqueue(m_CameraY);
-        data.Enqueue(m_LenghY);
+        data.Enqueue(m_LengthY);
         data.Enqueue(m_CameraZ.x);
     }
 
@@ -74,7 +74,7 @@ public class RTSCameraController : MonoBehaviour, SaveLoadHandler
 
         m_CameraX = (Vector2)data.Dequeue();
         m_CameraY = (Vector2)data.Dequeue();
-        m_LenghY = (float) data.Dequeue();
+        m_LengthY = (float) data.Dequeue();
         m_CameraZ.x = (float)data.Dequeue();
     }
 
@@ -98,11 +98,11 @@ public class RTSCameraController : MonoBehaviour, SaveLoadHandler
         // instance is only set in Start, so it is not available to other Awake methods.
         instance = this;
 
-        Camera camers = GetComponentInChildren<Camera>();
+        Camera camera = GetComponentInChildren<Camera>();
 
         if (CameraObj == null)
         {
-            CameraObj = camers;
+            CameraObj = camera;
         }
         m_CameraZ = new Vector2(ZMin, ZMax);
 
@@ -126,8 +126,8 @@ public class RTSCameraController : MonoBehaviour, SaveLoadHandler
         m_CameraX = new Vector2(-size.x / 2 + offset.x, size.x / 2 + offset.x);
         m_CameraY = new Vector2(-size.y / 2 + offset.y, size.y / 2 + offset.y);
 
-        m_LenghY = size.y;
-        m_LenghX = size.x;
+        m_LengthY = size.y;
+        m_LengthX = size.x;
     }
 
     // Update is called once per frame
@@ -166,7 +166,7 @@ public class RTSCameraController : MonoBehaviour, SaveLoadHandler
 
             if (m_StartDrag)
             {
-                CameraDarg(m_MouseDownPosition - Input.mousePosition);
+                CameraDrag(m_MouseDownPosition - Input.mousePosition);
 
                 // The delta is taken from last frame's mouse position, not from the press point.
                 m_MouseDownPosition = Input.mousePosition;
@@ -181,8 +181,8 @@ public class RTSCameraController : MonoBehaviour, SaveLoadHandler
     /// </summary>
     private float CalcMaxZ()
     {
-        return Math.Min(Curve.Evaluate(m_SmoothDamp.y/m_LenghY)*CurvePower + m_CameraZ.y,
-                    m_SmoothDamp.y < CurveHTreshold ? float.MaxValue : CurveH.Evaluate(m_SmoothDamp.x/m_LenghX) * CurvePowerH + m_CameraZ.y);
+        return Math.Min(Curve.Evaluate(m_SmoothDamp.y/m_LengthY)*CurvePower + m_CameraZ.y,
+                    m_SmoothDamp.y < CurveHTreshold ? float.MaxValue : CurveH.Evaluate(m_SmoothDamp.x/m_LengthX) * CurvePowerH + m_CameraZ.y);
     }
 
     private void LateUpdate()
@@ -305,7 +305,7 @@ public class RTSCameraController : MonoBehaviour, SaveLoadHandler
         m_CameraZ.x = ZMin;
     }
 
-    private void CameraDarg(Vector3 _delta)
+    private void CameraDrag(Vector3 _delta)
     {
         if (IsBlocked())
         {
@@ -378,21 +378,21 @@ public class RTSCameraController : MonoBehaviour, SaveLoadHandler
         for (int i = 0; i < Curve.length-1; i++)
         {
             Gizmos.DrawLine(
-                transform.position + new Vector3(0, Curve.keys[i].time * m_LenghY, Curve.keys[i].value * CurvePower + ZMax),
-                transform.position + new Vector3(0, Curve.keys[i + 1].time * m_LenghY, Curve.keys[i + 1].value * CurvePower + ZMax)
+                transform.position + new Vector3(0, Curve.keys[i].time * m_LengthY, Curve.keys[i].value * CurvePower + ZMax),
+                transform.position + new Vector3(0, Curve.keys[i + 1].time * m_LengthY, Curve.keys[i + 1].value * CurvePower + ZMax)
                 );
         }
 
         for (int i = 0; i < CurveH.length-1; i++)
         {
             Gizmos.DrawLine(
-                transform.position + new Vector3(CurveH.keys[i].time * m_LenghX, 0, CurveH.keys[i].value * CurvePowerH + ZMax),
-                transform.position + new Vector3(CurveH.keys[i+1].time * m_LenghX, 0, CurveH.keys[i+1].value * CurvePowerH + ZMax)
+                transform.position + new Vector3(CurveH.keys[i].time * m_LengthX, 0, CurveH.keys[i].value * CurvePowerH + ZMax),
+                transform.position + new Vector3(CurveH.keys[i+1].time * m_LengthX, 0, CurveH.keys[i+1].value * CurvePowerH + ZMax)
                 );
         }
 
         Gizmos.color = Color.red;
-        Gizmos.DrawLine(transform.position + new Vector3(-m_LenghX/2, CurveHTreshold, ZMax), transform.position + new Vector3(m_LenghX/2,CurveHTreshold, ZMax));
+        Gizmos.DrawLine(transform.position + new Vector3(-m_LengthX/2, CurveHTreshold, ZMax), transform.position + new Vector3(m_LengthX/2,CurveHTreshold, ZMax));
     }
 
     private bool IsAutoZoom()
