@@ -317,7 +317,6 @@ public class RTSCameraController : MonoBehaviour, SaveLoadHandler
             return;
         }
 
-        Vector3 current = Input.mousePosition;
         // The drag is scaled to viewport units times DragSpeed, so pan speed does not depend on
         // screen resolution.
         Vector3 worldSpace = CameraObj.ScreenToViewportPoint(_delta)*DragSpeed;
