@@ -115,16 +115,16 @@ public class DarkZoneRenderer : MonoBehaviour
         }
         
         CommandBuffer cb = m_CommandBuffer;
-        int tmpRT1 = Shader.PropertyToID("_DarkZoneTemp");
+        int tempRT = Shader.PropertyToID("_DarkZoneTemp");
         // A size of -1, -1 means the temporary target matches the camera's pixel size.
-        cb.GetTemporaryRT(tmpRT1, -1, -1);
+        cb.GetTemporaryRT(tempRT, -1, -1);
         if (UseZ)
         {
-            cb.SetRenderTarget(tmpRT1, BuiltinRenderTextureType.Depth);
+            cb.SetRenderTarget(tempRT, BuiltinRenderTextureType.Depth);
         }
         else
         {
-            cb.SetRenderTarget(tmpRT1);
+            cb.SetRenderTarget(tempRT);
         }
         // Clearing to white first means that only the "light_zone" meshes drawn with LightMask
         // change this mask.
@@ -156,7 +156,7 @@ public class DarkZoneRenderer : MonoBehaviour
             }
         }
 
-        cb.ReleaseTemporaryRT(tmpRT1);
+        cb.ReleaseTemporaryRT(tempRT);
     }
 
     void OnPreRender()
