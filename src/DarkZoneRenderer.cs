@@ -92,7 +92,7 @@ public class DarkZoneRenderer : MonoBehaviour
         {
             m_CommandBuffer = new CommandBuffer();
             m_CommandBuffer.name = "DarkZone_Deferred";
-            if ((bool)Camera.main)
+            if (Camera.main)
             {
                 // The buffer is attached to Camera.main once, when it is created. If Camera.main
                 // is missing at that moment, the buffer is never attached.
@@ -115,16 +115,16 @@ public class DarkZoneRenderer : MonoBehaviour
         }
         
         CommandBuffer cb = m_CommandBuffer;
-        int tmpRT1 = Shader.PropertyToID("_DarkZoneTemp");
+        int tempRT = Shader.PropertyToID("_DarkZoneTemp");
         // A size of -1, -1 means the temporary target matches the camera's pixel size.
-        cb.GetTemporaryRT(tmpRT1, -1, -1);
+        cb.GetTemporaryRT(tempRT, -1, -1);
         if (UseZ)
         {
-            cb.SetRenderTarget(tmpRT1, BuiltinRenderTextureType.Depth);
+            cb.SetRenderTarget(tempRT, BuiltinRenderTextureType.Depth);
         }
         else
         {
-            cb.SetRenderTarget(tmpRT1);
+            cb.SetRenderTarget(tempRT);
         }
         // Clearing to white first means that only the "light_zone" meshes drawn with LightMask
         // change this mask.
@@ -148,7 +148,7 @@ public class DarkZoneRenderer : MonoBehaviour
         foreach (var item in m_Objects)
         {
             BoxCollider collider = item.GetComponent<BoxCollider>();
-            if ((bool)collider)
+            if (collider)
             {
                 // The mesh is placed at the collider centre and scaled to the collider size, so
                 // each zone needs both a MeshFilter and a MeshRenderer.
@@ -156,7 +156,7 @@ public class DarkZoneRenderer : MonoBehaviour
             }
         }
 
-        cb.ReleaseTemporaryRT(tmpRT1);
+        cb.ReleaseTemporaryRT(tempRT);
     }
 
     void OnPreRender()
@@ -181,7 +181,7 @@ public class DarkZoneRenderer : MonoBehaviour
             return;
         }
 
-        if ((bool)Camera.main)
+        if (Camera.main)
         {
             Camera.main.RemoveCommandBuffer(CameraEvent.AfterDepthTexture, m_CommandBuffer);
         }
