@@ -12,7 +12,7 @@ public class AddPosterCondition : QuestCondition
     public override void OnActivated()
     {
         m_Count = Count;
-        DescriptionChagend();
+        DescriptionChanged();
     }
 
     /// <summary>
@@ -24,7 +24,7 @@ public class AddPosterCondition : QuestCondition
         if (ItemU == null || ItemU.name.Equals(item.name))
         {
             m_Count+=_count;
-            DescriptionChagend();
+            DescriptionChanged();
             return m_Count <= 0;
         }
         return false;

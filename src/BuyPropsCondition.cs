@@ -13,7 +13,7 @@ public class BuyPropsCondition : QuestCondition
     public override void OnActivated()
     {
         m_Count = Count;
-        DescriptionChagend();
+        DescriptionChanged();
     }
 
     /// <summary>
@@ -24,7 +24,7 @@ public class BuyPropsCondition : QuestCondition
         if (ItemU == null || item.Equals(ItemU))
         {
             m_Count--;
-            DescriptionChagend();
+            DescriptionChanged();
         }
 
         // Once the remainder reaches zero, any later item also returns true.

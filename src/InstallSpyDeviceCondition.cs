@@ -22,7 +22,7 @@ public class InstallSpyDeviceCondition : QuestCondition
        // m_Count holds how many devices remain. Resetting it on activation starts progress from
        // zero.
        m_Count = Count;
-       DescriptionChagend();
+       DescriptionChanged();
    }
 
    public bool CheckCondition (InventoryItemSpyDevice item, Apartment apartment, int _count)
@@ -34,7 +34,7 @@ public class InstallSpyDeviceCondition : QuestCondition
                 // _count is expected to be negative per install. With Count 3, three calls of -1
                 // bring m_Count to 0 and complete.
                 m_Count += _count;
-                DescriptionChagend();
+                DescriptionChanged();
                 return m_Count <= 0;
             }
         }

@@ -17,13 +17,13 @@ public abstract class QuestCondition : Condition
     /// The new listener gets the current description at once, so the UI need not wait for the next
     /// change.
     /// </summary>
-    public void ListenChages(Action<String> _callback)
+    public void ListenChanges(Action<String> _callback)
     {
         m_UpdateDescription += _callback;
-        DescriptionChagend();
+        DescriptionChanged();
     }
 
-    protected void DescriptionChagend()
+    protected void DescriptionChanged()
     {
         if (Description == null || m_UpdateDescription == null)
             return;

@@ -22,7 +22,7 @@ public class TakeObjectCondition : QuestCondition
             // _count is expected to be negative. With Count 2, two calls of -1 reach 0, and
             // further calls stay complete.
             m_Count += _count;
-            DescriptionChagend();
+            DescriptionChanged();
             return m_Count <= 0;
         }
         return false;
@@ -31,7 +31,7 @@ public class TakeObjectCondition : QuestCondition
     public override void OnActivated()
     {
         m_Count = Count;
-        DescriptionChagend();
+        DescriptionChanged();
     }
 
     protected override string DescriptionUpdater(string description)
