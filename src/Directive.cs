@@ -83,11 +83,11 @@ public class Directive : fiStateBehaviour
 
     public bool IsForbidden(InventoryItemBase item)
     {
-        foreach (var fobgProp in ForbiddenObjects)
+        foreach (var fObj in ForbiddenObjects)
         {
             // Every entry must have an Object set, because Compare is called on it without a null
             // check.
-            if (fobgProp.Object.Compare(item))
+            if (fObj.Object.Compare(item))
                 return true;
         }
 

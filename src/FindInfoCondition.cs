@@ -50,8 +50,8 @@ public class FindInfoCondition : QuestCondition
         return (DataU == null || DataU.Equals(_data)) && (ItemU == null || ItemU.name.Equals(_item.name));
     }
 
-    public bool CheckCondition(NPCData _data, NPCAction _acton)
+    public bool CheckCondition(NPCData _data, NPCAction _action)
     {
-        return (DataU == null || DataU.Equals(_data)) && (ActionU == null || ActionU.Equals(_acton));
+        return (DataU == null || DataU.Equals(_data)) && (ActionU == null || ActionU.Equals(_action));
     }
 }

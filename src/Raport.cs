@@ -61,12 +61,12 @@ public class Raport
             {
 				// An empty item list fails; every item must be about this npc, and each action or
 				// object must be forbidden by the directive.
-				var success1 = items.Length > 0;
+				var itemsMatch = items.Length > 0;
 				foreach (var item in items)
                 {
                     if (item.Npc != npc)
                     {
-                        success1 = false;
+                        itemsMatch = false;
                         break;
                     }
                     if (item.Action != null)
@@ -82,18 +82,18 @@ public class Raport
 						}
 						else
                         {
-                            success1 = false;
+                            itemsMatch = false;
                             break;
                         }
                     }
                     if (item.Item != null &&
                         d.ForbiddenObjects.FirstOrDefault(i => item.Item.name.Equals(i.Object.name)) == null)
                     {
-                        success1 = false;
+                        itemsMatch = false;
                         break;
                     }
                 }
-                if (success1)
+                if (itemsMatch)
                 {
 					
                     success = true;
