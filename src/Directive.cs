@@ -83,11 +83,11 @@ public class Directive : fiStateBehaviour
 
     public bool IsForbidden(InventoryItemBase item)
     {
-        foreach (var fObj in ForbiddenObjects)
+        foreach (var forbiddenObject in ForbiddenObjects)
         {
             // Every entry must have an Object set, because Compare is called on it without a null
             // check.
-            if (fObj.Object.Compare(item))
+            if (forbiddenObject.Object.Compare(item))
                 return true;
         }
 
