@@ -19,7 +19,7 @@ public class FurnitureCell : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 
 	public ShopItem ShopItem { get; private set; }
 	public Transform Item { get; private set; }
-    public Apartment apartmet{ get; private set; }
+    public Apartment apartment{ get; private set; }
 
 	void IPointerDownHandler.OnPointerDown(PointerEventData eventData) {
         var cursorItem = FurnitureController.instance.GetCursorItem();
@@ -60,19 +60,19 @@ public class FurnitureCell : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 		m_Collider = GetComponentsInChildren<Collider>(true);
 		m_Renderer = GetComponentsInChildren<Renderer>(true);
 		m_Canvas = GetComponentsInChildren<Canvas>(true);
-		apartmet = GetComponentInParent<Apartment>();
+		apartment = GetComponentInParent<Apartment>();
 	}
 
 	// Update is called once per frame
 	void Update () {
 	}
 
-	public bool IsEmpy(){
+	public bool IsEmpty(){
 		return Item == null;
 	}
 
     public bool CanInstall() {
-        return apartmet != null;
+        return apartment != null;
     }
 
 	/// <summary>

@@ -30,7 +30,7 @@ public class FurnitureController : MonoBehaviour {
             cell.ShowButtons(false);
             // Only empty cells of the matching size that belong to an apartment and are not an Npc
             // target accept the item.
-            if (cell.ItemSize == m_ShopItem.m_Size && cell.IsEmpy() && cell.CanInstall() && NobodyUseIt(cell.Item)) {
+            if (cell.ItemSize == m_ShopItem.m_Size && cell.IsEmpty() && cell.CanInstall() && NobodyUseIt(cell.Item)) {
 				cell.Enable(true);
 			}
 		}
@@ -50,7 +50,7 @@ public class FurnitureController : MonoBehaviour {
     {
         foreach( var cell in m_Cells )
         {
-            if ( cell.ItemSize == shopItem.m_Size && cell.IsEmpy() && cell.CanInstall() && cell.apartmet.Equals( apartment ) ) {
+            if ( cell.ItemSize == shopItem.m_Size && cell.IsEmpty() && cell.CanInstall() && cell.apartment.Equals( apartment ) ) {
                 return true;
             }
         }
@@ -121,7 +121,7 @@ public class FurnitureController : MonoBehaviour {
         foreach (var cell in m_Cells) {
             cell.Enable(false);
             cell.ShowButtons(false);
-            if (cell.ItemSize == m_ShopItem.m_Size && cell.IsEmpy() && cell.CanInstall() && cell.apartmet.Equals( apartment ) ) {
+            if (cell.ItemSize == m_ShopItem.m_Size && cell.IsEmpty() && cell.CanInstall() && cell.apartment.Equals( apartment ) ) {
                 cell.InstallByNpc(m_ShopItem);
                 break;
             }

@@ -97,7 +97,7 @@ public class ShopTests
         var game = Game.MainScreen();
         // A cell's shop button opens the shop for that cell; a piece of its size bought stands in it.
         game.Do("click Hud/Furniture", "click Stand/Cell/Canvas/Shop", "click ShopWindow/Pieces/TV", "click ShopWindow/Close");
-        Assert.True(Game.Get<FurnitureCell>("Stand/Cell").IsEmpy());
+        Assert.True(Game.Get<FurnitureCell>("Stand/Cell").IsEmpty());
         game.Do("click Slot/Cell/Canvas/Shop", "click ShopWindow/Pieces/TV");
         Assert.Equal(0, Time.timeScale);
         game.Do("click Hud/Furniture", "wait 0.1");
@@ -107,7 +107,7 @@ public class ShopTests
 
         // From the HUD's shop the piece follows the cursor: only a free cell of its size takes it.
         game.Do("click Hud/Shop", "click ShopWindow/Pieces/Wardrobe", "click Stand/Cell");
-        Assert.True(Game.Get<FurnitureCell>("Stand/Cell").IsEmpy());
+        Assert.True(Game.Get<FurnitureCell>("Stand/Cell").IsEmpty());
         Assert.True(Game.Get<Collider>("Corner/Cell").enabled);
         Assert.False(Game.Get<Collider>("Slot/Cell").enabled);
         game.Do("click Corner/Cell");
