@@ -187,7 +187,7 @@ public class SceneGui : BehaviourSingleton<SceneGui> {
         return transform.FindChild(path).gameObject;
     }
 
-    public void ShowPropsInventoty(SearchableProps o)
+    public void ShowPropsInventory(SearchableProps o)
     {
         m_PropsInventoryWindow.Show(o);
     }

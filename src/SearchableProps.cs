@@ -119,7 +119,7 @@ public class SearchableProps : BaseBehaviour, IPointerEnterHandler, IPointerExit
 				QuestManager.instance.InvokeCondition<FindObjectCondition>(Apartment, this, item);
 			}
 		}
-		SceneGui.instance.ShowPropsInventoty(this);
+		SceneGui.instance.ShowPropsInventory(this);
 	}
 	
 	public void DoBroke()
