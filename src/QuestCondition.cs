@@ -17,7 +17,7 @@ public abstract class QuestCondition : Condition
     /// The new listener gets the current description at once, so the UI need not wait for the next
     /// change.
     /// </summary>
-    public void ListenChages(Action<String> _callback)
+    public void ListenChanges(Action<String> _callback)
     {
         m_UpdateDescription += _callback;
         DescriptionChagend();

@@ -46,7 +46,7 @@ public class QuestView : GroupedQuestView {
 			if(completion.Show){
 				m_HasConditions = true;
 				m_Conditions.Append<Transform, QuestCondition>(completion.CompleteConditions, (transform, condition) => {
-					condition.ListenChages(_description => {
+					condition.ListenChanges(_description => {
 						transform.FindChild("text").GetComponent<Text>().text = _description;
 					});			
 					condition.CompleteEvent += OnConditionCompleted;

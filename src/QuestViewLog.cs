@@ -49,7 +49,7 @@ public class QuestViewLog : GroupedQuestView
                 m_HasArrowButton = true;
                 m_Conditions.Append<Transform, QuestCondition>(completion.CompleteConditions, (transform, condition) =>
                     {
-                        condition.ListenChages(description =>
+                        condition.ListenChanges(description =>
                                 transform.FindChild("text").GetComponent<Text>().text = description);
                         condition.CompleteEvent += OnConditionCompleted;
                     });
