@@ -53,7 +53,7 @@ public class Book : BehaviourSingleton<Book>
     private Apartment[]           m_Apartments;
     private bool                  m_ReportResultsInitialized;
     private bool                  m_DossierInitialized;
-    private bool                  m_EconimicsInitialized;
+    private bool                  m_EconomicsInitialized;
     private bool                  m_Init;
 
     void Start()
@@ -115,9 +115,9 @@ public class Book : BehaviourSingleton<Book>
 
         m_EconomicsPage.OnSelected.AddListener(() =>
             {
-                if (!m_EconimicsInitialized)
+                if (!m_EconomicsInitialized)
                 {
-                    m_EconimicsInitialized = true;
+                    m_EconomicsInitialized = true;
                     UpdateEconomics();
                 }
             });

@@ -68,7 +68,7 @@ public class ToolTipContent : MonoBehaviour {
         if (m_LayoutUpdates > 0)
         {
             m_LayoutUpdates--;
-            m_Image.transform.position = ChoisePosition();
+            m_Image.transform.position = ChoosePosition();
         }
 
         if (m_Image.gameObject.activeSelf)
@@ -97,7 +97,7 @@ public class ToolTipContent : MonoBehaviour {
         set { m_Text.text = LC.T(value); }
     }
 
-    Vector2 ChoisePosition()
+    Vector2 ChoosePosition()
     {
         // Places the hint beside the cursor, turning the pivot so it opens left or up when it
         // would leave the screen.
