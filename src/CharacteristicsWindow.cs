@@ -26,7 +26,7 @@ public class CharacteristicsWindow : DropHandler<DossierInterest>
 	List<Job> m_JobsData   = new List<Job>();
 	List<string> m_StartFamilyList = new List<string>();
 	public static GameObject Show(Transform parent, GameObject prefab) {
-		GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+		GameObject go = Instantiate(prefab);
 		go.transform.parent = parent;
 		go.transform.position = prefab.transform.position;
 		go.transform.localScale = Vector3.one;
@@ -118,7 +118,7 @@ public class CharacteristicsWindow : DropHandler<DossierInterest>
 	}
 
 	protected override void OnDragEnter() {
-		if (CanDrop(DropHandler<DossierInterest>.draggingItem))
+		if (CanDrop(draggingItem))
 			m_SelectEffect.enabled = true;
 	}
 

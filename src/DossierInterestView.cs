@@ -11,7 +11,7 @@ public class DossierInterestView : DraggableDossierView<DossierInterest>{
 	/// back to 1 over 0.2 s, then calls callback.
 	/// </summary>
 	public static void PulseImage(MonoBehaviour behaviour, Image _image, System.Action callback = null){
-		var img = Instantiate(_image) as Image;
+		var img = Instantiate(_image);
 		img.transform.SetParent(_image.transform);
 		img.rectTransform.anchoredPosition3D = Vector3.zero;
 		// A zero sizeDelta makes the copy match its parent's rect, assuming it is anchored to

@@ -38,8 +38,7 @@ public class IconsLayer : MonoBehaviour {
 
 
     public BubbleController CreateBubbles() {
-        var clone = (Instantiate(Bubbles) as BubbleController).GetComponent<BubbleController>();
-        return clone;
+        return Instantiate(Bubbles).GetComponent<BubbleController>();
     }
 
     void OnDestroy() {
