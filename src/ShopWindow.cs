@@ -35,19 +35,18 @@ public class ShopWindow : MonoBehaviour
         if (items != null)
             foreach (var value in items)
             {
-                GameObject gameObject = Instantiate(m_CellPrefab) as GameObject;
+                GameObject cell = Instantiate(m_CellPrefab);
                 // false keeps the prefab's local layout rather than its world position.
-                gameObject.transform.SetParent(list.transform, false);
+                cell.transform.SetParent(list.transform, false);
 
-                ShopCell shopCell = gameObject.GetComponent<ShopCell>();
+                ShopCell shopCell = cell.GetComponent<ShopCell>();
                 shopCell.m_Item = value;
                 m_Cells.Add(shopCell);
 
-                Toggle toggle = shopCell.m_SelectButtonDisabled;
                 // Both toggles share the window's group, so only one item is selected at a time.
                 ToggleGroup group = GetComponent<ToggleGroup>();
                 shopCell.m_SelectButton.group = group;
-                toggle.group = group;
+                shopCell.m_SelectButtonDisabled.group = group;
             }
     }
 
