@@ -239,9 +239,8 @@ public class BlackmailWindow : DropHandler<DossierItem>
 
     bool HasCompromat()
     {
-        foreach (var entry in m_Items)
+        foreach (var item in m_Items)
         {
-            var item = entry;
             // Compromising material is matched by name, not by reference, so copies of the same
             // item count.
             if (item.Item != null && m_Npc.Data.Сompromising.Count(i => i.name.Equals(item.Item.name)) > 0)

@@ -67,7 +67,7 @@ public class Book : BehaviourSingleton<Book>
             m_DossierApartmentsList.CreateItem<DossierApartmentInfo>().SetApartment(apartment);
         }
 
-        var components = this.GetComponents<GroupedQuestViewsController>();
+        var components = GetComponents<GroupedQuestViewsController>();
         var activeViewsController = components.Where(vc => vc.ActiveQuests).FirstOrDefault();
         var inactiveViewsController = components.Where(vc => !vc.ActiveQuests).FirstOrDefault();
 

@@ -295,7 +295,6 @@ public class BubbleController : MonoBehaviour {
         }
         foreach (var frame in m_Frame) {
             var ped = eventData as PointerEventData;
- 			var obj = ped.pointerCurrentRaycast.gameObject;
  			// Only a click that lands on one of the frames counts; the click effect and the
  			// "clicked" trigger run only when the Npc accepts the click.
  			if (ped.pointerCurrentRaycast.gameObject.Equals(frame.gameObject)) {

@@ -7,10 +7,9 @@ public class FormLink : MonoBehaviour {
 	
 	public FormLink()
 	{
-		Dictionary<SystemLanguage, string> urlsD = new Dictionary<SystemLanguage, string>();
-		urlsD.Add(SystemLanguage.Russian, "https://feedback.example/to/russian-form");
-		urlsD.Add(SystemLanguage.English, "https://feedback.example/to/english-form");
-		urls = urlsD;
+		urls = new Dictionary<SystemLanguage, string>();
+		urls.Add(SystemLanguage.Russian, "https://feedback.example/to/russian-form");
+		urls.Add(SystemLanguage.English, "https://feedback.example/to/english-form");
 	}
 	
 	public void OnClick() 

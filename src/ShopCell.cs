@@ -73,7 +73,6 @@ public class ShopCell : MonoBehaviour
         }
         else if (m_Item is InventoryItemFurniture)
         {
-            var m_Furniture = m_Item as InventoryItemFurniture;
             var allNpc = Npc.GetAllNpcs();
 
             // Furniture becomes available only if at least one NPC is a settler. With no NPCs it
