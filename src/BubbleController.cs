@@ -59,14 +59,14 @@ public class BubbleController : MonoBehaviour {
         var transform_Conversation = transform.FindChild("conversation");
         var transform_Thoughts = transform.FindChild("thoughts");
 
-		Transform[] transform_action = { transform_Action, transform_Conversation, transform_Thoughts };
+		Transform[] kindTransforms = { transform_Action, transform_Conversation, transform_Thoughts };
 
 		for(int i=0; i<3; ++i) {
-			m_Frame[i] = transform_action[i].transform.FindChild("frame").GetComponent<CanvasRenderer>();
-			m_Middle[i] = transform_action[i].transform.FindChild("middle").GetComponent<CanvasRenderer>();
-			m_Hard[i] = transform_action[i].transform.FindChild("hard").GetComponent<CanvasRenderer>();
-            m_Icon[i] = transform_action[i].transform.FindChild("icon").GetComponent<CanvasRenderer>();
-            m_Negative[i] = transform_action[i].transform.FindChild("negative").GetComponent<CanvasRenderer>();
+			m_Frame[i] = kindTransforms[i].FindChild("frame").GetComponent<CanvasRenderer>();
+			m_Middle[i] = kindTransforms[i].FindChild("middle").GetComponent<CanvasRenderer>();
+			m_Hard[i] = kindTransforms[i].FindChild("hard").GetComponent<CanvasRenderer>();
+            m_Icon[i] = kindTransforms[i].FindChild("icon").GetComponent<CanvasRenderer>();
+            m_Negative[i] = kindTransforms[i].FindChild("negative").GetComponent<CanvasRenderer>();
         }
         HideAll();
     }

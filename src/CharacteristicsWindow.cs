@@ -52,8 +52,8 @@ public class CharacteristicsWindow : DropHandler<DossierInterest>
 		UpdateState(0);
 
 		//Загружаем данные
-		Npc[] familyList = Apartment.GetAllRoomers();
-		m_NpcList.options.AddRange(familyList.Select(npc => new DropdownEx.OptionData(npc.GetName())));
+		Npc[] roomers = Apartment.GetAllRoomers();
+		m_NpcList.options.AddRange(roomers.Select(npc => new DropdownEx.OptionData(npc.GetName())));
 		// Snapshots the designer-set family options so they can be rebuilt after each NPC change.
 		m_StartFamilyList.AddRange(m_FamilyList.options.Select(data => data.text));
 

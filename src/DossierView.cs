@@ -84,8 +84,8 @@ public class DossierView : MonoBehaviour {
 		}
 
 		// Closes the dossier once the tenant has no apartment or is no longer among its roomers.
-		var capartment = Npc.apartment;
-		if(capartment == null || !capartment.roomers.Contains(Npc)){
+		var apartment = Npc.apartment;
+		if(apartment == null || !apartment.roomers.Contains(Npc)){
 			Back();
 		}
 	}

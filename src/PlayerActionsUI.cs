@@ -54,13 +54,13 @@ public class PlayerActionsUI : MonoBehaviour
         var v = Camera.main.WorldToScreenPoint(_hit.point);
         foreach (var i in _actions)
         {
-            var obj1 = Instantiate(ActionButton);
-            obj1.transform.SetParent(transform);
-            ShowItem(i, obj1, _player, _hit.transform);
-            var _rect = obj1.transform as RectTransform;
+            var button = Instantiate(ActionButton);
+            button.transform.SetParent(transform);
+            ShowItem(i, button, _player, _hit.transform);
+            var _rect = button.transform as RectTransform;
             _rect.anchoredPosition3D = new Vector3(v.x, v.y, 0.0f);
             _rect.localScale = Vector3.one;
-            m_Button.Add(obj1);
+            m_Button.Add(button);
         }
         Sort();
     }

@@ -117,8 +117,8 @@ public class QuestViewLog : GroupedQuestView
         // если данный код исполняется потому что до нас его трогал другой обработчик, то не надо дублировать анимации и анимировать условие не получится
         if (!m_CompleteConditions.Add(_c)) return;
         
-        Transform _di = m_Conditions.GetItem(_c);
-        if (_di != null) StartCoroutine(ShowEffect(_di));
+        Transform conditionView = m_Conditions.GetItem(_c);
+        if (conditionView != null) StartCoroutine(ShowEffect(conditionView));
     }
 
     const float removeWaitTime = 3f; //должнс быть совместимо с временем анимации

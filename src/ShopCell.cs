@@ -165,15 +165,15 @@ public class ShopCell : MonoBehaviour
             }
             else if (m_Item is InventoryItemFurniture)
             {
-                var spyDevice = m_Item as InventoryItemFurniture;
-                preview = spyDevice.Preview;
-                description = LC.T(spyDevice.Name) + "\n\n" + LC.T(spyDevice.Description);
+                var furniture = m_Item as InventoryItemFurniture;
+                preview = furniture.Preview;
+                description = LC.T(furniture.Name) + "\n\n" + LC.T(furniture.Description);
             }
             else if (m_Item is InventoryItem)
             {
-                var spyDevice = m_Item as InventoryItem;
-                preview = spyDevice.icon;
-                description = LC.T(spyDevice.Name) + "\n\n" + LC.T(spyDevice.Description);
+                var inventoryItem = m_Item as InventoryItem;
+                preview = inventoryItem.icon;
+                description = LC.T(inventoryItem.Name) + "\n\n" + LC.T(inventoryItem.Description);
             }
 
         }
