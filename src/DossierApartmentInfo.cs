@@ -43,7 +43,7 @@ public class DossierApartmentInfo : MonoBehaviour
                 update = !m_Apartment.rented && !m_LongPanel.activeSelf;
 
             if (!update)
-                update = !(m_NpcCount == m_Apartment.roomers.Length);
+                update = m_NpcCount != m_Apartment.roomers.Length;
 
             if (!update)
             {

@@ -81,6 +81,6 @@ public class ValuesList : MonoBehaviour
     private void UpdateButtons()
     {
         PreviousButton.interactable = valuesCount > 0 && m_CurrentIndex != 0;
-        NextButton.interactable = valuesCount > 0 && !(m_CurrentIndex == valuesCount - 1);
+        NextButton.interactable = valuesCount > 0 && m_CurrentIndex != valuesCount - 1;
     }
 }
