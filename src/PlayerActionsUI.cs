@@ -19,7 +19,7 @@ public class PlayerActionsUI : MonoBehaviour
     public float Speed = 0.1f;
 
     List<Button> m_Button = new List<Button>();
-    List<Vector3> m_SmoothDump = new List<Vector3>();
+    List<Vector3> m_Targets = new List<Vector3>();
 
     private void Start()
     {
@@ -31,11 +31,11 @@ public class PlayerActionsUI : MonoBehaviour
     {
         // The loop runs only while every target has a button; the velocity is reset each frame, so
         // SmoothDamp eases toward the target without carrying momentum.
-        for (int i = 0; i < m_SmoothDump.Count && m_SmoothDump.Count <= m_Button.Count; i++)
+        for (int i = 0; i < m_Targets.Count && m_Targets.Count <= m_Button.Count; i++)
         {
             Vector3 velocity = Vector3.zero;
             var body = (m_Button[i].transform as RectTransform);
-            body.anchoredPosition3D = Vector3.SmoothDamp(body.anchoredPosition3D, m_SmoothDump[i], ref velocity, Speed);
+            body.anchoredPosition3D = Vector3.SmoothDamp(body.anchoredPosition3D, m_Targets[i], ref velocity, Speed);
         }
         // A right-click release or any scroll closes the menu.
         if (Input.GetMouseButtonUp(1) || Input.mouseScrollDelta.magnitude != 0.0f) Hide();
@@ -133,7 +133,7 @@ public class PlayerActionsUI : MonoBehaviour
         int start_angle = (m_Button.Count * MinAngle / 2 - MinAngle / 2);
         int index = 0;
         foreach (var i in m_Button)
-            m_SmoothDump.Add((i.transform as RectTransform).anchoredPosition3D + Quaternion.Euler(0, 0, index++ * -MinAngle + start_angle) * new Vector3(0.0f, Radius, 0.0f));
+            m_Targets.Add((i.transform as RectTransform).anchoredPosition3D + Quaternion.Euler(0, 0, index++ * -MinAngle + start_angle) * new Vector3(0.0f, Radius, 0.0f));
     }
 
     /// <summary>
@@ -145,6 +145,6 @@ public class PlayerActionsUI : MonoBehaviour
         foreach (var i in m_Button)
             Destroy(i.gameObject);
         m_Button.Clear();
-        m_SmoothDump.Clear();
+        m_Targets.Clear();
     }
 }
