@@ -26,7 +26,7 @@ public class CharacteristicsWindow : DropHandler<DossierInterest>
 	List<Job> m_JobsData   = new List<Job>();
 	List<string> m_StartFamilyList = new List<string>();
 	public static GameObject Show(Transform parent, GameObject prefab) {
-		GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+		GameObject go = Instantiate(prefab);
 		go.transform.parent = parent;
 		go.transform.position = prefab.transform.position;
 		go.transform.localScale = Vector3.one;
@@ -52,8 +52,8 @@ public class CharacteristicsWindow : DropHandler<DossierInterest>
 		UpdateState(0);
 
 		//Загружаем данные
-		Npc[] familyList = Apartment.GetAllRoomers();
-		m_NpcList.options.AddRange(familyList.Select(npc => new DropdownEx.OptionData(npc.GetName())));
+		Npc[] roomers = Apartment.GetAllRoomers();
+		m_NpcList.options.AddRange(roomers.Select(npc => new DropdownEx.OptionData(npc.GetName())));
 		// Snapshots the designer-set family options so they can be rebuilt after each NPC change.
 		m_StartFamilyList.AddRange(m_FamilyList.options.Select(data => data.text));
 
@@ -118,7 +118,7 @@ public class CharacteristicsWindow : DropHandler<DossierInterest>
 	}
 
 	protected override void OnDragEnter() {
-		if (CanDrop(DropHandler<DossierInterest>.draggingItem))
+		if (CanDrop(draggingItem))
 			m_SelectEffect.enabled = true;
 	}
 
