@@ -21,9 +21,9 @@ public class NPCFindTarget : NPCTarget
 	/// </summary>
 	public override Npc FindNpc (Npc npc)
 	{
-		if (npc == null || npc.CurrentApatment == null)
+		if (npc == null || npc.CurrentApartment == null)
 		    return null;
-		var candidates = npc.CurrentApatment.GetBoundedNpcs().Where(n => n != npc && n.IsAvailable()).Where(n => !Family || npc.apartment.roomers.Contains(n))
+		var candidates = npc.CurrentApartment.GetBoundedNpcs().Where(n => n != npc && n.IsAvailable()).Where(n => !Family || npc.apartment.roomers.Contains(n))
 				.Where(n => (Man && n.Data.Gender == NPCData.NPCGender.Man) || (Woman && n.Data.Gender == NPCData.NPCGender.Woman) || (Child && n.Data.Gender == NPCData.NPCGender.Child));
 		// RandomElement is only reached with at least one candidate.
 		return candidates.Count() > 0 ? candidates.RandomElement<Npc>():null;

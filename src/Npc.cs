@@ -208,7 +208,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 	
 	public NPCAction CurrentAction { get; private set; }
 	
-	public Apartment CurrentApatment { get; private set; }
+	public Apartment CurrentApartment { get; private set; }
 	
 	[HideInInspector]
 	public UnityEvent ActionCallback;
@@ -850,7 +850,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		{
 			if (Job != null)
 			{
-				if (CurrentApatment == null || CurrentApatment.Target == null)
+				if (CurrentApartment == null || CurrentApartment.Target == null)
 				{
 					foreach (NPCAction a in Job.Timetable)
 					{
@@ -876,7 +876,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 			{
 				List<NPCAction> actions = new List<NPCAction>();
 				actions.AddRange(m_UsualActions);
-				if (CurrentApatment && CurrentApatment.GetBoundedNpcs().Count > 0)
+				if (CurrentApartment && CurrentApartment.GetBoundedNpcs().Count > 0)
 				{
 					actions.AddRange(ActionsList.SocialActions);
 				}
@@ -961,9 +961,9 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 
 	private bool CheckDoors()
 	{
-		if (CurrentApatment != null)
+		if (CurrentApartment != null)
 		{
-			foreach (Door d in CurrentApatment.Doors)
+			foreach (Door d in CurrentApartment.Doors)
 			{
 				if (d.KnockKnock)
 				{
@@ -1583,20 +1583,20 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 	    }
 	    else if (_collider.CompareTag("Apartment"))
 	    {
-		    CurrentApatment = _collider.GetComponentInParent<Apartment>();
+		    CurrentApartment = _collider.GetComponentInParent<Apartment>();
 
 		    // Coming home with lost items chains search actions. Each search callback takes the
 		    // next lost prop and queues a search with itself as the callback, until the list is
 		    // empty.
-		    if (CurrentApatment == apartment && CurrentApatment.SomethingLost.Count() > 0)
+		    if (CurrentApartment == apartment && CurrentApartment.SomethingLost.Count() > 0)
 		    {
 			    UnityAction search = null;
 			    search = delegate
 				    {
-					    if (CurrentApatment.SomethingLost.Count() > 0)
+					    if (CurrentApartment.SomethingLost.Count() > 0)
 					    {
-							SearchableProps props = CurrentApatment.SomethingLost.First();
-						    CurrentApatment.SomethingLost.RemoveAt(0);
+							SearchableProps props = CurrentApartment.SomethingLost.First();
+						    CurrentApartment.SomethingLost.RemoveAt(0);
 
 						    ApplyAction(
 							    BalanceSingleton<GameSettings>.instance.m_SearchSomething,
@@ -1607,9 +1607,9 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 				ForceApplyAction(BalanceSingleton<GameSettings>.instance.m_What, null, null, search);
 		    }
 		    // Every Settlers++ here must be matched by the Settlers-- in OnTriggerExit.
-		    CurrentApatment.Doors.Modify(d => d.Settlers++);
-			CurrentApatment.Doors.Modify(d => d.FullPermission = false);
-			CurrentApatment.Access = false;
+		    CurrentApartment.Doors.Modify(d => d.Settlers++);
+			CurrentApartment.Doors.Modify(d => d.FullPermission = false);
+			CurrentApartment.Access = false;
 	    }
 	    else if (_collider.CompareTag("NPCSilent"))
 	    {
@@ -1633,28 +1633,28 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		else if (_collider.CompareTag("Apartment"))
 		{
 			// Reactions only happen inside the resident's own apartment.
-			if (apartment != CurrentApatment)
+			if (apartment != CurrentApartment)
 			{
 				return;
 			}
-			if (CurrentApatment.FullAccess == false && CurrentApatment.AlwaysOpen == false)
+			if (CurrentApartment.FullAccess == false && CurrentApartment.AlwaysOpen == false)
 			{
 				// Police take precedence. The player only gets a reaction while the apartment
 				// isn't fully open and the resident is available. Without access, hate is queued
 				// at most once per ReactionWaitTime (30 seconds).
-				if (CurrentApatment.PoliceHere && !ContainsAction(BalanceSingleton<GameSettings>.instance.m_WaitCops))
+				if (CurrentApartment.PoliceHere && !ContainsAction(BalanceSingleton<GameSettings>.instance.m_WaitCops))
 				{
 					ForceApplyAction(BalanceSingleton<GameSettings>.instance.m_WaitCops);
 				}
-				else if (CurrentApatment.Target && IsAvailable())
+				else if (CurrentApartment.Target && IsAvailable())
 				{
-					if (CurrentApatment.Access)
+					if (CurrentApartment.Access)
 					{
 						ForceApplyAction(BalanceSingleton<GameSettings>.instance.m_OffenceAction);
-						LookAtTarget(CurrentApatment.Target);
+						LookAtTarget(CurrentApartment.Target);
 						BehaviourSingleton<SceneGui>.instance.ClosePropsInventory();
-						CurrentApatment.Doors.Modify(d => d.FullPermission = false);
-						CurrentApatment.Access = false;
+						CurrentApartment.Doors.Modify(d => d.FullPermission = false);
+						CurrentApartment.Access = false;
 					}
 					else
 					{
@@ -1688,8 +1688,8 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		}
 		else if (_collider.CompareTag("Apartment"))
 		{
-			CurrentApatment.Doors.Modify(d => d.Settlers--);
-			CurrentApatment = null;
+			CurrentApartment.Doors.Modify(d => d.Settlers--);
+			CurrentApartment = null;
 		}
 		else if (_collider.CompareTag("NPCSilent"))
 		{

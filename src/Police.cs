@@ -371,7 +371,7 @@ public abstract class PoliceCall
     /// </summary>
     protected WayPoint TryOpenDoor(Apartment apartment, Action callback)
     {
-        WayPoint w = apartment != null && Cop.CurrentApatment != apartment ?
+        WayPoint w = apartment != null && Cop.CurrentApartment != apartment ?
                      apartment.GetComponentsInChildren<WayPoint>().FirstOrDefault(point => point.name == "outside_way_point") : null;
         if (w)
         {
@@ -529,7 +529,7 @@ public class PoliceArrest : PoliceCall
         // takes him away when he reaches it.
         Police.instance.Car.AddPrisoners(new[] { m_Npc });
         m_Npc.Pause();
-        TryOpenDoor(m_Npc.CurrentApatment, () =>
+        TryOpenDoor(m_Npc.CurrentApartment, () =>
         {
             m_Npc.Resume();
             Cop.ForceApplyAction(m_Beat, null, m_Npc, () => {
@@ -607,7 +607,7 @@ public class PolicePenalty : PoliceCall
     protected override void OnRun()
     {
         m_Npc.Pause();
-        TryOpenDoor(m_Npc.CurrentApatment, () =>
+        TryOpenDoor(m_Npc.CurrentApartment, () =>
         {
             m_Npc.Resume();
             Cop.ForceApplyAction(m_Penalty, null, m_Npc, () =>
@@ -651,7 +651,7 @@ public class PoliceRemoveBody : PoliceCall
 
     protected override void OnRun()
     {
-        TryOpenDoor(m_Npc.CurrentApatment, () =>
+        TryOpenDoor(m_Npc.CurrentApartment, () =>
         {
             Cop.ForceApplyAction(m_RemoveBody, m_Npc.GetComponentsInChildren<WayPoint>().GetNearest(Cop.transform.position).transform, null, () =>
             {

@@ -68,9 +68,9 @@ public class PoliceBeatPlayer : PoliceCall
 
                 // With no current apartment there is no exit point, and the visit completes at
                 // once.
-                Transform wayPoint = Cop.CurrentApatment == null
+                Transform wayPoint = Cop.CurrentApartment == null
                                     ? null
-                                    : Cop.CurrentApatment.GetComponentsInChildren<WayPoint>()
+                                    : Cop.CurrentApartment.GetComponentsInChildren<WayPoint>()
                                         .FirstOrDefault(w => w.name == "outside_way_point").transform;
 
                 if (wayPoint)

@@ -195,7 +195,7 @@ public class WorktableTests
         var game = Game.MainScreen();
         var anna = Game.Get<Npc>("Tenant2");
         game.Do("click apartment_02", "click MessageBox/Window/Ok", "wait 6", "click apartment_02", "click RentWindow/Ads/Ad(Clone)/Rent");
-        Assert.True(game.Until(() => anna.CurrentApatment == anna.apartment, 40));
+        Assert.True(game.Until(() => anna.CurrentApartment == anna.apartment, 40));
         // Told of Ivan's report, Anna kills him: the police take his body away and her to the car.
         game.Do("wait 5", "click apartment_02/Door", "click Knock", "wait 8", "click Tenant2", "wait 3", "click LeftChoice", "click LeftChoice2", "click LeftChoice");
         var seen = new System.Collections.Generic.HashSet<string>();
