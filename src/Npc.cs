@@ -429,11 +429,11 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 
 	public bool NeedIt(InventoryItemBase _item)
 	{
-		NPCAction action = GetReleatedAction(_item);
-		return action != null && !ActionIsAvalible(action);
+		NPCAction action = GetRelatedAction(_item);
+		return action != null && !ActionIsAvailable(action);
 	}
 
-	NPCAction GetReleatedAction(InventoryItemBase _item)
+	NPCAction GetRelatedAction(InventoryItemBase _item)
 	{
 		foreach (NPCInterest interest in Data.Interests)
 		{
@@ -513,7 +513,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 
 	#endregion Actions
 	
-	#region Utillity
+	#region Utility
 
 	public static Npc[] GetAllNpcs()
 	{
@@ -726,13 +726,13 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 				}
 				else if (m_CurrentActionDuration > 0.0f)
 				{
-					bool broked = false;
+					bool broken = false;
 					if (Target)
 					{
 						SearchableProps props = Target.GetComponentInParent<SearchableProps>();
 						if (props)
 						{
-							broked = props.Broke;
+							broken = props.Broke;
 						}
 					}
 
@@ -742,7 +742,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 					if (CurrentAction.Duration.seconds == m_CurrentActionDuration)
  					{
 						CurrentAction.PreAction (this);
-						if (broked)
+						if (broken)
 						{
 							// A broken prop swaps the action time for the cancel time from
 							// GameSettings and shows a negative bubble instead of playing the
@@ -824,7 +824,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		m_RandomActions.Clear();
 		foreach (NPCAction action in _actions)
 		{
-			if (ActionIsAvalible(action) && ActionIsActive(action) && CheckStats(action.Conditions))
+			if (ActionIsAvailable(action) && ActionIsActive(action) && CheckStats(action.Conditions))
 			{
 				m_RandomActions.Add(action);
 			}
@@ -909,7 +909,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 	/// by this resident. A name match counts even if its GetComponentsInChildren was on a different
 	/// object.
 	/// </summary>
-	private bool ActionIsAvalible(NPCAction _action)
+	private bool ActionIsAvailable(NPCAction _action)
 	{
 		if (_action.WayPoints == null)
 		{
@@ -924,11 +924,11 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 			return false;
 		}
 		
-		List<WayPoint> potentialTargeds = new List<WayPoint>();
+		List<WayPoint> potentialTargets = new List<WayPoint>();
 		// This needs a parent transform and a "Player"-tagged object in the scene.
-		potentialTargeds.AddRange(transform.parent.GetComponentsInChildren<WayPoint>());
-		potentialTargeds.AddRange(m_GlobalWaypoints.GetComponentsInChildren<WayPoint>());
-		potentialTargeds.AddRange(GameObject.FindWithTag("Player").GetComponentsInChildren<WayPoint>());
+		potentialTargets.AddRange(transform.parent.GetComponentsInChildren<WayPoint>());
+		potentialTargets.AddRange(m_GlobalWaypoints.GetComponentsInChildren<WayPoint>());
+		potentialTargets.AddRange(GameObject.FindWithTag("Player").GetComponentsInChildren<WayPoint>());
 	
 		List<WayPoint> waypoints = new List<WayPoint>();
 		foreach (GameObject go in _action.WayPoints)
@@ -944,7 +944,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		
 		foreach (WayPoint search in waypoints)
 		{
-			foreach (WayPoint target in potentialTargeds)
+			foreach (WayPoint target in potentialTargets)
 			{
 				if (target.name == search.name)
 				{
@@ -1010,7 +1010,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 	
 	public bool ApplyAction(NPCAction _action, Transform _custom_target, Npc _partner, UnityAction _callback = null)
 	{
-		if (_action != null && CheckStats(_action.Conditions) && ActionIsAvalible(_action) && ActionIsActive(_action))
+		if (_action != null && CheckStats(_action.Conditions) && ActionIsAvailable(_action) && ActionIsActive(_action))
 		{
 			AddToQueue(_action, _custom_target, _partner, _callback);
 			return true;
@@ -1280,10 +1280,10 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 	{
 		if (!CurrentAction.NoTarget())
 		{
-			List<WayPoint> potentialTargeds = new List<WayPoint>();
-			potentialTargeds.AddRange(transform.parent.GetComponentsInChildren<WayPoint>());
-			potentialTargeds.AddRange(m_GlobalWaypoints.GetComponentsInChildren<WayPoint>());
-			potentialTargeds.AddRange(GameObject.FindWithTag("Player").GetComponentsInChildren<WayPoint>());
+			List<WayPoint> potentialTargets = new List<WayPoint>();
+			potentialTargets.AddRange(transform.parent.GetComponentsInChildren<WayPoint>());
+			potentialTargets.AddRange(m_GlobalWaypoints.GetComponentsInChildren<WayPoint>());
+			potentialTargets.AddRange(GameObject.FindWithTag("Player").GetComponentsInChildren<WayPoint>());
 			
 			List<WayPoint> waypoints = new List<WayPoint>();
 			foreach (GameObject go in CurrentAction.WayPoints)
@@ -1304,7 +1304,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 			float dist = float.MaxValue;
 			foreach (WayPoint search in waypoints)
 			{
-				foreach (WayPoint target in potentialTargeds)
+				foreach (WayPoint target in potentialTargets)
 				{
 					// Only free waypoints are picked, even ones held by this resident, unlike the
 					// availability check. Ties keep the first one found.
