@@ -56,10 +56,10 @@ public class NPCAction : BalanceObject
 	public virtual UnityAction SetupAction(Npc _npc)
 	{
         var agent = _npc.GetComponent<UnityEngine.NavMeshAgent>();
-	    var tmp = agent.speed;
+	    var speed = agent.speed;
         agent.speed *= WalkScale;
         return delegate {
-            agent.speed = tmp;
+            agent.speed = speed;
 
             // For each ExpendItems entry, one unit is removed from the first apartment prop that
             // holds an item with the same name. Entries that no prop holds are skipped.

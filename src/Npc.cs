@@ -286,7 +286,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 	[HideInInspector]
 	public Inventory<InventoryItemBase> SaleItems = new Inventory<InventoryItemBase>();
 
-	private float m_HiddeKoeff = 1.0f;
+	private float m_Alpha = 1.0f;
 
 	private List<NPCAction> m_RandomActions = new List<NPCAction>();
 
@@ -419,7 +419,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 
 	public bool IsVisible()
 	{
-		return m_HiddeKoeff > 0.0f;
+		return m_Alpha > 0.0f;
 	}
 
 	public bool IsAvailable()
@@ -1458,7 +1458,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 	{
 		// The early return makes repeated calls with the same value do nothing. Any value above
 		// zero counts as fully visible.
-		if (m_HiddeKoeff == _koeff)
+		if (m_Alpha == _koeff)
 		{
 			return;
 		}
@@ -1472,7 +1472,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		}
 		GetComponent<OutlineSpriteEffect>().enabled = _koeff > 0.0f;
 		Interactable = _koeff > 0.0f;
-		m_HiddeKoeff = _koeff;
+		m_Alpha = _koeff;
 	}
 
 	public void OnDialogCommand(string command, string[] args)
@@ -2000,9 +2000,9 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		return req.ToArray();
 	}
 
-	public virtual void OnSaleItem(InventoryItemBase m_Item)
+	public virtual void OnSaleItem(InventoryItemBase _item)
 	{
-		SaleItems.Remove(m_Item, 1, false);
+		SaleItems.Remove(_item, 1, false);
 	}
 
 	void OnAnimationEvent(Spine.AnimationState state, int idx, Spine.Event e)
