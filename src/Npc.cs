@@ -361,7 +361,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		m_Bubble.Init(this);
 
 		Vector3 delta = new Vector3(0.0f, 0.5f, 0.0f);
-		IconsLayer.instance.AddIcon((RectTransform)m_Bubble.GetComponent<RectTransform>(), Anchor, delta);
+		IconsLayer.instance.AddIcon(m_Bubble.GetComponent<RectTransform>(), Anchor, delta);
 		m_Bubble.gameObject.SetActive(true);
 
 		m_PersonalItems.AddRange(BalanceSingleton<GameSettings>.instance.GeneratedAllItems.Items);
