@@ -1875,10 +1875,10 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 			}
 			if (c.gameObject != gameObject)
 			{
-				// The layer mask -5 hits every layer except layer 2, Ignore Raycast, and triggers
+				// The default raycast layers are every layer except layer 2, Ignore Raycast; triggers
 				// are ignored. A target counts as seen only if nothing solid lies between the view
 				// point, 2 units above the feet, and the target's origin.
-				if (ViewTags.Contains(c.tag) && !Physics.Linecast(ViewPoint, c.transform.position, -5, QueryTriggerInteraction.Ignore))
+				if (ViewTags.Contains(c.tag) && !Physics.Linecast(ViewPoint, c.transform.position, Physics.DefaultRaycastLayers, QueryTriggerInteraction.Ignore))
 				{
 					visibles.Add(c);
 				}
@@ -1900,7 +1900,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 			{
 				continue;
 			}
-			if (ViewTags.Contains(c.tag) && !Physics.Linecast(ViewPoint, c.transform.position, -5, QueryTriggerInteraction.Ignore))
+			if (ViewTags.Contains(c.tag) && !Physics.Linecast(ViewPoint, c.transform.position, Physics.DefaultRaycastLayers, QueryTriggerInteraction.Ignore))
 			{
 				OnVisibleTarget(c);
 			}
