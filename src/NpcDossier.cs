@@ -321,9 +321,8 @@ public class NpcDossier
     {
         List<InventoryItemBase> items = new List<InventoryItemBase>();
         InventoryItemBase[] forbidden_items = BehaviourSingleton<Directives>.instance.GetForbiddenItems(importance);
-        foreach(DossierItem di in m_ForbiddenList)
+        foreach(DossierItem item in m_ForbiddenList)
         {
-            DossierItem item = di;
             if (item.Item == null)
                 continue;
             int count = forbidden_items.Count(i => i.name.Equals(item.Item.name));
