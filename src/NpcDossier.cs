@@ -149,7 +149,7 @@ public class NpcDossier
     /// Reads values in exactly the order OnSave writes them. Each entry is two names, or three for
     /// an interest, and the literal "null" marks an absent side.
     /// </summary>
-    public NpcDossier(System.Collections.Generic.Queue<object> data)
+    public NpcDossier(Queue<object> data)
     {
         string npc_name = (string)data.Dequeue();
         Npc = global::Npc.GetAllNpcs().FirstOrDefault(n => n.Data.name == npc_name);
@@ -383,7 +383,7 @@ public class NpcDossier
     /// Saves names only. Loading resolves them again by name, so renaming an asset breaks older
     /// saves.
     /// </summary>
-    public void OnSave(System.Collections.Generic.Queue<object> data)
+    public void OnSave(Queue<object> data)
     {
         data.Enqueue(Npc.Data.name);
 
