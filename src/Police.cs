@@ -294,7 +294,7 @@ public class Police : BehaviourSingleton<Police>, SaveLoadHandler
                     else if (penalty) AddCall(new PolicePenalty(n));
                 }
             };
-        };
+        }
     }
 
     /// <summary>
