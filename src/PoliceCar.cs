@@ -100,13 +100,13 @@ public class PoliceCar : MonoBehaviour {
     {
         if (other.CompareTag("NPC"))
         {
-            Npc component = other.gameObject.GetComponent<Npc>();
-            if (component != null && m_Prisoners.IndexOf(component) != -1)
+            Npc npc = other.gameObject.GetComponent<Npc>();
+            if (npc != null && m_Prisoners.IndexOf(npc) != -1)
             {
                 // Removed before the callbacks, so touching the trigger again does nothing.
-                m_Prisoners.Remove(component);
-                new NPCCallbacks.NPCMoveOut().Run(component, null);
-                new NPCCallbacks.NPCDisable().Run(component, null);
+                m_Prisoners.Remove(npc);
+                new NPCCallbacks.NPCMoveOut().Run(npc, null);
+                new NPCCallbacks.NPCDisable().Run(npc, null);
             }
         }
     }
