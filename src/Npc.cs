@@ -208,7 +208,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 	
 	public NPCAction CurrentAction { get; private set; }
 	
-	public Apartment CurrentApatment { get; private set; }
+	public Apartment CurrentApartment { get; private set; }
 	
 	[HideInInspector]
 	public UnityEvent ActionCallback;
@@ -286,7 +286,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 	[HideInInspector]
 	public Inventory<InventoryItemBase> SaleItems = new Inventory<InventoryItemBase>();
 
-	private float m_HiddeKoeff = 1.0f;
+	private float m_Alpha = 1.0f;
 
 	private List<NPCAction> m_RandomActions = new List<NPCAction>();
 
@@ -361,7 +361,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		m_Bubble.Init(this);
 
 		Vector3 delta = new Vector3(0.0f, 0.5f, 0.0f);
-		IconsLayer.instance.AddIcon((RectTransform)m_Bubble.GetComponent<RectTransform>(), Anchor, delta);
+		IconsLayer.instance.AddIcon(m_Bubble.GetComponent<RectTransform>(), Anchor, delta);
 		m_Bubble.gameObject.SetActive(true);
 
 		m_PersonalItems.AddRange(BalanceSingleton<GameSettings>.instance.GeneratedAllItems.Items);
@@ -419,7 +419,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 
 	public bool IsVisible()
 	{
-		return m_HiddeKoeff > 0.0f;
+		return m_Alpha > 0.0f;
 	}
 
 	public bool IsAvailable()
@@ -429,11 +429,11 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 
 	public bool NeedIt(InventoryItemBase _item)
 	{
-		NPCAction action = GetReleatedAction(_item);
-		return action != null && !ActionIsAvalible(action);
+		NPCAction action = GetRelatedAction(_item);
+		return action != null && !ActionIsAvailable(action);
 	}
 
-	NPCAction GetReleatedAction(InventoryItemBase _item)
+	NPCAction GetRelatedAction(InventoryItemBase _item)
 	{
 		foreach (NPCInterest interest in Data.Interests)
 		{
@@ -513,7 +513,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 
 	#endregion Actions
 	
-	#region Utillity
+	#region Utility
 
 	public static Npc[] GetAllNpcs()
 	{
@@ -726,13 +726,13 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 				}
 				else if (m_CurrentActionDuration > 0.0f)
 				{
-					bool broked = false;
+					bool broken = false;
 					if (Target)
 					{
 						SearchableProps props = Target.GetComponentInParent<SearchableProps>();
 						if (props)
 						{
-							broked = props.Broke;
+							broken = props.Broke;
 						}
 					}
 
@@ -742,7 +742,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 					if (CurrentAction.Duration.seconds == m_CurrentActionDuration)
  					{
 						CurrentAction.PreAction (this);
-						if (broked)
+						if (broken)
 						{
 							// A broken prop swaps the action time for the cancel time from
 							// GameSettings and shows a negative bubble instead of playing the
@@ -824,7 +824,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		m_RandomActions.Clear();
 		foreach (NPCAction action in _actions)
 		{
-			if (ActionIsAvalible(action) && ActionIsActive(action) && CheckStats(action.Conditions))
+			if (ActionIsAvailable(action) && ActionIsActive(action) && CheckStats(action.Conditions))
 			{
 				m_RandomActions.Add(action);
 			}
@@ -850,7 +850,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		{
 			if (Job != null)
 			{
-				if (CurrentApatment == null || CurrentApatment.Target == null)
+				if (CurrentApartment == null || CurrentApartment.Target == null)
 				{
 					foreach (NPCAction a in Job.Timetable)
 					{
@@ -876,7 +876,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 			{
 				List<NPCAction> actions = new List<NPCAction>();
 				actions.AddRange(m_UsualActions);
-				if (CurrentApatment && CurrentApatment.GetBoundedNpcs().Count > 0)
+				if (CurrentApartment && CurrentApartment.GetBoundedNpcs().Count > 0)
 				{
 					actions.AddRange(ActionsList.SocialActions);
 				}
@@ -909,7 +909,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 	/// by this resident. A name match counts even if its GetComponentsInChildren was on a different
 	/// object.
 	/// </summary>
-	private bool ActionIsAvalible(NPCAction _action)
+	private bool ActionIsAvailable(NPCAction _action)
 	{
 		if (_action.WayPoints == null)
 		{
@@ -924,11 +924,11 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 			return false;
 		}
 		
-		List<WayPoint> potentialTargeds = new List<WayPoint>();
+		List<WayPoint> potentialTargets = new List<WayPoint>();
 		// This needs a parent transform and a "Player"-tagged object in the scene.
-		potentialTargeds.AddRange(transform.parent.GetComponentsInChildren<WayPoint>());
-		potentialTargeds.AddRange(m_GlobalWaypoints.GetComponentsInChildren<WayPoint>());
-		potentialTargeds.AddRange(GameObject.FindWithTag("Player").GetComponentsInChildren<WayPoint>());
+		potentialTargets.AddRange(transform.parent.GetComponentsInChildren<WayPoint>());
+		potentialTargets.AddRange(m_GlobalWaypoints.GetComponentsInChildren<WayPoint>());
+		potentialTargets.AddRange(GameObject.FindWithTag("Player").GetComponentsInChildren<WayPoint>());
 	
 		List<WayPoint> waypoints = new List<WayPoint>();
 		foreach (GameObject go in _action.WayPoints)
@@ -944,7 +944,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		
 		foreach (WayPoint search in waypoints)
 		{
-			foreach (WayPoint target in potentialTargeds)
+			foreach (WayPoint target in potentialTargets)
 			{
 				if (target.name == search.name)
 				{
@@ -961,9 +961,9 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 
 	private bool CheckDoors()
 	{
-		if (CurrentApatment != null)
+		if (CurrentApartment != null)
 		{
-			foreach (Door d in CurrentApatment.Doors)
+			foreach (Door d in CurrentApartment.Doors)
 			{
 				if (d.KnockKnock)
 				{
@@ -1010,7 +1010,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 	
 	public bool ApplyAction(NPCAction _action, Transform _custom_target, Npc _partner, UnityAction _callback = null)
 	{
-		if (_action != null && CheckStats(_action.Conditions) && ActionIsAvalible(_action) && ActionIsActive(_action))
+		if (_action != null && CheckStats(_action.Conditions) && ActionIsAvailable(_action) && ActionIsActive(_action))
 		{
 			AddToQueue(_action, _custom_target, _partner, _callback);
 			return true;
@@ -1280,10 +1280,10 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 	{
 		if (!CurrentAction.NoTarget())
 		{
-			List<WayPoint> potentialTargeds = new List<WayPoint>();
-			potentialTargeds.AddRange(transform.parent.GetComponentsInChildren<WayPoint>());
-			potentialTargeds.AddRange(m_GlobalWaypoints.GetComponentsInChildren<WayPoint>());
-			potentialTargeds.AddRange(GameObject.FindWithTag("Player").GetComponentsInChildren<WayPoint>());
+			List<WayPoint> potentialTargets = new List<WayPoint>();
+			potentialTargets.AddRange(transform.parent.GetComponentsInChildren<WayPoint>());
+			potentialTargets.AddRange(m_GlobalWaypoints.GetComponentsInChildren<WayPoint>());
+			potentialTargets.AddRange(GameObject.FindWithTag("Player").GetComponentsInChildren<WayPoint>());
 			
 			List<WayPoint> waypoints = new List<WayPoint>();
 			foreach (GameObject go in CurrentAction.WayPoints)
@@ -1304,7 +1304,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 			float dist = float.MaxValue;
 			foreach (WayPoint search in waypoints)
 			{
-				foreach (WayPoint target in potentialTargeds)
+				foreach (WayPoint target in potentialTargets)
 				{
 					// Only free waypoints are picked, even ones held by this resident, unlike the
 					// availability check. Ties keep the first one found.
@@ -1458,7 +1458,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 	{
 		// The early return makes repeated calls with the same value do nothing. Any value above
 		// zero counts as fully visible.
-		if (m_HiddeKoeff == _koeff)
+		if (m_Alpha == _koeff)
 		{
 			return;
 		}
@@ -1472,7 +1472,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		}
 		GetComponent<OutlineSpriteEffect>().enabled = _koeff > 0.0f;
 		Interactable = _koeff > 0.0f;
-		m_HiddeKoeff = _koeff;
+		m_Alpha = _koeff;
 	}
 
 	public void OnDialogCommand(string command, string[] args)
@@ -1583,20 +1583,20 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 	    }
 	    else if (_collider.CompareTag("Apartment"))
 	    {
-		    CurrentApatment = _collider.GetComponentInParent<Apartment>();
+		    CurrentApartment = _collider.GetComponentInParent<Apartment>();
 
 		    // Coming home with lost items chains search actions. Each search callback takes the
 		    // next lost prop and queues a search with itself as the callback, until the list is
 		    // empty.
-		    if (CurrentApatment == apartment && CurrentApatment.SomethingLost.Count() > 0)
+		    if (CurrentApartment == apartment && CurrentApartment.SomethingLost.Count() > 0)
 		    {
 			    UnityAction search = null;
 			    search = delegate
 				    {
-					    if (CurrentApatment.SomethingLost.Count() > 0)
+					    if (CurrentApartment.SomethingLost.Count() > 0)
 					    {
-							SearchableProps props = CurrentApatment.SomethingLost.First();
-						    CurrentApatment.SomethingLost.RemoveAt(0);
+							SearchableProps props = CurrentApartment.SomethingLost.First();
+						    CurrentApartment.SomethingLost.RemoveAt(0);
 
 						    ApplyAction(
 							    BalanceSingleton<GameSettings>.instance.m_SearchSomething,
@@ -1607,9 +1607,9 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 				ForceApplyAction(BalanceSingleton<GameSettings>.instance.m_What, null, null, search);
 		    }
 		    // Every Settlers++ here must be matched by the Settlers-- in OnTriggerExit.
-		    CurrentApatment.Doors.Modify(d => d.Settlers++);
-			CurrentApatment.Doors.Modify(d => d.FullPermission = false);
-			CurrentApatment.Access = false;
+		    CurrentApartment.Doors.Modify(d => d.Settlers++);
+			CurrentApartment.Doors.Modify(d => d.FullPermission = false);
+			CurrentApartment.Access = false;
 	    }
 	    else if (_collider.CompareTag("NPCSilent"))
 	    {
@@ -1633,28 +1633,28 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		else if (_collider.CompareTag("Apartment"))
 		{
 			// Reactions only happen inside the resident's own apartment.
-			if (apartment != CurrentApatment)
+			if (apartment != CurrentApartment)
 			{
 				return;
 			}
-			if (CurrentApatment.FullAccess == false && CurrentApatment.AlwaysOpen == false)
+			if (CurrentApartment.FullAccess == false && CurrentApartment.AlwaysOpen == false)
 			{
 				// Police take precedence. The player only gets a reaction while the apartment
 				// isn't fully open and the resident is available. Without access, hate is queued
 				// at most once per ReactionWaitTime (30 seconds).
-				if (CurrentApatment.PoliceHere && !ContainsAction(BalanceSingleton<GameSettings>.instance.m_WaitCops))
+				if (CurrentApartment.PoliceHere && !ContainsAction(BalanceSingleton<GameSettings>.instance.m_WaitCops))
 				{
 					ForceApplyAction(BalanceSingleton<GameSettings>.instance.m_WaitCops);
 				}
-				else if (CurrentApatment.Target && IsAvailable())
+				else if (CurrentApartment.Target && IsAvailable())
 				{
-					if (CurrentApatment.Access)
+					if (CurrentApartment.Access)
 					{
 						ForceApplyAction(BalanceSingleton<GameSettings>.instance.m_OffenceAction);
-						LookAtTarget(CurrentApatment.Target);
+						LookAtTarget(CurrentApartment.Target);
 						BehaviourSingleton<SceneGui>.instance.ClosePropsInventory();
-						CurrentApatment.Doors.Modify(d => d.FullPermission = false);
-						CurrentApatment.Access = false;
+						CurrentApartment.Doors.Modify(d => d.FullPermission = false);
+						CurrentApartment.Access = false;
 					}
 					else
 					{
@@ -1688,8 +1688,8 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		}
 		else if (_collider.CompareTag("Apartment"))
 		{
-			CurrentApatment.Doors.Modify(d => d.Settlers--);
-			CurrentApatment = null;
+			CurrentApartment.Doors.Modify(d => d.Settlers--);
+			CurrentApartment = null;
 		}
 		else if (_collider.CompareTag("NPCSilent"))
 		{
@@ -1875,10 +1875,10 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 			}
 			if (c.gameObject != gameObject)
 			{
-				// The layer mask -5 hits every layer except layer 2, Ignore Raycast, and triggers
+				// The default raycast layers are every layer except layer 2, Ignore Raycast; triggers
 				// are ignored. A target counts as seen only if nothing solid lies between the view
 				// point, 2 units above the feet, and the target's origin.
-				if (ViewTags.Contains(c.tag) && !Physics.Linecast(ViewPoint, c.transform.position, -5, QueryTriggerInteraction.Ignore))
+				if (ViewTags.Contains(c.tag) && !Physics.Linecast(ViewPoint, c.transform.position, Physics.DefaultRaycastLayers, QueryTriggerInteraction.Ignore))
 				{
 					visibles.Add(c);
 				}
@@ -1900,7 +1900,7 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 			{
 				continue;
 			}
-			if (ViewTags.Contains(c.tag) && !Physics.Linecast(ViewPoint, c.transform.position, -5, QueryTriggerInteraction.Ignore))
+			if (ViewTags.Contains(c.tag) && !Physics.Linecast(ViewPoint, c.transform.position, Physics.DefaultRaycastLayers, QueryTriggerInteraction.Ignore))
 			{
 				OnVisibleTarget(c);
 			}
@@ -2000,9 +2000,9 @@ public class Npc : BaseBehaviour, IPointerEnterHandler, IPointerExitHandler, IPo
 		return req.ToArray();
 	}
 
-	public virtual void OnSaleItem(InventoryItemBase m_Item)
+	public virtual void OnSaleItem(InventoryItemBase _item)
 	{
-		SaleItems.Remove(m_Item, 1, false);
+		SaleItems.Remove(_item, 1, false);
 	}
 
 	void OnAnimationEvent(Spine.AnimationState state, int idx, Spine.Event e)
