@@ -71,7 +71,7 @@ public class CameraDeviceController : BaseBehaviour, IPointerEnterHandler, IPoin
 
     void Start()
     {
-        if((bool)Preinstall)
+        if(Preinstall)
         {
             SetCamera(Preinstall);
         }

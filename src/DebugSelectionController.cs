@@ -26,10 +26,10 @@ public class DebugSelectionController : MonoBehaviour
         // The panel follows whatever the EventSystem currently has selected and is refreshed every
         // frame.
         GameObject obj = EventSystem.current.currentSelectedGameObject;
-        if ((bool)obj)
+        if (obj)
         {
             Npc npc = obj.GetComponent<Npc>();
-            if((bool)npc && npc.IsVisible())
+            if(npc && npc.IsVisible())
             {
                 // The panel is faded in through renderer alpha, not deactivated, so the Text
                 // references stay valid.
@@ -45,11 +45,11 @@ public class DebugSelectionController : MonoBehaviour
                 // selected resident never carry over.
                 Event.text = "#n#";
                 Target.text = "#n#";
-                if((bool)npc.CurrentAction)
+                if(npc.CurrentAction)
                 {
                     Event.text = npc.CurrentAction.name;
                 }
-                if ((bool)npc.Target)
+                if (npc.Target)
                 {
                     Target.text = npc.Target.name;
                 }

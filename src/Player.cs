@@ -52,7 +52,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			Door door = _target.GetComponent<Door>();
 			_player.ApplyAction(_target, _action, delegate
 			{
-				if (Available(_player, _target, _action) && (bool)door)
+				if (Available(_player, _target, _action) && door)
 				{
 					door.FullPermission = true;
 					door.Open(_player.transform);
@@ -93,7 +93,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			_player.ApplyAction(_target, _action, delegate
 			{
 				// A knock registers only if someone lives behind the door.
-				if (Available(_player, _target, _action) && (bool)door && door.Settlers > 0)
+				if (Available(_player, _target, _action) && door && door.Settlers > 0)
 				{
 					door.KnockKnock = true;
 				}
@@ -108,7 +108,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			if (_target.CompareTag("Door"))
 			{
 				Door component = _target.GetComponent<Door>();
-				if ((bool)component && !component.IsOpened() && component.DarkZone != null && component.DarkZone.isActiveAndEnabled && !component.PeepCone.activeSelf && !component.IsVisualOpened() && !_player.InApartment)
+				if (component && !component.IsOpened() && component.DarkZone != null && component.DarkZone.isActiveAndEnabled && !component.PeepCone.activeSelf && !component.IsVisualOpened() && !_player.InApartment)
 				{
 					return true;
 				}
@@ -163,7 +163,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		public override bool Available(Player _player, Transform _target, PlayerAction _action)
 		{
 			SearchableProps component = _target.GetComponent<SearchableProps>();
-			if ((bool)component && component.Broke)
+			if (component && component.Broke)
 			{
 				return true;
 			}
@@ -178,7 +178,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 				if (Available(_player, _target, _action))
 				{
 					InventoryItemBase inventoryItemBase = _player.inventory.Find(_action.Item.name);
-					if ((bool)inventoryItemBase)
+					if (inventoryItemBase)
 					{
 						// One repair item is consumed: the count is decremented, or the entry is
 						// removed when it is the last.
@@ -237,7 +237,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			}
 			InventoryItemBase inventoryItemBase = _player.inventory.Find(_action.Item.name);
 			CameraDeviceController component = _target.GetComponent<CameraDeviceController>();
-			if ((bool)component && (bool)inventoryItemBase && inventoryItemBase is InventoryItemSpyDevice)
+			if (component && inventoryItemBase && inventoryItemBase is InventoryItemSpyDevice)
 			{
 				InventoryItemSpyDevice inventoryItemSpyDevice = (InventoryItemSpyDevice)inventoryItemBase;
 				if (inventoryItemSpyDevice.Type == InventoryItemSpyDevice.DeviceType.Camera && inventoryItemSpyDevice.Level != component.CurrentLevel())
@@ -287,7 +287,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		public override bool Available(Player _player, Transform _target, PlayerAction _action)
 		{
 			CameraDeviceController component = _target.GetComponent<CameraDeviceController>();
-			if ((bool)component && component.CurrentLevel() > -1)
+			if (component && component.CurrentLevel() > -1)
 			{
 				return true;
 			}
@@ -319,7 +319,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			}
 			SearchableProps component = _target.GetComponent<SearchableProps>();
 			InventoryItemBase inventoryItemBase = _player.inventory.Find(_action.Item.name);
-			if ((bool)inventoryItemBase && (bool)(inventoryItemBase as InventoryItemSpyDevice) && (bool)component)
+			if (inventoryItemBase && (inventoryItemBase as InventoryItemSpyDevice) && component)
 			{
 				return true;
 			}
@@ -572,7 +572,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		m_NavAgent.enabled = true;
 		m_Animator = GetComponentInChildren<Animator>();
 		m_Skeleton = GetComponentInChildren<SkeletonAnimation>();
-		if ((bool)Pointer)
+		if (Pointer)
 		{
 			m_PointerAnim = Pointer.GetComponent<Animator>();
 		}
@@ -701,7 +701,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 				return;
 			}
 			Transform transform = NearestWapoint(gameObject.transform);
-			if ((bool)transform)
+			if (transform)
 			{
 				m_NavAgent.SetDestination(transform.position);
 			}
@@ -718,7 +718,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		if (_collider.CompareTag("Door"))
 		{
 			Door component = _collider.GetComponent<Door>();
-			if ((bool)component && component.FullPermission)
+			if (component && component.FullPermission)
 			{
 				component.Open(m_NavAgent.velocity);
 			}
@@ -749,7 +749,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		if (_collider.CompareTag("Door"))
 		{
 			Door component = _collider.GetComponent<Door>();
-			if ((bool)component)
+			if (component)
 			{
 				component.Close();
 				// Permission is withdrawn only when the player is in no apartment, keeping doors
@@ -902,7 +902,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		{
 			return true;
 		}
-		if ((bool)componentInChildren && !Pause.isOn)
+		if (componentInChildren && !Pause.isOn)
 		{
 			List<PlayerAction> list = new List<PlayerAction>();
 			foreach (PlayerAction action in componentInChildren.Actions)
@@ -928,7 +928,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 
 	private bool ActionAvalible(PlayerAction _action)
 	{
-		return _action.Callback != null && (_action.Item == null || (bool)inventory.Find(_action.Item.name) || _action.IsVisible);
+		return _action.Callback != null && (_action.Item == null || inventory.Find(_action.Item.name) || _action.IsVisible);
 	}
 
 	public void Present(Npc npc, InventoryItemBase item)
@@ -985,7 +985,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 
 	private void LateUpdate()
 	{
-		if ((bool)Pointer)
+		if (Pointer)
 		{
 			Pointer.position = Camera.main.WorldToScreenPoint(m_HitPosition);
 		}
@@ -1003,7 +1003,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		{
 			return;
 		}
-		if ((bool)Pointer)
+		if (Pointer)
 		{
 			m_PointerAnim.SetTrigger("show");
 		}
