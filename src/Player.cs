@@ -36,10 +36,10 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		{
 			if (_target.CompareTag("Door"))
 			{
-				Door component = _target.GetComponent<Door>();
+				Door door = _target.GetComponent<Door>();
 				// Unlocking applies only from outside to closed doors of occupied apartments that
 				// lack permission.
-				if (!component.FullPermission && !component.IsOpened() && !component.IsVisualOpened() && !_player.InApartment && !component.GetComponentInParent<Apartment>().IsEmpty())
+				if (!door.FullPermission && !door.IsOpened() && !door.IsVisualOpened() && !_player.InApartment && !door.GetComponentInParent<Apartment>().IsEmpty())
 				{
 					return true;
 				}
@@ -57,14 +57,14 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 					door.FullPermission = true;
 					door.Open(_player.transform);
 					door.Close();
-					Apartment component = door.transform.parent.GetComponent<Apartment>();
-					component.Access = true;
-					component.Target = _player.transform;
+					Apartment apartment = door.transform.parent.GetComponent<Apartment>();
+					apartment.Access = true;
+					apartment.Target = _player.transform;
 					// The apartment keeps the player as target until the dark zone reappears after
 					// the door's close delay.
 					door.DarkZone.DelayedShow(door.CloseDelay, delegate
 					{
-						component.Target = null;
+						apartment.Target = null;
 					});
 				}
 			});
@@ -77,9 +77,9 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		{
 			if (_target.CompareTag("Door"))
 			{
-				Door component = _target.GetComponent<Door>();
-				Apartment componentInParent = component.GetComponentInParent<Apartment>();
-				if (!component.IsOpened() && componentInParent.rented && !component.IsVisualOpened() && !_player.InApartment)
+				Door door = _target.GetComponent<Door>();
+				Apartment apartment = door.GetComponentInParent<Apartment>();
+				if (!door.IsOpened() && apartment.rented && !door.IsVisualOpened() && !_player.InApartment)
 				{
 					return true;
 				}
@@ -107,8 +107,8 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		{
 			if (_target.CompareTag("Door"))
 			{
-				Door component = _target.GetComponent<Door>();
-				if (component && !component.IsOpened() && component.DarkZone != null && component.DarkZone.isActiveAndEnabled && !component.PeepCone.activeSelf && !component.IsVisualOpened() && !_player.InApartment)
+				Door door = _target.GetComponent<Door>();
+				if (door && !door.IsOpened() && door.DarkZone != null && door.DarkZone.isActiveAndEnabled && !door.PeepCone.activeSelf && !door.IsVisualOpened() && !_player.InApartment)
 				{
 					return true;
 				}
@@ -141,8 +141,8 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 	{
 		public override bool Available(Player _player, Transform _target, PlayerAction _action)
 		{
-			SearchableProps component = _target.GetComponent<SearchableProps>();
-			return component && !component.Broke;
+			SearchableProps props = _target.GetComponent<SearchableProps>();
+			return props && !props.Broke;
 		}
 
 		protected override void Run(Player _player, Transform _target, PlayerAction _action)
@@ -162,8 +162,8 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 	{
 		public override bool Available(Player _player, Transform _target, PlayerAction _action)
 		{
-			SearchableProps component = _target.GetComponent<SearchableProps>();
-			if (component && component.Broke)
+			SearchableProps props = _target.GetComponent<SearchableProps>();
+			if (props && props.Broke)
 			{
 				return true;
 			}
@@ -177,18 +177,18 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			{
 				if (Available(_player, _target, _action))
 				{
-					InventoryItemBase inventoryItemBase = _player.inventory.Find(_action.Item.name);
-					if (inventoryItemBase)
+					InventoryItemBase item = _player.inventory.Find(_action.Item.name);
+					if (item)
 					{
 						// One repair item is consumed: the count is decremented, or the entry is
 						// removed when it is the last.
-						if (inventoryItemBase.count > 1)
+						if (item.count > 1)
 						{
-							inventoryItemBase.count--;
+							item.count--;
 						}
 						else
 						{
-							_player.inventory.Remove(inventoryItemBase, false);
+							_player.inventory.Remove(item, false);
 						}
 						search.Repair();
 						Npc[] componentsInChildren = _player.m_Apartment.transform.parent.GetComponentsInChildren<Npc>();
@@ -235,12 +235,12 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			{
 				return false;
 			}
-			InventoryItemBase inventoryItemBase = _player.inventory.Find(_action.Item.name);
-			CameraDeviceController component = _target.GetComponent<CameraDeviceController>();
-			if (component && inventoryItemBase && inventoryItemBase is InventoryItemSpyDevice)
+			InventoryItemBase item = _player.inventory.Find(_action.Item.name);
+			CameraDeviceController camera = _target.GetComponent<CameraDeviceController>();
+			if (camera && item && item is InventoryItemSpyDevice)
 			{
-				InventoryItemSpyDevice inventoryItemSpyDevice = (InventoryItemSpyDevice)inventoryItemBase;
-				if (inventoryItemSpyDevice.Type == InventoryItemSpyDevice.DeviceType.Camera && inventoryItemSpyDevice.Level != component.CurrentLevel())
+				InventoryItemSpyDevice device = (InventoryItemSpyDevice)item;
+				if (device.Type == InventoryItemSpyDevice.DeviceType.Camera && device.Level != camera.CurrentLevel())
 				{
 					return true;
 				}
@@ -256,12 +256,12 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			{
 				if (Available(_player, _target, _action))
 				{
-					Apartment componentInParent = camera.GetComponentInParent<Apartment>();
+					Apartment apartment = camera.GetComponentInParent<Apartment>();
 					// In a closed apartment with bound NPCs, the camera is not installed and full
 					// access is revoked instead.
-					if (componentInParent != null && !componentInParent.AlwaysOpen && componentInParent.GetBoundedNpcs().Count > 0)
+					if (apartment != null && !apartment.AlwaysOpen && apartment.GetBoundedNpcs().Count > 0)
 					{
-						componentInParent.FullAccess = false;
+						apartment.FullAccess = false;
 					}
 					else
 					{
@@ -286,8 +286,8 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 	{
 		public override bool Available(Player _player, Transform _target, PlayerAction _action)
 		{
-			CameraDeviceController component = _target.GetComponent<CameraDeviceController>();
-			if (component && component.CurrentLevel() > -1)
+			CameraDeviceController camera = _target.GetComponent<CameraDeviceController>();
+			if (camera && camera.CurrentLevel() > -1)
 			{
 				return true;
 			}
@@ -301,9 +301,9 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			{
 				if (Available(_player, _target, _action))
 				{
-					InventoryItemSpyDevice inventoryItemSpyDevice = camera.RemCamera();
-					_player.inventory.Add(inventoryItemSpyDevice);
-					BehaviourSingleton<QuestManager>.instance.InvokeCondition<InstallSpyDeviceCondition>(inventoryItemSpyDevice, _target.GetComponentInParent<Apartment>(), 1);
+					InventoryItemSpyDevice device = camera.RemCamera();
+					_player.inventory.Add(device);
+					BehaviourSingleton<QuestManager>.instance.InvokeCondition<InstallSpyDeviceCondition>(device, _target.GetComponentInParent<Apartment>(), 1);
 				}
 			});
 		}
@@ -317,9 +317,9 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			{
 				return false;
 			}
-			SearchableProps component = _target.GetComponent<SearchableProps>();
-			InventoryItemBase inventoryItemBase = _player.inventory.Find(_action.Item.name);
-			if (inventoryItemBase && (inventoryItemBase as InventoryItemSpyDevice) && component)
+			SearchableProps props = _target.GetComponent<SearchableProps>();
+			InventoryItemBase item = _player.inventory.Find(_action.Item.name);
+			if (item && (item as InventoryItemSpyDevice) && props)
 			{
 				return true;
 			}
@@ -333,16 +333,16 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			{
 				if (Available(_player, _target, _action))
 				{
-					Apartment componentInParent = _target.GetComponentInParent<Apartment>();
-					if (componentInParent != null && !componentInParent.AlwaysOpen && componentInParent.GetBoundedNpcs().Count > 0)
+					Apartment apartment = _target.GetComponentInParent<Apartment>();
+					if (apartment != null && !apartment.AlwaysOpen && apartment.GetBoundedNpcs().Count > 0)
 					{
-						componentInParent.FullAccess = false;
+						apartment.FullAccess = false;
 					}
 					else
 					{
 						_target.GetComponentInChildren<TapDeviceController>().Increase();
 						device.RemCount();
-						BehaviourSingleton<QuestManager>.instance.InvokeCondition<InstallSpyDeviceCondition>(device, componentInParent, -1);
+						BehaviourSingleton<QuestManager>.instance.InvokeCondition<InstallSpyDeviceCondition>(device, apartment, -1);
 					}
 				}
 			});
@@ -362,10 +362,10 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			{
 				if (Available(_player, _target, _action))
 				{
-					InventoryItemFurniture inventoryItemFurniture = _player.inventory.Find(_action.Item.name) as InventoryItemFurniture;
-					inventoryItemFurniture.RemCount();
-					_target.GetComponent<PosterController>().AddPoster(inventoryItemFurniture);
-					BehaviourSingleton<QuestManager>.instance.InvokeCondition<AddPosterCondition>(inventoryItemFurniture, -1);
+					InventoryItemFurniture poster = _player.inventory.Find(_action.Item.name) as InventoryItemFurniture;
+					poster.RemCount();
+					_target.GetComponent<PosterController>().AddPoster(poster);
+					BehaviourSingleton<QuestManager>.instance.InvokeCondition<AddPosterCondition>(poster, -1);
 				}
 			});
 		}
@@ -384,9 +384,9 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			{
 				if (Available(_player, _target, _action))
 				{
-					InventoryItemFurniture inventoryItemFurniture = _target.GetComponent<PosterController>().TakePoster();
-					_player.inventory.Add(inventoryItemFurniture);
-					BehaviourSingleton<QuestManager>.instance.InvokeCondition<AddPosterCondition>(inventoryItemFurniture, 1);
+					InventoryItemFurniture poster = _target.GetComponent<PosterController>().TakePoster();
+					_player.inventory.Add(poster);
+					BehaviourSingleton<QuestManager>.instance.InvokeCondition<AddPosterCondition>(poster, 1);
 				}
 			});
 		}
@@ -424,8 +424,8 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			{
 				if (Available(_player, _target, _action))
 				{
-					Npc component = _target.GetComponent<Npc>();
-					_player.StartDialogue(component.DialogId, component);
+					Npc npc = _target.GetComponent<Npc>();
+					_player.StartDialogue(npc.DialogId, npc);
 					_target.GetComponentInChildren<Animator>().SetInteger("state", 0);
 					BehaviourSingleton<QuestManager>.instance.InvokeCondition<AnswerPhoneCondition>();
 				}
@@ -608,10 +608,10 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 
 	public void TakeItem(InventoryItemBase item)
 	{
-		bool flag = IsItemStolen(item);
+		bool stolen = IsItemStolen(item);
 		// The first theft attempt only shows the warning and does not take the item; the flag
 		// clears when the box is dismissed, so the next attempt proceeds.
-		if (m_FirstSteal && flag)
+		if (m_FirstSteal && stolen)
 		{
 			MessageBox.Show("$9141", delegate
 			{
@@ -624,7 +624,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			item.RemCount();
 			inventory.Add(item);
 		}
-		if (!flag)
+		if (!stolen)
 		{
 			return;
 		}
@@ -642,10 +642,10 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		m_DailyStealedItems++;
 		// Relies on m_LastTarget being the searched prop; CancelAction clears it to null, so a
 		// take after cancelling would fail here.
-		SearchableProps component = m_LastTarget.GetComponent<SearchableProps>();
-		if (!m_Apartment.SomethingLost.Contains(component))
+		SearchableProps props = m_LastTarget.GetComponent<SearchableProps>();
+		if (!m_Apartment.SomethingLost.Contains(props))
 		{
-			m_Apartment.SomethingLost.Add(component);
+			m_Apartment.SomethingLost.Add(props);
 		}
 		// The threshold grows with the product of daily and global theft counts, so repeat thefts
 		// across days reach it faster; e.g. 3 today and 5 overall gives 15, which trips a limit of
@@ -689,21 +689,21 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 
 	private void OnCollisionEnter(Collision _collision)
 	{
-		GameObject gameObject = _collision.gameObject;
-		if (gameObject.CompareTag("Door"))
+		GameObject other = _collision.gameObject;
+		if (other.CompareTag("Door"))
 		{
 			// Inside an apartment any touched door is granted permission so the player can walk
 			// out; outside, bumping a door reroutes to its nearest waypoint and cancels the
 			// current action.
 			if (m_Rooms > 0)
 			{
-				gameObject.GetComponent<Door>().FullPermission = true;
+				other.GetComponent<Door>().FullPermission = true;
 				return;
 			}
-			Transform transform = NearestWapoint(gameObject.transform);
-			if (transform)
+			Transform wayPoint = NearestWapoint(other.transform);
+			if (wayPoint)
 			{
-				m_NavAgent.SetDestination(transform.position);
+				m_NavAgent.SetDestination(wayPoint.position);
 			}
 			else
 			{
@@ -717,10 +717,10 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 	{
 		if (_collider.CompareTag("Door"))
 		{
-			Door component = _collider.GetComponent<Door>();
-			if (component && component.FullPermission)
+			Door door = _collider.GetComponent<Door>();
+			if (door && door.FullPermission)
 			{
-				component.Open(m_NavAgent.velocity);
+				door.Open(m_NavAgent.velocity);
 			}
 		}
 		else if (_collider.CompareTag("Apartment"))
@@ -748,15 +748,15 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 	{
 		if (_collider.CompareTag("Door"))
 		{
-			Door component = _collider.GetComponent<Door>();
-			if (component)
+			Door door = _collider.GetComponent<Door>();
+			if (door)
 			{
-				component.Close();
+				door.Close();
 				// Permission is withdrawn only when the player is in no apartment, keeping doors
 				// usable from inside.
 				if (m_Rooms == 0)
 				{
-					component.FullPermission = false;
+					door.FullPermission = false;
 				}
 			}
 		}
@@ -795,13 +795,13 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 	{
 		PointerEventData pointerEventData = new PointerEventData(EventSystem.current);
 		pointerEventData.position = Input.mousePosition;
-		List<RaycastResult> list = new List<RaycastResult>();
-		EventSystem.current.RaycastAll(pointerEventData, list);
-		foreach (RaycastResult item in list)
+		List<RaycastResult> results = new List<RaycastResult>();
+		EventSystem.current.RaycastAll(pointerEventData, results);
+		foreach (RaycastResult result in results)
 		{
 			// Only a UI object whose layer bit equals the whole mask blocks clicks, so
 			// BlockingMask is expected to hold a single layer.
-			if (1 << item.gameObject.layer == BlockingMask.value)
+			if (1 << result.gameObject.layer == BlockingMask.value)
 			{
 				return true;
 			}
@@ -893,7 +893,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 
 	private bool Interact(RaycastHit _hit)
 	{
-		ActionsList componentInChildren = _hit.transform.GetComponentInChildren<ActionsList>();
+		ActionsList actionsList = _hit.transform.GetComponentInChildren<ActionsList>();
 		if (_hit.transform.CompareTag("Apartment"))
 		{
 			return true;
@@ -902,22 +902,22 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		{
 			return true;
 		}
-		if (componentInChildren && !Pause.isOn)
+		if (actionsList && !Pause.isOn)
 		{
-			List<PlayerAction> list = new List<PlayerAction>();
-			foreach (PlayerAction action in componentInChildren.Actions)
+			List<PlayerAction> actions = new List<PlayerAction>();
+			foreach (PlayerAction action in actionsList.Actions)
 			{
 				if (ActionAvalible(action))
 				{
-					list.Add(action);
+					actions.Add(action);
 				}
 			}
 			if (_hit.transform.CompareTag("Door"))
 			{
-				Door component = _hit.transform.GetComponent<Door>();
-				InApartment = m_Apartment && m_Apartment.IsChildrenDoor(component);
+				Door door = _hit.transform.GetComponent<Door>();
+				InApartment = m_Apartment && m_Apartment.IsChildrenDoor(door);
 			}
-			PlayerActionsUI.instance.Show(list.ToArray(), _hit, this);
+			PlayerActionsUI.instance.Show(actions.ToArray(), _hit, this);
 		}
 		else if (!TalkToNpc(_hit.transform))
 		{
@@ -993,13 +993,13 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 
 	private void MouseClick()
 	{
-		RaycastHit _hit;
-		if (!LeftRaycast(out _hit))
+		RaycastHit hit;
+		if (!LeftRaycast(out hit))
 		{
 			return;
 		}
 		m_NavAgent.speed = NormalSpeed;
-		if (Interact(_hit))
+		if (Interact(hit))
 		{
 			return;
 		}
@@ -1007,11 +1007,11 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		{
 			m_PointerAnim.SetTrigger("show");
 		}
-		m_HitPosition = _hit.point;
+		m_HitPosition = hit.point;
 		CancelAction();
 		// Captured before Move because Move replaces the agent destination.
 		Vector3 destination = m_NavAgent.destination;
-		Move(_hit.point);
+		Move(hit.point);
 		// A second click on the same spot while already moving switches to running: the
 		// destination is unchanged within float epsilon and the agent has speed.
 		if (Mathf.Abs(m_NavAgent.velocity.magnitude) > 0f && Mathf.Abs((destination - m_NavAgent.destination).magnitude) < float.Epsilon)
@@ -1071,8 +1071,8 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		{
 			return true;
 		}
-		Transform transform = NearestWapoint(_transform);
-		return SetDestination(transform.position);
+		Transform wayPoint = NearestWapoint(_transform);
+		return SetDestination(wayPoint.position);
 	}
 
 	private bool SetDestination(Vector3 _point)
@@ -1237,65 +1237,65 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 	{
 		if (command.Equals("give_item") && args.Length >= 1)
 		{
-			string text = args[0];
-			InventoryItemBase inventoryItemBase = inventory.Find(text);
-			if (inventoryItemBase == null)
+			string itemName = args[0];
+			InventoryItemBase item = inventory.Find(itemName);
+			if (item == null)
 			{
-				Debug.LogError(string.Format("item {0} not found in player inventory", text));
+				Debug.LogError(string.Format("item {0} not found in player inventory", itemName));
 			}
 			else
 			{
-				BehaviourSingleton<QuestManager>.instance.InvokeCondition<GiveFromInventoryObjectCondition>(inventoryItemBase);
+				BehaviourSingleton<QuestManager>.instance.InvokeCondition<GiveFromInventoryObjectCondition>(item);
 				// Only one unit of the item is given away.
-				inventory.Remove(inventoryItemBase, 1, false);
+				inventory.Remove(item, 1, false);
 			}
 		}
 		else if (command.Equals("get_item") && args.Length >= 1)
 		{
-			string text2 = args[0];
-			InventoryItemBase inventoryItemBase2 = InventoryItemBase.FindItem(text2);
-			if (inventoryItemBase2 == null)
+			string itemName = args[0];
+			InventoryItemBase item = InventoryItemBase.FindItem(itemName);
+			if (item == null)
 			{
-				Debug.LogError(string.Format("get_item: item {0} not found", text2));
+				Debug.LogError(string.Format("get_item: item {0} not found", itemName));
 			}
 			else
 			{
-				inventory.Add(inventoryItemBase2);
+				inventory.Add(item);
 				InventoryWindow.instance.InventoryToggle.isOn = true;
 				InventoryWindow.instance.CurrentPropsWindow = null;
 				// Assumes the inventory window already holds a view for the added item; the view
 				// fades in with a pulse and is then selected.
-				InventoryItemView view = InventoryWindow.instance.InventoryItems.FirstOrDefault((InventoryItemView it) => it.item.name.Equals(inventoryItemBase2.name));
+				InventoryItemView view = InventoryWindow.instance.InventoryItems.FirstOrDefault((InventoryItemView it) => it.item.name.Equals(item.name));
 				view.m_Image.CrossFadeAlpha(0f, 0f, true);
 				DossierInterestView.PulseImage(this, view.m_Image, delegate
 				{
 					view.m_SelectButton.isOn = true;
 				});
-				BehaviourSingleton<QuestManager>.instance.InvokeCondition<TakeObjectCondition>(inventoryItemBase2, -1);
+				BehaviourSingleton<QuestManager>.instance.InvokeCondition<TakeObjectCondition>(item, -1);
 			}
 		}
 		else if (command.Equals("money") && args.Length >= 1)
 		{
-			int result = 0;
-			if (!int.TryParse(args[0], out result))
+			int money = 0;
+			if (!int.TryParse(args[0], out money))
 			{
 				Debug.LogError(string.Format("bad money value: {0}", args[0]));
 			}
 			else
 			{
-				BehaviourSingleton<Funds>.instance.AddDialogueMoney(result);
+				BehaviourSingleton<Funds>.instance.AddDialogueMoney(money);
 			}
 		}
 		else if (command.Equals("state_points") && args.Length >= 1)
 		{
-			int result2 = 0;
-			if (!int.TryParse(args[0], out result2))
+			int points = 0;
+			if (!int.TryParse(args[0], out points))
 			{
 				Debug.LogError(string.Format("bad state_points value: {0}", args[0]));
 			}
 			else
 			{
-				BehaviourSingleton<Funds>.instance.AddDialogueSP(result2);
+				BehaviourSingleton<Funds>.instance.AddDialogueSP(points);
 			}
 		}
 		else if (command.Equals("nopenalties"))
