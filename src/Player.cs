@@ -191,14 +191,13 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 							_player.inventory.Remove(item, false);
 						}
 						search.Repair();
-						Npc[] componentsInChildren = _player.m_Apartment.transform.parent.GetComponentsInChildren<Npc>();
-						WayPoint[] componentsInChildren2 = search.transform.GetComponentsInChildren<WayPoint>();
-						Npc[] array = componentsInChildren;
-						foreach (Npc npc in array)
+						Npc[] npcs = _player.m_Apartment.transform.parent.GetComponentsInChildren<Npc>();
+						WayPoint[] wayPoints = search.transform.GetComponentsInChildren<WayPoint>();
+						foreach (Npc npc in npcs)
 						{
 							// Each NPC walks to the waypoint of the repaired prop nearest to it,
 							// or to the prop itself when it has none.
-							WayPoint nearest = Misc.GetNearest(componentsInChildren2, npc.transform.position);
+							WayPoint nearest = Misc.GetNearest(wayPoints, npc.transform.position);
 							npc.ApplyAction(BalanceSingleton<GameSettings>.instance.m_RepairedAction, (!(nearest == null)) ? nearest.transform : search.transform);
 						}
 						BehaviourSingleton<QuestManager>.instance.InvokeCondition<RepairPropsCondition>(_player.m_Apartment, search);
@@ -813,28 +812,27 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 	{
 		// With no waypoints the object's own transform is returned.
 		Transform result = _obj;
-		WayPoint[] array;
-		WayPoint[] componentsInChildren = _obj.GetComponentsInChildren<WayPoint>();
+		WayPoint[] candidates;
+		WayPoint[] wayPoints = _obj.GetComponentsInChildren<WayPoint>();
 		if (_obj.CompareTag("NPC"))
 		{
 			NavMeshHit hit;
 			// For NPCs, waypoints within 0.1 of the nav mesh are preferred; if none qualify, all
 			// waypoints are used.
-			WayPoint[] array2 = componentsInChildren.Where((WayPoint way) => NavMesh.SamplePosition(way.transform.position, out hit, 0.1f, -1)).ToArray();
-			array = ((array2.Length > 0) ? array2 : componentsInChildren);
+			WayPoint[] onNavMesh = wayPoints.Where((WayPoint way) => NavMesh.SamplePosition(way.transform.position, out hit, 0.1f, -1)).ToArray();
+			candidates = ((onNavMesh.Length > 0) ? onNavMesh : wayPoints);
 		}
 		else
 		{
-			array = componentsInChildren;
+			candidates = wayPoints;
 		}
-		float num = float.MaxValue;
-		WayPoint[] array3 = array;
-		foreach (WayPoint wayPoint in array3)
+		float minDistance = float.MaxValue;
+		foreach (WayPoint wayPoint in candidates)
 		{
-			float magnitude = (wayPoint.transform.position - base.transform.position).magnitude;
-			if (num > magnitude)
+			float distance = (wayPoint.transform.position - base.transform.position).magnitude;
+			if (minDistance > distance)
 			{
-				num = magnitude;
+				minDistance = distance;
 				result = wayPoint.transform;
 			}
 		}
