@@ -699,7 +699,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 				other.GetComponent<Door>().FullPermission = true;
 				return;
 			}
-			Transform wayPoint = NearestWapoint(other.transform);
+			Transform wayPoint = NearestWaypoint(other.transform);
 			if (wayPoint)
 			{
 				m_NavAgent.SetDestination(wayPoint.position);
@@ -808,7 +808,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		return false;
 	}
 
-	private Transform NearestWapoint(Transform _obj)
+	private Transform NearestWaypoint(Transform _obj)
 	{
 		// With no waypoints the object's own transform is returned.
 		Transform result = _obj;
@@ -905,7 +905,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			List<PlayerAction> actions = new List<PlayerAction>();
 			foreach (PlayerAction action in actionsList.Actions)
 			{
-				if (ActionAvalible(action))
+				if (ActionAvailable(action))
 				{
 					actions.Add(action);
 				}
@@ -924,7 +924,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		return true;
 	}
 
-	private bool ActionAvalible(PlayerAction _action)
+	private bool ActionAvailable(PlayerAction _action)
 	{
 		return _action.Callback != null && (_action.Item == null || inventory.Find(_action.Item.name) || _action.IsVisible);
 	}
@@ -1069,7 +1069,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		{
 			return true;
 		}
-		Transform wayPoint = NearestWapoint(_transform);
+		Transform wayPoint = NearestWaypoint(_transform);
 		return SetDestination(wayPoint.position);
 	}
 
@@ -1203,7 +1203,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 
 	public bool TalkToNpc(Transform _target)
 	{
-		Transform target = NearestWapoint(_target);
+		Transform target = NearestWaypoint(_target);
 		if (_target.CompareTag("NPC"))
 		{
 			Npc npc = _target.GetComponent<Npc>();
