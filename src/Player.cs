@@ -198,7 +198,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 							// Each NPC walks to the waypoint of the repaired prop nearest to it,
 							// or to the prop itself when it has none.
 							WayPoint nearest = Misc.GetNearest(wayPoints, npc.transform.position);
-							npc.ApplyAction(BalanceSingleton<GameSettings>.instance.m_RepairedAction, (!(nearest == null)) ? nearest.transform : search.transform);
+							npc.ApplyAction(BalanceSingleton<GameSettings>.instance.m_RepairedAction, (nearest != null) ? nearest.transform : search.transform);
 						}
 						BehaviourSingleton<QuestManager>.instance.InvokeCondition<RepairPropsCondition>(_player.m_Apartment, search);
 					}
@@ -531,7 +531,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 	/// </summary>
 	void SaveLoadHandler.OnSave(Queue<object> data)
 	{
-		data.Enqueue(base.transform.position);
+		data.Enqueue(transform.position);
 		data.Enqueue(GlobalPenalties);
 		data.Enqueue(Penalties);
 		data.Enqueue(m_FirstSteal);
@@ -550,7 +550,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 
 	string SaveLoadHandler.HandlerID()
 	{
-		return SaveLoadManager.GetUID(base.gameObject);
+		return SaveLoadManager.GetUID(gameObject);
 	}
 
 	public int GlobalPenalties { get; private set; }
@@ -567,7 +567,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 	private void Start()
 	{
 		inventory = new Inventory<InventoryItemBase>();
-		m_NavAgent = base.gameObject.GetComponent<NavMeshAgent>();
+		m_NavAgent = gameObject.GetComponent<NavMeshAgent>();
 		m_NavAgent.enabled = true;
 		m_Animator = GetComponentInChildren<Animator>();
 		m_Skeleton = GetComponentInChildren<SkeletonAnimation>();
@@ -829,7 +829,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		float minDistance = float.MaxValue;
 		foreach (WayPoint wayPoint in candidates)
 		{
-			float distance = (wayPoint.transform.position - base.transform.position).magnitude;
+			float distance = (wayPoint.transform.position - transform.position).magnitude;
 			if (minDistance > distance)
 			{
 				minDistance = distance;
@@ -851,10 +851,10 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		_npc.Pause();
 		if (_npc.CompareTag("NPC"))
 		{
-			_npc.LookAtTarget(base.transform);
+			_npc.LookAtTarget(transform);
 			ActionAudioPlayer.PlayActionAudio(_npc, TalkToNpcSound, (int)_npc.Data.Gender);
 		}
-		DialogueRunner.instance.dialogueUI.SendMessage("SetOrientation", (_npc.transform.position.x > base.transform.position.x));
+		DialogueRunner.instance.dialogueUI.SendMessage("SetOrientation", (_npc.transform.position.x > transform.position.x));
 		DialogueRunner.instance.dialogueUI.SendMessage("SetAvatar", _npc.Data.Photo);
 		// An empty id falls back to the NPC's default dialogue.
 		if (_id == string.Empty)
@@ -944,7 +944,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			// animated.
 			if (m_NavAgent.isOnOffMeshLink)
 			{
-				base.transform.position = m_NavAgent.currentOffMeshLinkData.endPos;
+				transform.position = m_NavAgent.currentOffMeshLinkData.endPos;
 				m_NavAgent.CompleteOffMeshLink();
 			}
 			else if (m_NavAgent.pathPending || m_NavAgent.hasPath)
@@ -1020,7 +1020,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 
 	private bool Move(Vector3 _point)
 	{
-		return SetDestination(new Vector3(_point.x, _point.y, FixedZ ? base.transform.position.z : _point.z));
+		return SetDestination(new Vector3(_point.x, _point.y, FixedZ ? transform.position.z : _point.z));
 	}
 
 	public void ApplyAction(Transform _target, PlayerAction _action, Action _callback = null, Action _cancel_callback = null)
@@ -1029,7 +1029,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		m_Guilty = _action.Guilty;
 		// Cancel callbacks are chained, not replaced, so each queued action's cleanup runs when
 		// CancelAction fires; CancelAction then clears the chain.
-		m_CancelCallback = (Action)Delegate.Combine(m_CancelCallback, _cancel_callback);
+		m_CancelCallback += _cancel_callback;
 	}
 
 	private void Action(Transform _target, ActivityState _action, ActivityState _state = ActivityState.IdleOrWalk, float _duration = 0f, ActionAudioSettings _clip = null, ActionAudioSettings _complete_clip = null, Action _callback = null)
@@ -1116,7 +1116,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 			Vector3 localScale = m_Skeleton.transform.localScale;
 			// Sprite faces left for positive direction; readings below 0.1 are ignored to avoid
 			// jitter at low speed.
-			localScale.x = (0f - Mathf.Abs(localScale.x)) * Mathf.Sign(direction);
+			localScale.x = -Mathf.Abs(localScale.x) * Mathf.Sign(direction);
 			m_Skeleton.transform.localScale = localScale;
 		}
 	}
@@ -1132,7 +1132,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		{
 			_target = _target.parent;
 		}
-		Flip((_target.position - base.transform.position).x);
+		Flip((_target.position - transform.position).x);
 	}
 
 	public bool IsLocked
@@ -1221,10 +1221,10 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 					StartDialogue(npc.DialogId, npc);
 				});
 				m_Guilty = false;
-				m_CancelCallback = (Action)Delegate.Combine(m_CancelCallback, (Action)delegate
+				m_CancelCallback += delegate
 				{
 					npc.Resume();
-				});
+				};
 			}
 			return true;
 		}
