@@ -43,8 +43,8 @@ namespace Host
             Localization();
             var saveLoad = SaveLoadController();
             var canvas = Build.Canvas("MainMenu");
-            Build.Button(canvas.transform, "NewGame", () => global::SaveLoadController.instace.NewGame(), "$9000");
-            Build.Button(canvas.transform, "Continue", () => global::SaveLoadController.instace.LoadAutoSave(), "$9001");
+            Build.Button(canvas.transform, "NewGame", () => global::SaveLoadController.instance.NewGame(), "$9000");
+            Build.Button(canvas.transform, "Continue", () => global::SaveLoadController.instance.LoadAutoSave(), "$9001");
             Build.Button(canvas.transform, "Saves", SavesWindow(canvas.transform).Show, "$9900");
             Build.Button(canvas.transform, "Settings", SettingsWindow(canvas.transform).Show, "$9901");
             Build.Button(canvas.transform, "Exit", Application.Quit, "$9002");

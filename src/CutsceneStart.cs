@@ -90,7 +90,7 @@ public class CutsceneStart : MonoBehaviour
         if (!enabled)
             return;
 
-        SaveLoadController.instace.LoadSceneAsync("main_screen");
+        SaveLoadController.instance.LoadSceneAsync("main_screen");
         enabled = false;
     }
 

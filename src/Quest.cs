@@ -244,7 +244,7 @@ public class Quest : fiStateBehaviour
             // Quests with an empty header leave the last completed quest unchanged.
             QuestManager.LastCompleteQuest = Header;
         }
-        SaveLoadController.instace.Save();
+        SaveLoadController.instance.Save();
 
         HideQuestGiverFlag();
         

@@ -10,7 +10,7 @@ public class SaveLoadController : MonoBehaviour
     /// <summary>
     /// The first instance persists across scene loads; later copies destroy themselves.
     /// </summary>
-    public static SaveLoadController instace;
+    public static SaveLoadController instance;
 
     public GameObject LoadScreen;
     public GameObject AutoSave;
@@ -22,9 +22,9 @@ public class SaveLoadController : MonoBehaviour
 
     private void Awake()
     {
-        if (instace == null)
+        if (instance == null)
         {
-            instace = this;
+            instance = this;
             DontDestroyOnLoad(gameObject);
         }
         else

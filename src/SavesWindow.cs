@@ -71,7 +71,7 @@ public class SavesWindow : MonoBehaviour
             {
                 // Closing first unpauses time and pops the window before the load starts.
                 Close();
-                SaveLoadController.instace.Load(currentSave);
+                SaveLoadController.instance.Load(currentSave);
             });
         }
 

@@ -63,7 +63,7 @@ public class MenuTests
         Assert.False(TimeManager.instance.paused);
 
         game.Do("click apartment_03", "click MessageBox/Window/Ok", "wait 4", "key Escape");
-        SaveLoadController.instace.Save();
+        SaveLoadController.instance.Save();
         string later = State();
         game.Do("click InGameMenu/Saves");
         game.Do("click " + Row("Evidence"));
@@ -111,7 +111,7 @@ public class MenuTests
     {
         var game = Game.MainScreen();
         RemoveSaves();
-        SaveLoadController.instace.Save();
+        SaveLoadController.instance.Save();
         string file = SaveLoadManager.GetSaves().Single();
         var save = JObject.Parse(File.ReadAllText(file));
         save["apartment_01"].Last["$content"] = "Tenant9";
