@@ -19,7 +19,7 @@ public class FurnitureController : MonoBehaviour {
 		m_ShopItem = _item;
 
 		// The cursor copy has its colliders off, so raycasts pass through it to the cells below.
-		m_CursorItem = ((GameObject)Instantiate(_item.m_Prefab)).transform;
+		m_CursorItem = Instantiate(_item.m_Prefab).transform;
 		var col = m_CursorItem.GetComponentsInChildren<Collider>(true);
 		foreach (var c in col) {
 			c.enabled = false;
