@@ -379,11 +379,11 @@ public class Apartment : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, 
 	/// </summary>
 	void PropsOut()
 	{
-		var oputPropsScript = m_OutBox.GetComponent<SearchableProps>();
-		oputPropsScript.Inventory.Clear();
+		var outBox = m_OutBox.GetComponent<SearchableProps>();
+		outBox.Inventory.Clear();
 		foreach (var props in GetProps())
 		{
-			oputPropsScript.Inventory.Add(props.Inventory.ToArray());
+			outBox.Inventory.Add(props.Inventory.ToArray());
 			props.Inventory.Clear();
 		}
 		m_PropsOutInProgress = true;

@@ -27,11 +27,11 @@ public class ShopItems : BalanceObject
     public InventoryItem Find(string id)
     {
         if (m_AllItems != null)
-            foreach (var m_Values in m_AllItems)
+            foreach (var items in m_AllItems)
             {
-                if (m_Values != null)
+                if (items != null)
                 {
-                    var findShopItem = m_Values.FirstOrDefault(i => i.name.Equals(id));
+                    var findShopItem = items.FirstOrDefault(i => i.name.Equals(id));
 
                     if (findShopItem != null)
                         return findShopItem;
