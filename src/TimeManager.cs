@@ -168,7 +168,7 @@ public class TimeManager : BehaviourSingleton<TimeManager>, SaveLoadHandler
 
         // One tick is 100 nanoseconds, hence 10,000,000 per second; with a factor of 60, a 0.02 s
         // frame advances 1.2 game seconds.
-        m_Clock = m_Clock.AddTicks((Int64)(Time.deltaTime * BalanceSingleton<GameSettings>.instance.timeKoefficient * 10000000));
+        m_Clock = m_Clock.AddTicks((Int64)(Time.deltaTime * BalanceSingleton<GameSettings>.instance.timeKoefficient * TimeSpan.TicksPerSecond));
 
         if( !dayNow )
         {           
