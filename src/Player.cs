@@ -726,7 +726,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		{
 			// m_Rooms counts nested apartment trigger volumes entered; the apartment is only
 			// reassigned while the count is positive.
-			if ((m_Rooms += 1) > 0)
+			if (++m_Rooms > 0)
 			{
 				m_Apartment = _collider.GetComponentInParent<Apartment>();
 			}
@@ -763,7 +763,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 		{
 			// Apartment state is dropped only when the last overlapping apartment volume is left;
 			// per-visit theft tracking is reset with it.
-			if ((m_Rooms -= 1) == 0)
+			if (--m_Rooms == 0)
 			{
 				m_Apartment.FullAccess = false;
 				m_Apartment = null;
